@@ -1,0 +1,21 @@
+using Eclipse.Logbook.Data;
+using Eclipse.Logbook.Entities;
+using Eclipse.Logbook.Extensions;
+using Eclipse.Logbook.Models.Scout;
+
+namespace Eclipse.Logbook.Application.Models.Files
+{
+    public class FluxContentModel
+    {
+        public FluxContentModel() { }
+
+        public FluxContentModel(string content)
+        {
+            this.Content = content;
+        }
+
+        public string Content { get; set; }
+
+        public int FluxFileId { get; set; }
+    }
+}

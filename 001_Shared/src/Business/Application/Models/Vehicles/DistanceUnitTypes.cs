@@ -1,0 +1,8 @@
+namespace Eclipse.Logbook.Application.Models.Vehicles
+{
+    public enum DistanceUnitTypes
+    {
+        Miles = 0,
+        Kilometers = 1,
+    }
+}

@@ -1,0 +1,4 @@
+namespace Eclipse.Logbook.Core
+{
+    public delegate void NotifyEvent();
+}

@@ -1,0 +1,6 @@
+using System;
+
+namespace Eclipse.Logbook.Core
+{
+    public delegate void TimestampEvent(DateTime timestamp);
+}

@@ -1,0 +1,29 @@
+using System;
+
+namespace Eclipse.Logbook.Types
+{
+	/// <summary>
+	/// Entry storage for odometers, hours, speed, and locations
+	/// </summary>
+	public class TimelineNotation : TimelineValueBase, IDisposable
+	{
+		public static string NotationSettingType = "NOTATION";
+		public static string NotationPrettyName = "Notation";
+
+		public override string RealSettingType
+		{
+			get { return NotationSettingType; }
+		}
+
+		public override ValidationResponse Validate()
+		{
+			var response = base.Validate();
+			if (!response.Successful) { return response; }
+			response.Successful = DriverGlobalId != 0;
+			if (!response.Successful)
+				response.Information = "DriverGlobalId cannot be zero.";
+
+			return response;
+		}
+	}
+}

@@ -1,0 +1,6 @@
+namespace Eclipse.Logbook.Shared.Validation.Types
+{
+    class NewEsSortedList
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace Eclipse.Logbook.Entities
+{
+    public enum DayStatusTypes
+    {
+        Empty,
+        Late,
+        OnFilePaper,
+        OnFileElectronic
+    }
+}

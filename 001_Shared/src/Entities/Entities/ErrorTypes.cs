@@ -1,0 +1,9 @@
+namespace Eclipse.Logbook.Entities
+{
+    public enum ErrorTypes
+    {
+        Site,
+        Document,
+        FluxRecord,
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Eclipse.Logbook.Entities.Interfaces
+{
+    public interface IsDeletable
+    {
+        DateTime? ValidUntil { get; set; }
+        void Delete();
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Eclipse.Logbook.Entities.Interfaces
+{
+    public interface IsLockable
+    {
+        DateTime LockedUntil { get; set; }
+    }
+}

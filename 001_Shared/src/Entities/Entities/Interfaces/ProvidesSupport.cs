@@ -1,0 +1,7 @@
+namespace Eclipse.Logbook.Entities.Interfaces
+{
+    public interface ProvidesSupport
+    {
+        int SupportLevels { get; set; }
+    }
+}

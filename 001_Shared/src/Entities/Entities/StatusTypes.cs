@@ -1,0 +1,10 @@
+namespace Eclipse.Logbook.Entities
+{
+    public enum StatusTypes
+    {
+        Pending,
+        Running,
+        Completed,
+        Failed
+    }
+}

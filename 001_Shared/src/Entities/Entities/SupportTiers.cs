@@ -1,0 +1,10 @@
+namespace Eclipse.Logbook.Entities
+{
+    public enum SupportTiers
+    {
+         FirstContact,
+         Normal,
+         Supervisor,
+         Programmers
+    }
+}

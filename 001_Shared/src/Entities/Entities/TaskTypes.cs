@@ -1,0 +1,7 @@
+namespace Eclipse.Logbook.Entities
+{
+    public enum TaskTypes
+    {
+         EmploymentDay
+    }
+}

@@ -1,0 +1,24 @@
+#region
+
+using System.Linq;
+using Eclipse.Logbook.Application.Models.Companies;
+using Eclipse.Logbook.Application.Models.Interfaces;
+using Eclipse.Logbook.Extensions;
+using Eclipse.Logbook.Security;
+
+#endregion
+
+namespace Eclipse.Logbook.Entities
+{
+    public static class CompanyExtensions
+    {
+        public static IQueryable<CompanySettingModel> ToCompanySettings(this IQueryable<Company> query)
+        {
+            return query.Select(company => new CompanySettingModel
+            {
+                CompanyId = company.CompanyId,
+                DisableAddOffices = company.DisableAddOffices
+            });
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Eclipse.Plugin.Threading
+{
+    public interface IThreadHelper
+    {
+        void Sleep(int ms);
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using System.Globalization;
+
+namespace Eclipse.Logbook.Shared.Flux
+{
+    public static class FluxExtensions
+    {
+        public static DateTime? FromFluxDate(this string value)
+        {
+            try
+            {
+                var result = DateTime.ParseExact(value.Trim(), "yyyyMMddHHmmss", CultureInfo.InvariantCulture);
+                return result;
+            }
+            catch
+            {
+                return null;
+            }
+        }
+
+        public static string ToFluxDate(this DateTime date)
+        {
+            return date.ToString("yyyyMMddHHmmss");
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Eclipse.Logbook.Application.Models.Companies
+{
+	public class OfficeCriteria
+	{
+		public int CompanyId { get; set; }
+	}
+}

@@ -1,0 +1,10 @@
+namespace Eclipse.Logbook.Enumerations
+{
+    public enum AnalyticTypes
+    {
+        Views,
+        MonthlyViews,
+        AnnualViews,
+        Visits
+    }
+}

@@ -1,0 +1,8 @@
+namespace Eclipse.Logbook.Enumerations
+{
+    public enum LogbookContentTypes
+    {
+        Json
+        ,Csv
+    }
+}

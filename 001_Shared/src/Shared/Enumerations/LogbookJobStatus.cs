@@ -1,0 +1,10 @@
+namespace Eclipse.Logbook.Enumerations
+{
+    public enum LogbookJobStatus
+    {
+        Pending,
+        Processing,
+        Success,
+        Failure
+    }
+}

@@ -1,0 +1,7 @@
+namespace Eclipse.Logbook.Interfaces
+{
+    public interface HasIdentity
+    {
+        int Id {get;set;}
+    }
+}

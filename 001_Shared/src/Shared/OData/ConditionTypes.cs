@@ -1,0 +1,12 @@
+namespace Eclipse.Logbook.OData
+{
+    public enum ConditionTypes
+    {
+        EqualTo,
+        NotEqualTo,
+        GreaterThan,
+        LessThan,
+        GreaterThanOrEqualTo,
+        LessThanOrEqualTo
+    }
+}

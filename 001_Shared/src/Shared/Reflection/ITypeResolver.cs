@@ -1,0 +1,9 @@
+using System;
+
+namespace Eclipse.Logbook.Reflection
+{
+    public interface ITypeResolver
+    {
+        Type[] GetTypes();
+    }
+}

@@ -1,0 +1,8 @@
+namespace Eclipse.Logbook.Scout.Commands
+{
+    public interface IEldDownloadCommand
+    {
+        string SourceFilename { get; }
+        string DestinationFilename { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Eclipse.Logbook.Scout.Commands
+{
+    public interface IHasDescription
+    {
+        string Description { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Eclipse.Logbook.Shared.Interfaces
+{
+    public interface HasPassword
+    {
+        string Password { get; set; }
+    }
+}

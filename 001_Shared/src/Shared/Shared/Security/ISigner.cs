@@ -1,0 +1,9 @@
+using System;
+
+namespace Eclipse.Logbook.Shared.Security
+{
+    public interface ISigner
+    {
+        string GetSignature(String plainText);
+    }
+}

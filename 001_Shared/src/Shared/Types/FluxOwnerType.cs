@@ -1,0 +1,11 @@
+namespace Eclipse.Logbook.Types
+{
+    public enum FluxOwnerType
+    {
+        None,
+
+        Driver,
+
+        Tractor
+    }
+}

@@ -1,0 +1,7 @@
+namespace Eclipse.Logbook.Types.Interfaces
+{
+    public interface IAuthenticationService
+    {
+        ValidationResponse GetCredential(Login login);
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Eclipse.Logbook.Plugin.Threading
+{
+    public interface IThreadingPlugin
+    {
+        void StartThread(Action action);
+    }
+}

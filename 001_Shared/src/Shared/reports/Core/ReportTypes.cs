@@ -1,0 +1,10 @@
+namespace Eclipse.Logbook.Reports.Core
+{
+    public enum ReportTypes
+    {
+        Grid,
+        Pie,
+        Bar,
+        Stacked
+    }
+}

@@ -1,0 +1,10 @@
+namespace Eclipse.Logbook.Security
+{
+    public enum AccessTypes
+    {
+        None,
+        Read,
+        Write,
+        Delete
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace Eclipse.Logbook.Types.Utility
+{
+    public static class TimeTruncator
+    {
+        public static DateTime Trunc(DateTime timestamp, TimeSpan resolution)
+        {
+            return new DateTime(timestamp.Ticks / resolution.Ticks * resolution.Ticks);
+        }
+    }
+}

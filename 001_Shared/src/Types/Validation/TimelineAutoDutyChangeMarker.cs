@@ -1,0 +1,24 @@
+using Eclipse.Logbook.Types;
+using System;
+
+namespace Eclipse.Logbook.Shared.Validation.Types
+{
+    public class TimelineAutoDutyChangeMarker : TimelineValueBase, IDisposable 
+    {
+        public static String TimelineEditedMomentSettingType = "AUTOMARKER";
+        public static String TimelineEditedMomentPrettyName  = "Auto Duty Change Marker";
+        public override string RealSettingType
+        {
+            get
+            {
+                return TimelineEditedMomentSettingType;
+            }
+        }
+
+        public override ValidationResponse Validate()
+        {
+            var response = base.Validate();
+            return response;
+        }
+    }
+}

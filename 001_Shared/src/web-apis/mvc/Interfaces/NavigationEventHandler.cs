@@ -1,0 +1,4 @@
+namespace Eclipse.Mvc
+{
+    public delegate void NavigationEventHandler(object sender, NavigationEventArgs e);
+}

@@ -1,0 +1,7 @@
+namespace Eclipse.Logbook.Views.UiControls
+{
+    public enum ProgressStatus
+    {
+        Neutral, Good, Bad
+    }
+}

@@ -1,0 +1,218 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using SysPath = System.IO.Path;
+using IO = System.IO;
+using Newtonsoft.Json;
+using SQLite;
+
+namespace Eclipse.Logbook.Data.Adapters.FileSystem
+{
+	public class FileSystemDatabaseAdapter : IDatabaseAdapter
+	{
+		#region Lifecycle
+		public FileSystemDatabaseAdapter()
+		{
+			Stores = new Dictionary<Type, Store>();
+		}
+		#endregion
+		#region IDatabaseAdapter Implementation
+		public void Initialize()
+		{
+		}
+		public void Dispose()
+		{
+			Commit();
+		}
+		public Int32 Save<T>(T entity)
+			where T : class
+		{
+			var entityState = GetEntityState(entity);
+            if (entityState.IsNew || !entityState.HasPrimaryKey)
+            {
+                if(entityState.HasPrimaryKey && entityState.PrimaryKeyProperty.PropertyType == typeof(Guid))
+                {
+                    entityState.PrimaryKeyProperty.SetValue(entity, Guid.NewGuid(), null);
+                }
+                GetStore(entity.GetType()).Add(entity);
+                return 1;
+            }
+            return Update(entity, entityState);
+		}
+		public IEnumerable<T> Get<T>()
+			where T : class, new()
+		{
+            var subclasses = typeof(T).Assembly.GetTypes().Where(type => typeof(T).IsAssignableFrom(type)).ToList();
+            var items = new List<T>();
+            try
+            {
+                foreach (var store in subclasses.Select(subclass => GetStore(subclass)).ToList())
+                {
+                    foreach (var entity in store.Changeset)
+                    {
+                        items.Add(entity as T);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                items = new List<T>();
+                OnError(ex);
+            }
+            return items;
+		}
+		public void Commit()
+		{
+			foreach (var store in Stores.Values)
+				store.Commit();
+		}
+		#endregion
+		#region Operations
+		List<T> GetCollection<T>()
+			where T : class
+		{
+			return GetStore<T>().Changeset.Cast<T>().ToList();
+		}
+        static Store GetStore<T>()
+			where T : class
+		{
+			return GetStore(typeof(T));
+		}
+        static Store GetStore(Type type)
+		{
+			lock (Stores)
+			{
+				if (Stores.ContainsKey(type))
+                {
+					return Stores[type];
+                }
+				if (!Stores.Any())
+                {
+					IO.Directory.CreateDirectory(Configuration.DataDirectory);
+                }
+				var store = new Store(type);
+				store.Load();
+				Stores.Add(type, store);
+				return store;
+			}
+		}
+        public Int32 CreateTable<T>()
+            where T : class
+        {
+            // in filesystem, creating a table is basically adding it to our store collection
+            GetStore<T>();
+            return 1;
+        }
+        public Int32 Delete<T>(T entity)
+            where T : class, new()
+        {
+            GetStore<T>().Remove(entity);
+            return 1;
+        }
+        public Int32 DeleteAll<T>()
+            where T : class, new()
+        {
+            GetStore<T>().Clear();
+            Commit();
+            return 1;
+        }
+        public Int32 Insert<T>(T entity)
+            where T : class
+        {
+            return Update(entity);
+        }
+
+        public Int32 Update<T>(T entity)
+            where T : class
+        {
+            var state = GetEntityState(entity);
+            return Update(entity, state);
+        }
+        Int32 Update<T>(T entity, EntityState state)
+            where T : class
+        {
+            var existing = Find<T>(state.PrimaryKeyValue, state.PrimaryKeyProperty);
+            if (existing != null)
+            {
+                foreach (var prop in typeof(T).GetProperties())
+                {
+                    if (prop != state.PrimaryKeyProperty)
+                    {
+                        prop.SetValue(existing, prop.GetValue(entity, null), null);
+                    }
+                }
+            }
+            else
+            { // it does not exist, save it
+                GetStore<T>().Add(entity);
+            }
+            return 1;
+        }
+        T Find<T>(String primaryKey, PropertyInfo primaryKeyProperty)
+            where T : class
+        {
+            if (String.IsNullOrEmpty(primaryKey))
+            {
+                return null;
+            }
+            if(primaryKeyProperty != null)
+            {
+                var match = GetCollection<T>().Cast<T>().Select(entry => new { entry = entry, primaryKeyValue = primaryKeyProperty.GetValue(entry, null).ToString() }).Where(e => e.primaryKeyValue == primaryKey);
+                return match.Select(e=>e.entry).FirstOrDefault();
+            }
+            return null;
+        }
+        EntityState GetEntityState(Object entity)
+        {
+            var entityState = new EntityState { IsNew = true };
+            var properties = entity.GetType().GetProperties();
+            foreach (var property in properties)
+            {
+                if (property.GetCustomAttributes(typeof(PrimaryKeyAttribute), true).FirstOrDefault() == null)
+                {
+                    continue;
+                }
+                var value = property.GetValue(entity, null);
+                entityState.IsNew = value == null;
+                entityState.PrimaryKeyProperty = property;
+                entityState.HasPrimaryKey = true;
+                if (value != null && property.PropertyType.IsValueType)
+                {
+                    var defaultValue = Activator.CreateInstance(property.PropertyType);
+                    entityState.PrimaryKeyValue = value.ToString();
+                    entityState.IsNew = value.Equals(defaultValue);
+                    return entityState;
+                }
+                else
+                {
+                    return entityState;
+                }
+            }
+            return entityState;
+        }
+		void OnError(Exception ex)
+		{
+			if (Error != null)
+			{
+				Error(ex);
+			}
+		}
+		public static event Action<Exception> Error;
+		#endregion
+		#region Properties
+		static Dictionary<Type, Store> Stores {get;set;}
+		public static StorageConfiguration Configuration = new StorageConfiguration();
+		#endregion
+	}
+	
+	public class StorageConfiguration 
+	{
+        #region Fields
+		public String FileExtension = "json";
+        #endregion
+        #region Properties
+		public String DataDirectory {get;set;}
+        #endregion
+	}
+}

@@ -1,0 +1,7 @@
+namespace Eclipse.Logbook.Mvc.Model
+{
+    public class SendServerFluxModel
+    {
+    
+    }
+}

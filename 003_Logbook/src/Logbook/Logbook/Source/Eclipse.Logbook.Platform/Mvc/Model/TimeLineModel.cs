@@ -1,0 +1,9 @@
+namespace Eclipse.Logbook.Mvc.Model
+{
+    public class TimelineModel
+    {
+        public TimelineModel()
+        {
+        }
+    }
+}
