@@ -53,6 +53,9 @@ namespace PrireTo.Audit {
         deferralResultSuccess = 0,
         deferralResultFail = 1,
         deferralResultNotUsed = 2,
+        NoDeferral = deferralResultSuccess,
+        DeferralShort = deferralResultFail,
+        drNone = deferralResultNotUsed,
     }
 
     public delegate void TMultiDayDetailsEvent (
@@ -168,6 +171,10 @@ namespace PrireTo.Audit {
         MandatoryRest = 12,
         Gps = 13,
         LocalLogShift = 14,
+        indMaxDriving = Driving, indMaxOnDuty = OnDuty, indMaxShift = Shift, indMaxUnbrokenDriving = RestBreak,
+        indMultidayAverage = Multiday, indMaxDrivingPerDay = DrivingPerDay, indMaxOnDutyPerDay = OnDutyPerDay,
+        indMaxOffDutyPerDay = OffDutyPerDay, indNotEnoughMandatoryRest = MandatoryRest, indMaxLocalShift = LocalLogShift,
+        indRemarkMissing = 15, indLatLonMissing = 16, indExempt = 17, indMaxLocalDrivingSize = 18, indMaxLocalOnDutySize = 19,
     }
 
     internal static class TEsTimestamp {

@@ -4,9 +4,6 @@ using PrireTo.Audit;
 
 namespace PrireTo.Audit
 {
-	internal delegate void TClearDataForTimeRangeEvent(DateTime Earliest, DateTime Latest);
-	internal delegate void TDataAddedEvent(DateTime LogDate, string Data);
-	internal delegate void TNeedMoreDataEvent(DateTime Earliest, DateTime Latest, int Direction);
 
 /// <summary>
 

@@ -131,7 +131,7 @@ namespace PrireTo.Audit
         }
 
 
-        public override void Update(int earliest, int latest)
+        internal override void Update(int earliest, int latest)
         {
             if ((earliest < EarliestLogStartBoundary) || (EarliestLogStartBoundary == 0))
                 EarliestLogStartBoundary = earliest;

@@ -14,7 +14,7 @@ namespace PrireTo.Audit
 			int i;
 			if (h != TDutyStatus.OffDuty) i = 0; else i = 1;
 			d = i == 0;
-			if (d) d = !(FLogData.ShiftRestType == TShiftRestType.None);
+			if (d) d = FLogData.ShiftRestType == TShiftRestType.None;
 			if (d) d = !n.IsPartOfFullRest();
 			if (d) d = !(FLogData.DutyStatus == TDutyStatus.Sleeper && FLogData.AtOilField);
 

@@ -174,7 +174,7 @@ namespace PrireTo.Audit
 			CalculateAndGetAffectedRangeForDayAudits (start, finish, ref affectedStart, ref affectedFinish, ref clearViolStart, ref clearViolFinish);
 			FLogData.AnchorTimeline.QuickInsert (affectedStart);
 			FLogData.AnchorTimeline.QuickInsert (affectedFinish);
-			ViolationGateway.ClearViolationRange (FLogData.DriverCode, (int)TViolationIndicator.Day, clearViolStart, clearViolFinish, "");
+			ViolationGateway.ClearViolationRange (FLogData.DriverCode, (int)TAuditType.PerDay, clearViolStart, clearViolFinish, "");
 			AuditMode = (int)__Global.TAuditModeRec.Start;
 			FLogData.JurisdictionTimeline.MoveOnOrBefore (affectedStart);
 			var curStamp = FLogData.JurisdictionTimeline.Timestamp;
@@ -896,7 +896,7 @@ namespace PrireTo.Audit
 			FLogData.Prior ();
 			FLogData.FindNextMinRest (FJurs.LargestMinFullRestSize);
 			FAffectedZoneFinish = FLogData.Finish;
-			FViolationGateway.ClearViolationRange (FLogData.DriverCode, (int)TViolationIndicator.None, affectedZoneStartForClearing, FAffectedZoneFinish, "");
+			FViolationGateway.ClearViolationRange (FLogData.DriverCode, (int)TAuditType.Spanning, affectedZoneStartForClearing, FAffectedZoneFinish, "");
 			FLogData.Anchor = FAffectedZoneStart;
 			FLogData.JumpTo = FAffectedZoneStart;
 			FSpanningCalculators.ClearAuditedThrough ();
@@ -1280,7 +1280,7 @@ namespace PrireTo.Audit
 			FLogData.JumpTo = auditTimestamp;
 			lastDutyStatusStarted = FLogData.DutyStatus;
 			logStart = FLogData.Start;
-			while ((FLogData.DutyStatus == lastDutyStatusStarted) || (FLogData.Start > int.MinValue)) {
+			while ((FLogData.DutyStatus == lastDutyStatusStarted) && (FLogData.Start > int.MinValue)) {
 				FLogData.Prior ();
 				logStart = FLogData.Finish;
 			}

@@ -81,6 +81,8 @@ namespace PrireTo.Audit
                     TJurisdiction juris = jurisList[i] as TJurisdiction;
                     juris.Jurisdictions = this;
                     Add(juris);
+                    if (juris.MinFullRestSize > FLargestMinFullRestSize)
+                        FLargestMinFullRestSize = juris.MinFullRestSize;
                 }
             }
             else

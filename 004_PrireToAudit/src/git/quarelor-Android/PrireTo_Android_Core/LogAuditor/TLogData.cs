@@ -4,6 +4,7 @@ namespace PrireTo.Audit
 {
     internal class TLogData : TTimeSegmenter, IDisposable
     {
+        internal const int DISOff = 0, DISSleeper = 1, DISD2 = 2, SecondsInADay = 86400;
         #region "class vars and protected method definitions"
 
         private bool FHasSomeDriving;
