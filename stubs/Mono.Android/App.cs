@@ -252,7 +252,7 @@ namespace Android.App
 			return Fragments.Added.Any(f => f.HasOptionsMenu && f.OnOptionsItemSelected(item));
 		}
 
-		/// <summary>Back closes the top dialog, else pops the fragment back stack, else finishes the activity.</summary>
+		/// <summary>Back pops the fragment back stack, else finishes the activity.</summary>
 		public virtual void OnBackPressed()
 		{
 			if (Fragments.BackStackEntryCount > 0)

@@ -540,11 +540,6 @@ namespace Android.Content.Res
 			return char.ToUpperInvariant(xmlType[0]) + xmlType.Substring(1);
 		}
 
-		public static Type ResourceClass
-		{
-			get { return StandIn.ResourceClass; }
-		}
-
 		/// <summary>The number of a resource; a name the Resource class lacks gets a new number when create is set (an @+id).</summary>
 		public static int Number(string xmlType, string name, bool create)
 		{

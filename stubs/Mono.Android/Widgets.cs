@@ -796,7 +796,7 @@ namespace Android.Widget
 		public bool IsFinished { get; private set; }
 		public int CurrX { get; private set; }
 		public int CurrY { get; private set; }
-		public int FinalX { get; private set; }
+		public int FinalX { get; set; }
 		public int FinalY { get; private set; }
 
 		/// <summary>A fling travels a third of a second's velocity (within the bounds) in one step.</summary>
