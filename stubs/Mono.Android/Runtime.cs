@@ -53,8 +53,27 @@ namespace Android.Runtime
 		/// <summary>The app's Resources folder (layout/, menu/, values/, drawable/).</summary>
 		public static string ResourcesFolder { get; set; }
 
-		/// <summary>The folder standing in for external storage, Pictures and Personal.</summary>
-		public static string DataFolder { get; set; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "android-data");
+		static string dataFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "android-data");
+
+		/// <summary>
+		/// The folder standing in for the device's storage: external storage and Pictures under sdcard/, the app's
+		/// files (Personal; ApplicationData is its .config/) under data/data/com.prireto.eld/files/, as on Android.
+		/// </summary>
+		public static string DataFolder
+		{
+			get { return dataFolder; }
+			set
+			{
+				dataFolder = System.IO.Path.GetFullPath(value);
+				var files = System.IO.Path.Combine(dataFolder, "data", "data", "com.prireto.eld", "files");
+				System.IO.Directory.CreateDirectory(System.IO.Path.Combine(files, ".config"));
+				System.IO.Directory.CreateDirectory(System.IO.Path.Combine(files, ".local", "share"));
+				System.Environment.SetEnvironmentVariable("HOME", files);
+				System.Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", files);
+				System.Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
+				System.Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
+			}
+		}
 
 		/// <summary>Text of each Toast shown, in order; the host prints and clears it.</summary>
 		public static readonly List<string> Toasts = new List<string>();
