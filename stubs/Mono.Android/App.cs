@@ -370,7 +370,7 @@ namespace Android.App
 			foreach (var dialog in StandIn.Dialogs.ToList())
 			{
 				var lp = dialog.Window.Attributes;
-				Traverse(dialog.Root, lp.Width > 0 ? lp.Width : metrics.WidthPixels, lp.Height > 0 ? lp.Height : metrics.HeightPixels, lp.Height > 0);
+				Traverse(dialog.ContentView, lp.Width > 0 ? lp.Width : metrics.WidthPixels, lp.Height > 0 ? lp.Height : metrics.HeightPixels, lp.Height > 0);
 			}
 		}
 
@@ -412,7 +412,8 @@ namespace Android.App
 		public string Title { get; private set; }
 		public bool Cancelable { get; private set; } = true;
 
-		internal View Root
+		/// <summary>The root of the dialog's views.</summary>
+		public View ContentView
 		{
 			get { return root; }
 		}
@@ -481,7 +482,7 @@ namespace Android.App
 		public void SetMessage(string message)
 		{
 			Message = message;
-			var text = Root.FindViewById<TextView>(ResourceTable.Number("id", "message", true));
+			var text = ContentView.FindViewById<TextView>(ResourceTable.Number("id", "message", true));
 			if (text != null)
 				text.Text = message;
 		}
