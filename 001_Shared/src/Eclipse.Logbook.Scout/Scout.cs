@@ -75,7 +75,7 @@ namespace Eclipse.Logbook.Scout
 
             if(command.Delay > 0)
             {
-                Plugin.ServiceLocator.ThreadHelper.Sleep(command.Delay);
+                Eclipse.Plugin.ServiceLocator.ThreadHelper.Sleep(command.Delay);
             }
 
             var client = new LogbookWebClient(settings);

@@ -147,7 +147,7 @@ namespace Eclipse.Logbook.Scout
         {
             var target = (defect.CommittedUtc.HasValue && defect.CommittedUtc.Value > DateTime.MinValue) ? ((defect.CommittedUtc.Value).ToFluxTime() + "|") : "";
 
-            var asterisk = (defect.Status == VehicleDefectStatuses.Open) ? "*" : "-";
+            var asterisk = (defect.Status == VehicleDefectStatus.RepairNeeded) ? "*" : "-";
             var recordType = "DEFECT";
             var version = "A";
             var timestamp = defect.TimestampUtc.ToFluxTime();

@@ -78,7 +78,7 @@ namespace Eclipse.Logbook.Scout
                 var type = ln.Substring(24, 21);
                 var committedAt = ln.Substring(0, 14);
 
-                committedAt = BriefTimeFormats.ToFluxTime(committedAt);
+                var committedAtUtc = BriefTimeFormats.ToFluxTime(committedAt);
                 
                 var record = ln;
 

@@ -1,5 +1,4 @@
 using System;
-using Eclipse.Logbook.Types.Flux.Flags;
 
 namespace Eclipse.Logbook.Shared.Flux
 {

@@ -1,7 +1,6 @@
 using System;
 using SQLite;
 using Eclipse.Logbook.Types.Utility;
-using Eclipse.Logbook.Types.Utility.Support;
 using Eclipse.Logbook.Shared.Validation.Types.Interfaces;
 using Eclipse.Logbook.Shared.Flux;
 using Eclipse.Plugin.Security;

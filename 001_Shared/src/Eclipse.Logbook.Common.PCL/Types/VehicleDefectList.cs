@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Eclipse.Logbook.Types.Utility;
-using Eclipse.Logbook.Types.Utility.Support;
 using Eclipse.Plugin.Security;
 using Newtonsoft.Json;
 using System.Collections.ObjectModel;

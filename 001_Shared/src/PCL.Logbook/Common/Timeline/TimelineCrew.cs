@@ -1,6 +1,4 @@
 using System;
-using Eclipse.Logbook.Shared.Converters;
-using Eclipse.Logbook.Shared.Domain.Radiolist3Domain;
 using Eclipse.Logbook.Shared.Utility;
 using SmartAssembly.Attributes;
 

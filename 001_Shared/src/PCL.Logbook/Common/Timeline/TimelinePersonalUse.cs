@@ -1,9 +1,6 @@
 using System;
-using Eclipse.Logbook.Shared.Converters;
-using Eclipse.Logbook.Shared.Domain.Radiolist3Domain;
 using Eclipse.Logbook.Shared.Utility;
 using SmartAssembly.Attributes;
-using Eclipse.Logbook.Types.Abilities;
 
 namespace Eclipse.Logbook.Types
 {

@@ -1,5 +1,3 @@
-using Eclipse.Logbook.Shared.Converters;
-using Eclipse.Logbook.Shared.Domain.Radiolist3Domain;
 using Eclipse.Logbook.Shared.Utility;
 using System;
 using System.Diagnostics.CodeAnalysis;

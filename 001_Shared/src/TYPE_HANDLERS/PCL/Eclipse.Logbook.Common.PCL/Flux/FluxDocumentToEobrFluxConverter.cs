@@ -209,7 +209,7 @@ namespace Eclipse.Logbook.Core.Flux
 
         private static int PilotFor(EobrFlux flux, string truck, DateTime timestamp)
         {
-            var pilot = flux.Locate<TimelinePilot>(0, truck).SettingAt(timestamp);
+            var pilot = ((Timeline<TimelinePilot>)flux.Locate<TimelinePilot>(0, truck)).SettingAt(timestamp);
             if (pilot == null)
                 return 0;
 

@@ -2,7 +2,6 @@ using Eclipse.Logbook.Shared.Flux;
 using Eclipse.Logbook.Shared.Flux.Domain;
 using SQLite;
 using System;
-using Eclipse.Logbook.Shared.Converters;
 using SmartAssembly.Attributes;
 using Eclipse.Logbook.Types.Utility;
 

@@ -1,4 +1,3 @@
-using Eclipse.Logbook.Shared.Util;
 
 namespace Eclipse.Logbook.Application.Models.Accounting
 {

@@ -1,0 +1,8 @@
+using System;
+
+namespace Eclipse.Mvc
+{
+    public class NavigationEventArgs : EventArgs
+    {
+    }
+}
