@@ -187,7 +187,7 @@ namespace Eclipse.Logbook.Shared.Flux
 
             var fullFluxPayload = SplitPayload(rawFlux);
 
-            if (fullFluxPayload.SignatureLine.Contains("| |EOBR  |SIG  |"))
+            if (fullFluxPayload.SignatureLine != null && fullFluxPayload.SignatureLine.Contains("| |EOBR  |SIG  |"))
             {
                 // In this case user adds signature manually.
                 return true;

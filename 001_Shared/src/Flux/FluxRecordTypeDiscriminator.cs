@@ -75,6 +75,7 @@ namespace Eclipse.Logbook.Shared.Flux
                         case "JURIS":
                         case "NOTATION":
                         case "LOCATION":
+                        case FluxConstants.AUTODUTYMARKER:
                         case "LOGIN": return FluxRecordTypes.Setting;
 
                         case "MOVING":

@@ -5,7 +5,7 @@ namespace Eclipse.Logbook.Shared.Validation.Types
 {
     public class TimelineAutoDutyChangeMarker : TimelineValueBase, IDisposable 
     {
-        public static String TimelineEditedMomentSettingType = "AUTOMARKER";
+        public static String TimelineEditedMomentSettingType = Flux.FluxConstants.AUTODUTYMARKER;
         public static String TimelineEditedMomentPrettyName  = "Auto Duty Change Marker";
         public override string RealSettingType
         {

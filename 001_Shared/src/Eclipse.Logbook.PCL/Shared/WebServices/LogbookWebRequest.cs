@@ -113,7 +113,6 @@ namespace Eclipse.Logbook.Shared.WebRequests
 
                     if(webResponse.HasError)
                     {
-                        retryCount++;
                         statusCode = webResponse.StatusCode;
                         lastException = new Exception(webResponse.ErrorMessage);
                         continue;
@@ -227,7 +226,10 @@ namespace Eclipse.Logbook.Shared.WebRequests
 
         private string GetQueryString()
         {
-            return "";       
+            var pairs = GetType().GetProperties().Where(p => p.GetValue(this) != null)
+                .Select(p => p.Name + "=" + Uri.EscapeDataString(Convert.ToString(p.GetValue(this), System.Globalization.CultureInfo.InvariantCulture)));
+            var query = string.Join("&", pairs);
+            return query == "" ? "" : "?" + query;
         }
 
         protected string Data { get; set; }

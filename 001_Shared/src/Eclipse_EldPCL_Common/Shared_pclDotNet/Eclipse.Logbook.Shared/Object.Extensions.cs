@@ -44,7 +44,7 @@ namespace Eclipse.Logbook.Shared.Utility
                 if (typeof (T) == typeof (double))
                 {
                     double value = 0;
-                    if (double.TryParse(obj.ToString(), out value))
+                    if (double.TryParse(obj.ToString(), System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out value))
                         return value.Box<T>();
                     return default(T);
                 }

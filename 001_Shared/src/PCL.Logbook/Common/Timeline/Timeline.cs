@@ -144,8 +144,6 @@ namespace Eclipse.Logbook.Types
 
             T setting = ByTimestampUtc.Values[currentSlot];
 
-            if (setting.TimestampUtc < timestampUtc) currentSlot++;
-
             return setting;
         }
 

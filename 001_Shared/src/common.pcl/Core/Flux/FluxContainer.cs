@@ -39,6 +39,8 @@ namespace Eclipse.Logbook.Core.Flux
 		 result.AddCollection<TimelinePower>(new Timeline<TimelinePower>() { OwnerType = FluxOwnerType.Tractor, TractorNumber = owner.Tractor, PrettyName = "Power" });
 		 result.AddCollection<TimelineCan>(new Timeline<TimelineCan>() { OwnerType = FluxOwnerType.Tractor, TractorNumber = owner.Tractor, PrettyName = "CAN Bus" });
 		 result.AddCollection<TimelineGps>(new Timeline<TimelineGps>() { OwnerType = FluxOwnerType.Tractor, TractorNumber = owner.Tractor, PrettyName = "GPS" });
+		 result.AddCollection<TimelineReboot>(new Timeline<TimelineReboot>() { OwnerType = FluxOwnerType.Tractor, TractorNumber = owner.Tractor, PrettyName = "Reboot" });
+		 result.AddCollection<TimelineRtc>(new Timeline<TimelineRtc>() { OwnerType = FluxOwnerType.Tractor, TractorNumber = owner.Tractor, PrettyName = "RTC" });
       return result;
     }
 

@@ -171,6 +171,9 @@ namespace Eclipse.Logbook.Core.Flux
                 case "LOGIN":
                     setting = new TimelineLogin();
                     break;
+                case FluxConstants.AUTODUTYMARKER:
+                    setting = new TimelineAutoDutyChangeMarker();
+                    break;
             }
 
             return setting;

@@ -78,7 +78,7 @@ namespace Eclipse.Logbook.Types.Utility
                 localTimestamp = localTimestamp.Add(TimeLocalizer.OneHour);
             }
             TimeSpan secondsFromDuplicateOneAMInFall = (utcLocalTwoAmFirstSundayInNovember - utcTimestamp);
-            if ((secondsFromDuplicateOneAMInFall <= TimeLocalizer.OneHour) && (secondsFromDuplicateOneAMInFall > TimeLocalizer.Zero))
+            if (currentTimezone.ObservesUsDaylightSavings && (secondsFromDuplicateOneAMInFall <= TimeLocalizer.OneHour) && (secondsFromDuplicateOneAMInFall > TimeLocalizer.Zero))
             {
                 localTimestamp = localTimestamp.Add(-TimeLocalizer.OneHour);
             }
