@@ -24,7 +24,7 @@ namespace Eclipse.Logbook.Web
             Settings = settings;
         }
 
-        public WebClientSettings Settings { get; private set; }
+        private WebClientSettings Settings { get; set; }
 
         public T Get<T>(string url)
         {
