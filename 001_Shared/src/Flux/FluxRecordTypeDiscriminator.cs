@@ -1,5 +1,4 @@
 using System;
-using Eclipse.Logbook.Types.Flux.Flags;
 
 namespace Eclipse.Logbook.Shared.Flux
 {
@@ -76,6 +75,7 @@ namespace Eclipse.Logbook.Shared.Flux
                         case "JURIS":
                         case "NOTATION":
                         case "LOCATION":
+                        case FluxConstants.AUTODUTYMARKER:
                         case "LOGIN": return FluxRecordTypes.Setting;
 
                         case "MOVING":

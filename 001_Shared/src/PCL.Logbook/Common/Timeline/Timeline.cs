@@ -1,4 +1,3 @@
-using Eclipse.Logbook.Shared.Domain.Radiolist3Domain;
 using Eclipse.Logbook.Shared.Utility;
 using System;
 using System.Collections;
@@ -144,8 +143,6 @@ namespace Eclipse.Logbook.Types
             if (currentSlot < 0) return null;
 
             T setting = ByTimestampUtc.Values[currentSlot];
-
-            if (setting.TimestampUtc < timestampUtc) currentSlot++;
 
             return setting;
         }
