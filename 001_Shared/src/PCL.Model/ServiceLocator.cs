@@ -26,6 +26,14 @@ namespace Eclipse.Plugin
         }
 
         /// <summary>
+        /// One instance, the one given.
+        /// </summary>
+        public static void Add<I, T>(T instance) where T : I
+        {
+            Register<I>(() => instance);
+        }
+
+        /// <summary>
         /// One instance, made when first asked for.
         /// </summary>
         public static void AddOnDemand<I, T>() where T : I, new()

@@ -8,7 +8,7 @@ namespace Eclipse.Logbook.Application.Controller
 {
     public class ConnectToWifiController : Eclipse.Mvc.MvcController<WifiState>
     {
-        public Plugin.Logging.ILogger Logger;
+        public Eclipse.Plugin.Logging.ILogger Logger;
         public IReachability Reachability;
         public const string logTag = "logbook.wifi";
 
@@ -20,9 +20,9 @@ namespace Eclipse.Logbook.Application.Controller
         {
             base.Initialize(parameters);
 
-            Logger = Plugin.ServiceLocator.Logger;
+            Logger = Eclipse.Plugin.ServiceLocator.Logger;
             WifiBoss = OpenNETCF.IoC.RootWorkItem.Instance.Services.Get<IWifiBoss>();
-            Reachability = Plugin.ServiceLocator.Reachability;
+            Reachability = Eclipse.Plugin.ServiceLocator.Reachability;
 
             Model = new WifiState();
 

@@ -22,7 +22,7 @@ namespace Eclipse.Logbook.Application.Controller
             HomeScreenController = homeScreenController;
         }
 
-        Plugin.Logging.ILogger logger { get { return Plugin.ServiceLocator.Logger; } }
+        Eclipse.Plugin.Logging.ILogger logger { get { return Eclipse.Plugin.ServiceLocator.Logger; } }
 
         public override void Initialize(Dictionary<string, object> parameters)
         {

@@ -5,6 +5,13 @@ namespace Eclipse.Logbook.Types
 	/// </summary>
 	public class DutyStatus
 	{
+		public const int OffDuty = 1;
+		public const int Sleeper = 2;
+		public const int Status3 = 3;
+		public const int OnDuty = 4;
+		public const int Status5 = 5;
+		public const int Status6 = 6;
+
 		public int IntCode { get; set; }
 		public string StringCode { get; set; }
 		public string Description { get; set; }
@@ -26,6 +33,7 @@ namespace Eclipse.Logbook.Types
 		OffDuty = 1,
 		Sleeper = 2,
 		Driving = 3,
-		OnDutyNotDriving = 4
+		OnDutyNotDriving = 4,
+		OnDuty = 4
 	}
 }

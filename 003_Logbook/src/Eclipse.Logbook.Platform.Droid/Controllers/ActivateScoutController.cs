@@ -2,7 +2,6 @@ using Eclipse.Logbook.Application.API;
 using Eclipse.Logbook.Application.Models.Devices;
 using Eclipse.Logbook.Application.Models.Vehicles;
 using Eclipse.Logbook.Async;
-using Eclipse.Logbook.Common.Scout.CommandBuilding;
 using Eclipse.Logbook.Data;
 using Eclipse.Logbook.Mvc.Model;
 using Eclipse.Logbook.Scout.SSID;

@@ -20,9 +20,6 @@ using Eclipse.Logbook.Mvc.Model;
 using Eclipse.Logbook.OData;
 using Eclipse.Logbook.Platform.Application.Services;
 using Eclipse.Logbook.Platform.Application.Services.Domain;
-using Eclipse.Logbook.Platform.Application.Services.Impl;
-using Eclipse.Logbook.Plugin.Validation.Services;
-using Eclipse.Logbook.Plugin.Validation.Services.Domain;
 using Eclipse.Logbook.Shared.Domain;
 using Eclipse.Logbook.Shared.Flux;
 using Eclipse.Logbook.Shared.Validation.Types;
@@ -30,18 +27,12 @@ using Eclipse.Logbook.Types;
 using Eclipse.Logbook.Types.Utility;
 using PrireTo.Audit;
 using Eclipse.Plugin;
-using Eclipse.Plugin.GPS;
 using Eclipse.Plugin.Logging;
-using Eclipse.Logbook.Application.Helpers;
 using Android.Content;
 using OpenNETCF.IoC;
 using Newtonsoft.Json;
-using Eclipse.Logbook.Types.Devices;
-using Eclipse.Logbook.Application.View.Login;
 using Eclipse.Plugin.Network;
 using Eclipse.Mvc;
-using Eclipse.Logbook.Platform.Droid.Eobr.CommandConnectionPlugins.DD;
-using Eclipse.Logbook.Platform.Droid.Eobr.CommandConnectionPlugins;
 using System.Xml.Serialization;
 
 namespace Eclipse.Logbook.Application.Controller

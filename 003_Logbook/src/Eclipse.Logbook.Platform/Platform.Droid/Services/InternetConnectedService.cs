@@ -2,7 +2,6 @@ namespace Eclipse.Logbook.Services
 {
 	using System;
 	using System.Timers;
-	using Eclipse.Logbook.Device;
 	using Eclipse.Plugin.Network;
 
 	public class InternetConnectedService

@@ -5,10 +5,8 @@ using System.IO;
 using Eclipse.Logbook.Configuration;
 using Eclipse.Logbook.Core;
 using Eclipse.Logbook.Core.Flux;
-using Eclipse.Logbook.Plugin.FileSystem;
 using Eclipse.Logbook.Shared.Flux;
 using Eclipse.Logbook.Types;
-using Eclipse.Logbook.Types.Formatting;
 using Eclipse.Logbook.Types.Utility;
 using Eclipse.Plugin;
 using Eclipse.Plugin.FileSystem;
@@ -195,7 +193,7 @@ namespace Eclipse.Logbook.Data
             {
                 eobrFlux = FluxDocumentToEobrFluxConverter.Execute(parser.Read(rawFlux), tractorNumber);
             }
-            Timeline<TimelinePilot> pilotTimeline = eobrFlux.Locate<TimelinePilot>(0, tractorNumber);
+            Timeline<TimelinePilot> pilotTimeline = (Timeline<TimelinePilot>)eobrFlux.Locate<TimelinePilot>(0, tractorNumber);
             TimelinePilot timelinePilot = pilotTimeline.LastSetting();
             if (timelinePilot != null)
             {

@@ -153,7 +153,7 @@ namespace Eclipse.Plugin.Network
 				}
 				else if (s == SupplicantState.Completed)
 				{
-					return WifiConnectionState.Completed;
+					return WifiConnectionState.Connected;
 				}
 				else if (s == SupplicantState.Disconnected)
 				{
@@ -173,11 +173,11 @@ namespace Eclipse.Plugin.Network
 				}
 				else if (s == SupplicantState.Uninitialized)
 				{
-					return WifiConnectionState.Uninitialized;
+					return WifiConnectionState.Uninitalized;
 				}
 				else
 				{
-					return WifiConnectionState.Unknown;
+					return WifiConnectionState.Other;
 				}
 			}
 		}

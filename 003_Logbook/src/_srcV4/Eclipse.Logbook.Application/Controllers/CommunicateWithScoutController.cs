@@ -2,7 +2,6 @@ using Eclipse.Logbook.Application.Events;
 using Eclipse.Logbook.Application.Managers;
 using Eclipse.Logbook.Async;
 using Eclipse.Logbook.Data;
-using Eclipse.Logbook.Mvc.Events;
 using Eclipse.Logbook.Mvc.Model;
 using Eclipse.Logbook.Scout;
 using Eclipse.Logbook.Scout.Commands;

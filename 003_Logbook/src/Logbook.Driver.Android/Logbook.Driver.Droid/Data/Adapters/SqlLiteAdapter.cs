@@ -43,7 +43,7 @@ namespace Eclipse.Logbook.Data.Adapters
         public Int32 CreateTable<T>()
             where T : class
         {
-            return Connection.CreateTable<T>();
+            return (Int32)Connection.CreateTable<T>();
         }
         public Int32 DeleteAll<T>()
             where T : class, new()

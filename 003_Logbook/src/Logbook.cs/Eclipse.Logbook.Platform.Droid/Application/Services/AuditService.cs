@@ -9,11 +9,9 @@ using Eclipse.Plugin.Logging;
 using ICSharpCode.SharpZipLib.Zip;
 using Newtonsoft.Json;
 using OpenNETCF.IoC;
-using Eclipse.Logbook.Application.View.EldPage;
-using Eclipse.Logbook.Application.View.HosLimitsPage;
 using Eclipse.Logbook.Application.Services.Domain;
 using System.Linq;
-using Eclipse.Logbook.CrossCutting.Util;
+using RestForcast = Eclipse.Logbook.Types.RestForcast;
 
 namespace Eclipse.Logbook.Application.Services
 {

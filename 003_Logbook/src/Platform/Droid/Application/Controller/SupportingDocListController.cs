@@ -1,7 +1,6 @@
 using System;
 using Eclipse.Logbook.Data;
 using Eclipse.Logbook.Shared.Validation.Types;
-using Eclipse.Logbook.Mvc.Resource.Model;
 using Eclipse.Logbook.Platform.Mvc.Model;
 using Eclipse.Mvc;
 using Eclipse.Logbook.Types;

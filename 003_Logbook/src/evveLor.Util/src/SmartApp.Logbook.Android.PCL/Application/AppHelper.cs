@@ -7,16 +7,12 @@ using Eclipse.Logbook.Data;
 using Eclipse.Logbook.Data.Adapters;
 using Eclipse.Logbook.Data.Adapters.FileSystem;
 using Eclipse.Logbook.Mvc.Model;
-using Eclipse.Logbook.Plugin.Crypto;
-using Eclipse.Logbook.Plugin.File;
 using ICSharpCode.SharpZipLib.Zip;
 using Eclipse.Logbook.Platform.Application.Services;
 using Eclipse.Logbook.Platform.Plugin.Crypto;
 using Eclipse.Logbook.Plugin.Compression;
-using Eclipse.Logbook.Platform.Scout;
 using Eclipse.Logbook.Scout;
 using Eclipse.Logbook.Services;
-using Eclipse.Logbook.Specifications.ContainingEntry;
 using Eclipse.Logbook.Threading;
 using Eclipse.Logbook.Types;
 using Eclipse.Logbook.Types.Utility;
@@ -28,10 +24,8 @@ using Eclipse.Plugin.Network;
 using Eclipse.Plugin.Threading;
 using OpenNETCF.IoC;
 using System.Collections.Generic;
-using Eclipse.Logbook.Application.Security;
 using Eclipse.Plugin;
 using Eclipse.Logbook.Application.View.DutyGridView;
-using Eclipse.Logbook.Application.Specifications.ContainingEntry;
 using System.Threading;
 
 namespace Eclipse.Logbook.Application

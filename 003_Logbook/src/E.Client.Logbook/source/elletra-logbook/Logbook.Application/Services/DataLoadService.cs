@@ -13,9 +13,7 @@ using Eclipse.Logbook.Application.Services.Domain;
 using Eclipse.Logbook.Shared.Domain;
 using Eclipse.Logbook.Shared.Flux;
 using System.Globalization;
-using Eclipse.Logbook.Networking;
 using Eclipse.Logbook.Shared.Validation.Types;
-using Eclipse.Logbook.Core.Workflow;
 
 namespace Eclipse.Logbook.Application.Services
 {

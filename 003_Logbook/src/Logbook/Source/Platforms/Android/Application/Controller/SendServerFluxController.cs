@@ -1,6 +1,5 @@
 using Eclipse.Logbook.Application.API;
 using Eclipse.Logbook.Application.Events;
-using Eclipse.Logbook.Application.OData;
 using Eclipse.Logbook.Async;
 using Eclipse.Logbook.Data;
 using Eclipse.Logbook.Mvc.Model;
@@ -11,18 +10,11 @@ using Eclipse.Plugin;
 using Eclipse.Plugin.Logging;
 using Eclipse.Plugin.Network;
 using Eclipse.Plugin.Security;
-using Eclipse.Plugin.SQLite;
 using OpenNETCF.IoC;
-using OpenJaw.XamarinAndroid.HelperClasses.AppHelpers;
-using OpenJaw.XamarinAndroid.HelperClasses.Models;
-using Eclipse.Logbook.Application.Clients;
 using Eclipse.Logbook.Services;
 using Eclipse.Logbook.Application.Models.Login;
-using Eclipse.Plugin.OpenJaw;
 using System;
 using System.Collections.Generic;
-using Toast = Eclipse.Plugin.Alert.Toast;
-using Eclipse.Logbook.Application.Models.Faults;
 using Eclipse.Logbook.Application.Models;
 
 namespace Eclipse.Logbook.Application.Controller

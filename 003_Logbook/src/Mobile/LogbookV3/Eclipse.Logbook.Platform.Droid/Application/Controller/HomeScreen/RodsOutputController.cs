@@ -6,7 +6,6 @@ using Eclipse.Logbook.Core.FmcsaTranslator.Output;
 using Eclipse.Logbook.Data;
 using Eclipse.Logbook.Mvc.Model;
 using Eclipse.Logbook.Platform.Data;
-using Eclipse.Logbook.Rest.Request;
 using Eclipse.Logbook.Shared.Domain;
 using Eclipse.Logbook.Types;
 using Eclipse.Mvc;

@@ -1,0 +1,6 @@
+namespace Eclipse.Logbook.Mvc.Model
+{
+    public class ActivateScoutModel
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using Eclipse.Logbook.Core.FmcsaTranslator.Output;
+
+namespace Eclipse.Logbook.Mvc.Model
+{
+    public class RodsOutputModel
+    {
+        public FmcsaDocument Document { get; set; }
+    }
+}

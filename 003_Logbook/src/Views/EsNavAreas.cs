@@ -1,0 +1,7 @@
+namespace Eclipse.Logbook.Types
+{
+    /// <summary>The navigation areas an EsNavigateArgs names.</summary>
+    public enum EsNavAreas
+    {
+    }
+}
