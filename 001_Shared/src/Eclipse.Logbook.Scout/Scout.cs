@@ -13,7 +13,7 @@ namespace Eclipse.Logbook.Scout
 {
     public class Scout : IScout, IDisposable
     {
-        private const string BaseAddress = "192.168.15.15";
+        private static readonly string BaseAddress = Eclipse.Logbook.Configuration.MachineSettings.EldAddress;
 
         public string IpAddress { get; private set; }
 

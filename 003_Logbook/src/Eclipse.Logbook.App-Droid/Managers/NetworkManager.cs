@@ -98,6 +98,7 @@ namespace Eclipse.Logbook.Application.Managers
             {
                 //go anyway, set up to try to connect first and try later...
                 OnGoToView(fromView, modelToShow, parameters);
+                return;
             }
 
             bool isOnNetwork = false;

@@ -127,7 +127,7 @@ namespace Eclipse.Logbook.Application.Controller
 
                 // Set the devices version.
                 devices[0].FirmwareVersion = version;
-                LogbookWebSession.Devices().Save(devices[0]);
+                LogbookWebSession.Devices().Save(devices[0]).Execute();
 
                 signal.Set("");
 
@@ -407,7 +407,7 @@ namespace Eclipse.Logbook.Application.Controller
 
                 vehicle.Number = truckNumber;
                 vehicle.VIN = vin;
-                vehicle.Id = Convert.ToInt32(device.Id);
+                vehicle.DeviceId = device.Id;
                 LogbookWebSession.Vehicles().Save(vehicle).Execute();
 
                 // Success

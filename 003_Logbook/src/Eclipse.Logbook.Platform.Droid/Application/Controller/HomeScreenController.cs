@@ -37,7 +37,7 @@ using System.Xml.Serialization;
 
 namespace Eclipse.Logbook.Application.Controller
 {
-    public class HomeScreenController : MvcController<HomeScreenModel>, IDisposable
+    public partial class HomeScreenController : MvcController<HomeScreenModel>, IDisposable
     {
         private const string LogbookTag = "logbook.homescreencontroller";
         private static readonly DateTime PersistedButNotCommited = new DateTime(2899, 12, 12);
@@ -1132,6 +1132,7 @@ namespace Eclipse.Logbook.Application.Controller
                             if (devices == null || devices.Count == 0)
                             {
                                 signal.Set(false);
+                                completedAction();
                                 return;
                             }
                             DeviceModel currDevice = devices[0];

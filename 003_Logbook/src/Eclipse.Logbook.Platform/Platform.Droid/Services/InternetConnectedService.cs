@@ -25,6 +25,7 @@ namespace Eclipse.Logbook.Services
 			reachable = new Eclipse.Plugin.Network.Reachability();
 			PeriodicTimer = new Timer(10);
 			PeriodicTimer.Elapsed += PeriodicTimer_Elapsed;
+			PeriodicTimer.Start();
 		}
 
 		public void UpdateNow()

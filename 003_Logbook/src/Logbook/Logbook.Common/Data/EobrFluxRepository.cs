@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using Eclipse.Logbook.Configuration;
 using Eclipse.Logbook.Core;
 using Eclipse.Logbook.Core.Flux;
@@ -149,7 +150,7 @@ namespace Eclipse.Logbook.Data
         public IList<string> GetTruckHistoryFilenames(string tractor, DateTime from, DateTime to)
         {
             var history = new List<string>();
-            var filenames = LocalFile.GetFilenames(TractorHistoryFolderPrefix + tractor);
+            var filenames = LocalFile.GetFilenames(TractorHistoryFolderPrefix + tractor).OrderBy(each => each, StringComparer.Ordinal);
 
             string lastBeforeWindow = "", firstAfterWindow = "";
             foreach (string filename in filenames)

@@ -6,18 +6,13 @@ namespace Eclipse.Plugin.Crypto
 {
 	public class SignatureVerifier : ISignatureVerifier, IDisposable
 	{
-		private DSACryptoServiceProvider crypto;
+		private DSA crypto;
 
 		private bool IsDisposed { get; set; }
 
 		public SignatureVerifier()
 		{
-			var cspParams = new CspParameters
-			{
-				ProviderType = 13, // PROV_DSS_DH
-				KeyNumber = (int)System.Security.Cryptography.KeyNumber.Signature
-			};
-			crypto = new DSACryptoServiceProvider(cspParams);
+			crypto = DSA.Create();
 		}
 
 		public void Initialize (string publicKeyXml)
@@ -33,11 +28,11 @@ namespace Eclipse.Plugin.Crypto
 		public bool Verifies (string plainText, string signature)
 		{
 			try {
-				crypto.VerifyData(Encoding.UTF8.GetBytes(plainText), System.Convert.FromBase64String(signature));
+				return crypto.VerifyData(Encoding.UTF8.GetBytes(plainText), System.Convert.FromBase64String(signature), HashAlgorithmName.SHA1);
 			}
 			catch {
 			}
-			return true;
+			return false;
 		}
 
 		#region IDisposable implementation

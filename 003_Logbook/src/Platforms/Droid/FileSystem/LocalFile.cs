@@ -19,12 +19,12 @@ namespace Eclipse.Plugin.FileSystem
 		}
 		string GetPath (string folder, string filename)
 		{
-			return GetRootFolderPath () + folder + "/" + filename;
+			return Path.Combine (GetRootFolderPath (), folder, filename);
 		}
 
 		string GetPath (string folder)
 		{
-			return GetRootFolderPath () + folder + "/";
+			return Path.Combine (GetRootFolderPath (), folder) + "/";
 		}
 
 		void ForcePath (string path)

@@ -7,8 +7,11 @@ namespace Eclipse.Plugin.Network
 {
 	public class Reachability: IReachability
 	{
+		public static Reachability Instance { get; } = new Reachability ();
+
 		public bool IsReachable (string hostOrIpAddress, int port, int timeout, bool doDnsLookup)
 		{
+			Eclipse.Logbook.Configuration.MachineSettings.MapReachabilityHost (ref hostOrIpAddress, ref port);
 			if (doDnsLookup) {
 				return this.IsReachable (hostOrIpAddress, port, timeout);
 			}

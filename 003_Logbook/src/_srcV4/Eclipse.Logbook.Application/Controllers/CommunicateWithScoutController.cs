@@ -212,6 +212,7 @@ namespace Eclipse.Logbook.Application.Controller
                                     OnCancelled("Already up to date. Activate not necessary.", "", null);
                                     result.Error = "Already up to date.";
                                     signal.Set(result);
+                                    return;
                                 }
                             }
                             else if (command is GoodbyeEld)
@@ -341,7 +342,7 @@ namespace Eclipse.Logbook.Application.Controller
                                 }
                                 try
                                 {
-                                    const string url = "http://192.168.15.15/upload.htm";
+                                    string url = "http://" + Eclipse.Logbook.Configuration.MachineSettings.EldAddress + "/upload.htm";
                                     NameValueCollection nvc = new NameValueCollection();
                                     byte[] responseBytes;
                                     using (var fileStream = new FileStream(firmwareFilename, FileMode.Open, FileAccess.Read))

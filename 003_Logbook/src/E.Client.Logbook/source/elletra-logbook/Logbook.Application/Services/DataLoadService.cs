@@ -257,7 +257,7 @@ namespace Eclipse.Logbook.Application.Services
 				if (activeDriverCredential == null)
 				{
 					SetIsLoading(results, false);
-					OnNoActiveDriverFound(0, options, results);
+					result.Set(results);
 					return;
 				}
 

@@ -217,6 +217,7 @@ namespace Eclipse.Logbook.Application.Controller
                 if (result == null)
                 {
                     AppHelperBase.Logger.Error(logTag, "Error Submitting: no result was returned from server.");
+                    completeAction(null, "Error Submitting: no result was returned from server.");
                     signal.Set(null);
                     return;
                 }
