@@ -43,7 +43,7 @@ namespace Eclipse.Logbook.Application.Models.Conversations
         public List<CommentModel> Comments { get; set; }
         public List<ForumModel> Forums { get; set; }
         private Entities.Conversation Conversation { get; set; }
-        private Login Responder { get; set; }
+        private Entities.Login Responder { get; set; }
 
 
         public static IQueryable<ConversationModel> Get(IQueryable<Entities.Conversation> conversations = null)
@@ -63,7 +63,7 @@ namespace Eclipse.Logbook.Application.Models.Conversations
                 ForumId = conversation.ForumId,
                 Alias = conversation.Alias,
                 Subject = conversation.Subject,
-                Area = conversation.Forum.Area.Type,
+                Area = conversation.Forum.Area,
                 ConversationSatisfaction = conversation.ConversationSatisfaction ?? 0,
                 OverallSatisfaction = conversation.OverallSatisfaction ?? 0,
                 Level = conversation.Level,

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using Eclipse.Logbook.Application.Models;
 using Eclipse.Logbook.Application.Models.Accounting;
-using Eclipse.Logbook.Application.Models.Interfaces;
 using Eclipse.Logbook.Data;
 using Eclipse.Logbook.Entities.Interfaces;
 using Eclipse.Logbook.Shared.Interfaces;

@@ -4,7 +4,6 @@ using System.Linq.Expressions;
 using Eclipse.Logbook.Data;
 using Eclipse.Logbook.Entities.Interfaces;
 using Eclipse.Logbook.Shared.Interfaces;
-using Eclipse.Logbook.Applications.Interfaces;
 using Eclipse.Logbook.Entities;
 using Eclipse.Logbook.Extensions;
 using Eclipse.Logbook.Types;

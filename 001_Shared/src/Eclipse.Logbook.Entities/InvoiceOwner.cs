@@ -4,7 +4,7 @@ using System.Linq;
 using Eclipse.Logbook.Application.Models.Accounting;
 using Eclipse.Logbook.Data;
 using Eclipse.Logbook.Entities.Interfaces;
-using Eclipse.Logbook.Applications.Interfaces;
+using Eclipse.Logbook.Extensions;
 using Eclipse.Logbook.Interfaces;
 using Eclipse.Logbook.Types;
 using Eclipse.Plugin;

@@ -9,6 +9,7 @@ using Eclipse.Logbook.Data;
 using Eclipse.Logbook.Extensions;
 using SQLite;
 using Eclipse.Logbook.Attributes;
+using Eclipse.Logbook.Application.Models.Employments;
 using Newtonsoft.Json;
 
 using RoleTypes = Eclipse.Logbook.Application.Models.Login.RoleTypes;

@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace Eclipse.Logbook.Application.Models.Devices
 {
-    public class DeviceTrailModel : IDataModel<DeviceTrail, DeviceTrailModel>
+    public partial class DeviceTrailModel : IDataModel<DeviceTrail, DeviceTrailModel>
     {
         public string SerialNumber { get; set; }
 

@@ -23,7 +23,7 @@ namespace Eclipse.Logbook.Entities
 		public string RecordHash
 		{ 
 			get { 
-				string recordHash = Plugin.Security.SHA1.CalculateHashString( Description + "RECORD_HASH_SALT_PLACEHOLDER");
+				string recordHash = Eclipse.Plugin.Security.SHA1.CalculateHashString( Description + "RECORD_HASH_SALT_PLACEHOLDER");
 				recordHash = recordHash.Length > 10 ? recordHash.Substring(0, 10) : recordHash;
 				return recordHash;
 			}

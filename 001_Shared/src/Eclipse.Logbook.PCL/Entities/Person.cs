@@ -9,7 +9,7 @@ namespace Eclipse.Logbook.Entities
     using Eclipse.Logbook.Extensions;
     using Eclipse.Logbook.Security;
     using Eclipse.Logbook.Shared.Interfaces;
-    using Plugin;
+    using Eclipse.Plugin;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -2,7 +2,6 @@
 
 using System.Linq;
 using Eclipse.Logbook.Application.Models.Companies;
-using Eclipse.Logbook.Application.Models.Interfaces;
 using Eclipse.Logbook.Extensions;
 using Eclipse.Logbook.Security;
 
@@ -19,6 +18,11 @@ namespace Eclipse.Logbook.Entities
                 CompanyId = company.CompanyId,
                 DisableAddOffices = company.DisableAddOffices
             });
+        }
+
+        public static IQueryable<Company> ByAuthority(this IQueryable<Company> query, string authority, string publicNumber)
+        {
+            return query.Where(company => company.Authorities.Any(each => each.Authority.Value == authority && each.PublicNumber == publicNumber));
         }
     }
 }

@@ -10,7 +10,7 @@ using Eclipse.Logbook.Shared.Interfaces;
 
 namespace Eclipse.Logbook.Entities
 {
-	public class Office : BaseEntity<Office>, HasEmployees, IOffice
+	public partial class Office : BaseEntity<Office>, HasEmployees, IOffice
 	{
 
 		public Office()

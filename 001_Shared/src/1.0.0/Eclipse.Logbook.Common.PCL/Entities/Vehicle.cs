@@ -7,7 +7,6 @@ using Eclipse.Logbook.Application.Models.Devices;
 using Eclipse.Logbook.Configuration;
 using Eclipse.Logbook.Data;
 using Eclipse.Logbook.Security;
-using Eclipse.Logbook.Shared.Enums;
 using Eclipse.Logbook.Shared.Interfaces;
 
 namespace Eclipse.Logbook.Entities

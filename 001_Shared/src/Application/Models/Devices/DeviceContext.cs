@@ -44,6 +44,23 @@ namespace Eclipse.Logbook.Application.Models.Devices
 
     public static class DeviceContextExtensions
     {
+        public static IQueryable<DeviceContext> ToQueryable(this DeviceContext context)
+        {
+            return new[] { context }.AsQueryable();
+        }
+
+        /// <summary>
+        /// Each device with the vehicle it is installed in now (null if none).
+        /// </summary>
+        public static IQueryable<DeviceContext> ToDeviceContext(this IQueryable<Device> query)
+        {
+            return query.Select(each => new DeviceContext
+            {
+                Device = each,
+                TrackedVehicle = each.GetInstalledVehicle(DateTime.UtcNow)
+            });
+        }
+
         public static IQueryable<DeviceModel> AsModels(this IQueryable<DeviceContext> query)
         {
             return 

@@ -8,7 +8,7 @@ using Eclipse.Logbook.Data;
 
 namespace Eclipse.Logbook.Application.Models.DutyChanges
 {
-    public class EditedDutyChangeModel : IDataModel<DutyChange, EditedDutyChangeModel>
+    public partial class EditedDutyChangeModel : IDataModel<DutyChange, EditedDutyChangeModel>
     {
         public int DutyChangeId { get; set; }
 

@@ -1,7 +1,6 @@
 using Eclipse.Logbook.Data;
 using Eclipse.Logbook.Entities;
 using Eclipse.Logbook.Extensions;
-using Eclipse.Logbook.Models.Scout;
 
 namespace Eclipse.Logbook.Application.Models.Files
 {

@@ -5,7 +5,7 @@ namespace Eclipse.Logbook.Application.Models.Persons
     public class PersonDataModel
     {
         public Person Person { get; set; }
-        public Login Login { get; set; }
+        public Entities.Login Login { get; set; }
         public Employment Employer { get; set; }
         public Address Address { get; set; }
         public string HomePhone { get; set; }

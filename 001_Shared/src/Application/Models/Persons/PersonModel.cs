@@ -16,7 +16,7 @@ using Eclipse.Logbook.Types.Utility;
 
 namespace Eclipse.Logbook.Application.Models.Persons
 {
-    public class PersonModel : HasInvoices, IHasAddress, IDataModel<Person, PersonModel>
+    public partial class PersonModel : HasInvoices, IHasAddress, IDataModel<Person, PersonModel>
     {
         #region | IDataModel |
 

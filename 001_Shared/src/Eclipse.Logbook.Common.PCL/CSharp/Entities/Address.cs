@@ -2,7 +2,7 @@ using Eclipse.Logbook.Shared.Interfaces;
 
 namespace Eclipse.Logbook.Entities
 {
-	public class Address : IAddress
+	public partial class Address : IAddress
 	{
 		public int AddressId { get; set; }
 

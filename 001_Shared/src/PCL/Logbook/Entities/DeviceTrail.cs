@@ -5,13 +5,12 @@ using Eclipse.Logbook.Attributes;
 using Eclipse.Logbook.Configuration;
 using Eclipse.Logbook.Data;
 using Eclipse.Logbook.Extensions;
-using Eclipse.Logbook.Infrastructure.Intervals;
 using Eclipse.Logbook.Interfaces;
 using Eclipse.Logbook.Security;
 
 namespace Eclipse.Logbook.Entities
 {
-	public class DeviceTrail : IDeviceTrail, HasLocation, ISecurityPolicy<DeviceTrail>
+	public partial class DeviceTrail : IDeviceTrail, HasLocation, ISecurityPolicy<DeviceTrail>
 	{
 		public int DeviceTrailId { get; set; }
 

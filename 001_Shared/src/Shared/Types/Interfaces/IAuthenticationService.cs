@@ -2,6 +2,6 @@ namespace Eclipse.Logbook.Types.Interfaces
 {
     public interface IAuthenticationService
     {
-        ValidationResponse GetCredential(Login login);
+        ValidationResponse GetCredential(Entities.Login login);
     }
 }

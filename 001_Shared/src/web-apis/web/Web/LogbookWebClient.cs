@@ -31,6 +31,16 @@ namespace Eclipse.Logbook.Web
             return Send<T>(new HttpRequestMessage(HttpMethod.Get, url));
         }
 
+        public object Get(string url)
+        {
+            return Get<object>(url);
+        }
+
+        public object Post(string url, object entity)
+        {
+            return Post<object>(url, entity);
+        }
+
         public T Post<T>(string url, object entity)
         {
             var request = new HttpRequestMessage(HttpMethod.Post, url);

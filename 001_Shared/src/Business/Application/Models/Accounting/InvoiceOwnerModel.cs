@@ -2,7 +2,7 @@ using Eclipse.Logbook.Application.Models.Addresses;
 
 namespace Eclipse.Logbook.Application.Models.Accounting
 {
-    public class InvoiceOwnerModel:IHasAddress
+    public partial class InvoiceOwnerModel:IHasAddress
     {
         public int InvoiceOwnerId { get; set; }
         public string Name { get; set; }

@@ -6,5 +6,6 @@ namespace Eclipse.Logbook.Application.Models.Employments
         Office = 1,
         Region = 2,
         Company = 3,
+        Managing = Office,
     }
 }

@@ -13,7 +13,7 @@ using Eclipse.Plugin;
 
 namespace Eclipse.Logbook.Application.Models.Companies
 {
-	public class CompanyModel : HasInvoices, IHasAddress, IDataModel<Company, CompanyModel>
+	public partial class CompanyModel : HasInvoices, IHasAddress, IDataModel<Company, CompanyModel>
 	{
 		public int CompanyId { get; set; }
 

@@ -9,7 +9,7 @@ using Eclipse.Logbook.Shared.Interfaces;
 
 namespace Eclipse.Logbook.Application.Models.Companies
 {
-	public class OfficeModel : DataModel<Office, OfficeModel>, IHasAddress
+	public partial class OfficeModel : DataModel<Office, OfficeModel>, IHasAddress
 	{
 		public OfficeModel()
 		{

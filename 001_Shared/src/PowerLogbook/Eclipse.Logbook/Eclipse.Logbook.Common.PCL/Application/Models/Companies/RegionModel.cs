@@ -8,7 +8,7 @@ using Eclipse.Logbook.Security;
 
 namespace Eclipse.Logbook.Application.Models.Companies
 {
-	public class RegionModel : DataModel<Region, RegionModel>
+	public partial class RegionModel : DataModel<Region, RegionModel>
 	{
 		private Region Region { get; set; }
 

@@ -1,0 +1,6 @@
+namespace Eclipse.Logbook.Entities.Interfaces
+{
+    public interface IsBillable
+    {
+    }
+}

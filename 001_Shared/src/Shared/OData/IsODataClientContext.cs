@@ -1,0 +1,6 @@
+namespace Eclipse.Logbook.OData
+{
+    public interface IsODataClientContext
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Eclipse.Logbook.Security
+{
+    public interface IBaseSecurityPolicy
+    {
+    }
+}
