@@ -1,0 +1,141 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Threading.Tasks;
+using Eclipse.Logbook.Application.Models.DutyChanges;
+using Eclipse.Logbook.Application.Models.Devices;
+using Eclipse.Logbook.Application.Models.Employments;
+using Eclipse.Logbook.Application.Models.Login;
+using Eclipse.Logbook.Application.Models.Vehicles;
+using Eclipse.Logbook.Configuration;
+using Eclipse.Logbook.Data;
+using Eclipse.Logbook.Entities;
+using Eclipse.Logbook.Extensions;
+using Eclipse.Logbook.Security;
+using Eclipse.Logbook.Shared.Flux;
+using Eclipse.Logbook.Web;
+using Xunit;
+
+namespace Eclipse.Logbook.Tests.Server
+{
+    public class ServerTests
+    {
+        public ServerTests()
+        {
+            var store = new MemoryDataContext();
+            DataStore.Instance = () => store;
+            LogbookSession.Current = new LogbookSession { LoginId = 1, PersonId = 1001, Role = RoleTypes.User };
+        }
+
+        [Fact]
+        public void DutyChangeSavedThroughItsModelReadsBack()
+        {
+            DataStore.Add(new Person { PersonId = 1001, FirstName = "Al" });
+            var timestamp = new DateTime(2024, 3, 1, 8, 0, 0, DateTimeKind.Utc);
+
+            var saved = new DutyChangeModel { PersonId = 1001, Status = DutyStatusTypes.Driving, Timestamp = timestamp, CommittedTime = timestamp, Location = "Albany" };
+            saved.Save();
+
+            var read = new DutyChangeModel().Get().Single();
+            Assert.Equal(saved.Id, read.Id);
+            Assert.Equal(1001, read.PersonId);
+            Assert.Equal(DutyStatusTypes.Driving, read.Status);
+            Assert.Equal(timestamp, read.Timestamp);
+            Assert.Equal("Albany", read.Location);
+        }
+
+        [Fact]
+        public void EmploymentsNarrowedBySessionRoleAndVisibility()
+        {
+            var office1 = DataStore.Add(new Office { CompanyId = 1 });
+            var office2 = DataStore.Add(new Office { CompanyId = 2 });
+            DataStore.Add(new Employment { EmployeePersonId = 1001, Office = office1, EmployeeNumber = "A" });
+            DataStore.Add(new Employment { EmployeePersonId = 1002, Office = office1, EmployeeNumber = "B" });
+            DataStore.Add(new Employment { EmployeePersonId = 1003, Office = office2, EmployeeNumber = "C" });
+            Func<string> visible = () => string.Concat(Employment.Get().WithSecurity(AccessTypes.Read).Select(each => each.EmployeeNumber));
+
+            Assert.Equal("A", visible());
+            LogbookSession.Current = new LogbookSession { LoginId = 1, PersonId = 1001, CompanyId = 1, VisibilityType = VisibilityTypes.Company };
+            Assert.Equal("AB", visible());
+            LogbookSession.Current = new LogbookSession { LoginId = 1, Role = RoleTypes.SiteAdmin };
+            Assert.Equal("ABC", visible());
+        }
+
+        [Fact]
+        public void FluxDocumentImportedIntoRowsOnce()
+        {
+            const string flux =
+                "| |EOBR|ECLIPSE|4321|00:11:22:33:44:55|ELD T1 - DOT #1234|3|\r\n" +
+                "20240301080000| |UI_EW|TRACTOR|1001||A|20240301075500|T1|\r\n" +
+                "20240301080100| |UI_EW|DUTYCH|1001||A|20240301080000|ONDUTY|\r\n" +
+                "20240301081000| |UI_EW|DUTYCH|1001||A|20240301081000|DRIVING|\r\n" +
+                "20240301081500| |EOBR|MOVING|40.1|75.25||T1|\r\n" +
+                "20240301082000| |EOBR|STOPPED|40.2|-75.3||T1|\r\n" +
+                "20240301090000|>|MASTER|SUBMIT|A|20240301085900|20240315085900|4321|SIGNATURE|\r\n";
+            DataStore.Add(new Person { PersonId = 1001 });
+            var vehicle = DataStore.Add(new Vehicle { Number = "T1" });
+            var device = DataStore.Add(new Device { SerialNumber = "4321" });
+            DataStore.Add(new TrackedVehicle { Device = device, Vehicle = vehicle, StartUtc = new DateTime(2024, 1, 1) });
+
+            var document = FluxImporter.Import(new FluxParser().Read(flux));
+            FluxImporter.Import(new FluxParser().Read(flux));
+
+            Assert.Equal("T1", document.Device.TractorNumber);
+            var dutyChanges = DataStore.Get<DutyChange>().OrderBy(each => each.TimestampUtc).ToList();
+            Assert.Equal(new[] { DutyStatusTypes.OnDuty, DutyStatusTypes.Driving }, dutyChanges.Select(each => each.DutyStatus));
+            Assert.All(dutyChanges, each => Assert.Equal(1001, each.PersonId));
+            var trail = DataStore.Get<DeviceTrail>().OrderBy(each => each.EventUtc).ToList();
+            Assert.Equal(new[] { true, false }, trail.Select(each => each.IsMoving));
+            Assert.Equal(-75.3, trail[1].Longitude);
+            Assert.Contains(DataStore.Get<Setting>(), each => each.Key == "TRACTOR" && each.PersonId == 1001 && each.Value == "T1");
+            Assert.Contains(DataStore.Get<Setting>(), each => each.Key == "SUBMIT" && each.VehicleId == vehicle.VehicleId);
+        }
+
+        [Fact]
+        public void ODataQueryBecomesItsDataRequest()
+        {
+            var listener = new HttpListener();
+            var port = new Random().Next(20000, 40000);
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            string requested = null;
+            var server = Task.Run(() =>
+            {
+                var context = listener.GetContext();
+                requested = WebUtility.UrlDecode(context.Request.RawUrl);
+                var body = System.Text.Encoding.UTF8.GetBytes("[{\"Id\":7,\"Number\":\"T12\"}]");
+                context.Response.OutputStream.Write(body, 0, body.Length);
+                context.Response.Close();
+            });
+
+            var number = "T12";
+            var trucks = new WebClientDataContext("http://127.0.0.1:" + port + "/", new LogbookWebClient())
+                .Query<VehicleModel>().Where(each => each.Number == number && each.EndDate == null).ToList();
+            server.Wait();
+            listener.Stop();
+
+            Assert.Equal("/data/VehicleModel?$filter=Number eq 'T12' and EndDate eq null", requested);
+            Assert.Equal(7, trucks.Single().Id);
+        }
+
+        [Fact]
+        public void DeviceInstalledOnlyWithItsPinAndTrailsOnlyFromInstalledDevices()
+        {
+            var vehicle = DataStore.Add(new Vehicle { Number = "T1" });
+            var device = DataStore.Add(new Device { SerialNumber = "4321", PIN = "ABC123" });
+            var start = new DateTime(2024, 3, 1, 0, 0, 0, DateTimeKind.Utc);
+            var trail = new DeviceTrailModel { SerialNumber = "4321", Latitude = 40.1, Longitude = -75.2, Start = start.AddHours(1) };
+
+            var notInstalled = Assert.Throws<Exception>(() => trail.Save());
+            Assert.Equal(LogbookLocalization.DeviceNotInstalled, notInstalled.Message);
+            var wrongPin = Assert.Throws<Exception>(() => new InstallationModel { SerialNumber = "4321", PIN = "XXXXXX", VehicleId = vehicle.VehicleId, StartDate = start }.Save());
+            Assert.Equal(LogbookLocalization.InvalidDevice, wrongPin.Message);
+
+            new InstallationModel { SerialNumber = "4321", PIN = "ABC123", VehicleId = vehicle.VehicleId, StartDate = start }.Save();
+            trail.Save();
+
+            Assert.Equal(vehicle.VehicleId, DataStore.Get<TrackedVehicle>().Single().VehicleId);
+            Assert.Equal("4321", new DeviceTrailModel().Get(DataStore.Get<DeviceTrail>()).Single().SerialNumber);
+        }
+    }
+}
