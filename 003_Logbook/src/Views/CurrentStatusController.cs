@@ -4,6 +4,7 @@ using Eclipse.Logbook.Data;
 using Eclipse.Logbook.Interfaces;
 using Eclipse.Logbook.Mvc.Model;
 using Eclipse.Logbook.Types;
+using Eclipse.Logbook.Types.Utility;
 using Eclipse.Mvc;
 using OpenNETCF.IoC;
 using System;

@@ -381,7 +381,7 @@ namespace Eclipse.Logbook.Application.Controller
 
         public void SavePassword(string password)
         {
-            var securityPlugin = Plugin.ServiceLocator.Get<Configuration.ISecurityProvider>();
+            var securityPlugin = Eclipse.Plugin.ServiceLocator.Get<Configuration.ISecurityProvider>();
             securityPlugin.SecretKey = Configuration.LogbookSettings.PrivateClientKey;
             var hashCode = securityPlugin.HashSHA1(password);
             Data.LogbookDatabase.Set("Current", "StopActionCode", hashCode);
@@ -389,7 +389,7 @@ namespace Eclipse.Logbook.Application.Controller
 
         public bool CheckPassword(string password)
         {
-            var securityPlugin = Plugin.ServiceLocator.Get<Configuration.ISecurityProvider>();
+            var securityPlugin = Eclipse.Plugin.ServiceLocator.Get<Configuration.ISecurityProvider>();
             securityPlugin.SecretKey = Configuration.LogbookSettings.PrivateClientKey;
             var hashCode = securityPlugin.HashSHA1(password);
 
