@@ -10,8 +10,9 @@
 //   POST /api/devices/install        {VehicleId, SerialNumber, PIN}: InstallationModel (the device is tied to the truck)
 //   POST /api/devices/uninstall      {SerialNumber, PIN}: InstallationModel with its EndDate
 //   POST /api/devices/installed      {SerialNumber}: true while the device is installed in a truck
-//   POST /api/eld/verify|config|flash|detach   {SerialNumber, PIN, ...}: the certified ELD command line
-//                                    (verify|<serial>|<crc>, config|<ssid>|<bus>, flash|<serial>, detach|<serial>)
+//   POST /api/eld/verify|config|flash|detach   {SerialNumber, PIN, ...}: the certified ELD command line, as plain text
+//                                    (verify|<serial>|<crc>, config|<ssid>|<bus>, flash|<serial>, detach|<serial>: the
+//                                    lines the Scout ELD stand-in takes; crc is the firmware file's CRC-32)
 //   POST /api/flux                   {Flux}: parses and keeps the flux, answers FluxSubmitReceipt
 //   POST /api/files                  {Path, Content (base64)}: keeps an uploaded file
 //   GET  /files/{StorageId}          a stored file (firmware)
@@ -31,6 +32,7 @@ using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -109,10 +111,17 @@ namespace LogbookServer
 			app.MapGet("/data/{model}", context => Answer(context, () => Query((string)context.Request.RouteValues["model"], context.Request.Query["$filter"])));
 			app.MapPost("/data/{model}", context => Answer(context, () => Save((string)context.Request.RouteValues["model"], Body(context))));
 			app.MapPost("/api/{*call}", context => Answer(context, () => Call((string)context.Request.RouteValues["call"], Body(context))));
+			app.MapPost("/api/eld/{command}", context => Answer(context, () => Call("eld/" + context.Request.RouteValues["command"], Body(context)), true));
 			app.MapGet("/files/{*path}", context => SendFile(context, (string)context.Request.RouteValues["path"]));
 			app.StartAsync().GetAwaiter().GetResult();
 			var address = app.Services.GetService(typeof(IServer)) as IServer;
 			BaseUrl = address.Features.Get<IServerAddressesFeature>().Addresses.First().TrimEnd('/') + "/";
+		}
+
+		/// <summary>Blocks until the server is asked to stop (Ctrl+C, SIGTERM).</summary>
+		public void WaitForShutdown()
+		{
+			app.WaitForShutdown();
 		}
 
 		public void Dispose()
@@ -134,10 +143,10 @@ namespace LogbookServer
 		}
 
 		/// <summary>
-		/// Runs one request's work alone, as the signed-in session, and answers its result as JSON; a refusal is a
-		/// 400 (401 for a wrong password) with the reason as the body.
+		/// Runs one request's work alone, as the signed-in session, and answers its result as JSON (a certified ELD command
+		/// as the plain line the ELD takes); a refusal is a 400 (401 for a wrong password) with the reason as the body.
 		/// </summary>
-		private Task Answer(HttpContext context, Func<object> work)
+		private Task Answer(HttpContext context, Func<object> work, bool text = false)
 		{
 			int status;
 			string body;
@@ -146,7 +155,8 @@ namespace LogbookServer
 				try
 				{
 					LogbookSession.Current = session;
-					body = JsonConvert.SerializeObject(work(), new JsonSerializerSettings { ReferenceLoopHandling = ReferenceLoopHandling.Ignore });
+					var result = work();
+					body = text ? (string)result : JsonConvert.SerializeObject(result, new JsonSerializerSettings { ReferenceLoopHandling = ReferenceLoopHandling.Ignore });
 					status = 200;
 				}
 				catch (UnauthorizedAccessException ex)
@@ -161,7 +171,7 @@ namespace LogbookServer
 				}
 			}
 			context.Response.StatusCode = status;
-			context.Response.ContentType = status == 200 ? "application/json" : "text/plain";
+			context.Response.ContentType = status == 200 && !text ? "application/json" : "text/plain";
 			return context.Response.WriteAsync(body);
 		}
 

@@ -1,7 +1,7 @@
-// Stand-in for the logbook web server (see LogbookServerStandIn.cs): starts it on 127.0.0.1 and prints its address.
+// Stand-in for the logbook web server (see LogbookServerStandIn.cs): starts it on 127.0.0.1 and prints its address;
+// it runs until Ctrl+C or SIGTERM.
 // Options: --port N (0: a free port) --data FOLDER (its JSON store and files) --seed FILE (the data file a new store starts from)
 using System;
-using System.Threading;
 
 namespace LogbookServer
 {
@@ -23,7 +23,7 @@ namespace LogbookServer
 			var server = new LogbookServerStandIn(options);
 			server.Start();
 			Console.WriteLine("Logbook server stand-in on " + server.BaseUrl);
-			Thread.Sleep(Timeout.Infinite);
+			server.WaitForShutdown();
 			return 0;
 		}
 	}
