@@ -13,6 +13,7 @@ using Eclipse.Logbook.Application.Models.Files;
 using Eclipse.Logbook.Application.Models.Login;
 using Eclipse.Logbook.Application.Models.Persons;
 using Eclipse.Logbook.Application.Models.Session;
+using Eclipse.Logbook.Application.Models.SupportingDocument;
 using Eclipse.Logbook.Application.Models.Vehicles;
 using Eclipse.Logbook.Configuration;
 using Eclipse.Logbook.Data;
@@ -72,6 +73,8 @@ namespace LogbookServer
 					return new InstallationModel().Get(TrackedVehicle.Get());
 				case "LogbookCredential":
 					return Credentials();
+				case "SupportingDocumentModel":
+					return SupportingDocument.Get().WithSecurity(AccessTypes.Read).ToModel();
 			}
 			throw new ArgumentException("No data " + model);
 		}
@@ -140,6 +143,12 @@ namespace LogbookServer
 					saved.Save();
 					DataStore.Save();
 					return saved;
+				case "SupportingDocumentModel":
+					// no server class: the document's row (its image comes by api/files)
+					var document = body.ToObject<SupportingDocumentModel>();
+					DataStore.Add(new SupportingDocument { Id = document.Id, EmploymentId = document.EmploymentId, DocumentType = document.DocumentType, TimestampUtc = document.TimestampUtc, TimestampLocal = document.TimestampLocal, Timezone = document.Timezone, HasTime = document.HasTime, Location = document.Location, SubmittedUtc = DateTime.UtcNow });
+					DataStore.Save();
+					return document;
 			}
 			throw new ArgumentException("Cannot save " + model);
 		}
