@@ -53,7 +53,7 @@ namespace Eclipse.Logbook.Tests.Platform
 		}
 	}
 
-	[CollectionDefinition("App")]
+	[CollectionDefinition("App", DisableParallelization = true)]
 	public class AppCollection : ICollectionFixture<StartedApp>
 	{
 	}

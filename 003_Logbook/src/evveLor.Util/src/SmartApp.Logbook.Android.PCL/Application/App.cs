@@ -67,6 +67,8 @@ namespace Eclipse.Logbook
 			var personal = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
 			LocalFile.RootDirectory = personal;
 			LogbookWebSession.BaseUrl = MachineSettings.ServerUrl;
+			var serverData = new Data.WebClientDataContext(LogbookWebSession.BaseUrl, new Web.LogbookWebClient());
+			Data.DataStore.Instance = () => serverData;
 
 			var helper = Helper ?? (Helper = FindHelper());
 			helper.RegisterLoggers();
