@@ -9,7 +9,10 @@ using Eclipse.Logbook.Application.Controller;
 using Eclipse.Logbook.Application.Services;
 using Eclipse.Logbook.Application.Services.Domain;
 using Eclipse.Logbook.Application.View.DutyGridView;
+using Eclipse.Logbook.Core.FmcsaTranslator.Output;
 using Eclipse.Logbook.Data;
+using Eclipse.Logbook.Mvc.Model;
+using Eclipse.Logbook.Platform.Application.Controller;
 using Eclipse.Logbook.Platform.Application.Services;
 using Eclipse.Logbook.Platform.Mvc.Model;
 using Eclipse.Logbook.Shared.Domain;
@@ -34,15 +37,25 @@ namespace Eclipse.Logbook.Tests.Platform
 			App.Helper = new TestAppHelper();
 			App = new App();
 			App.OnCreate();
+			// HomeActivity's first showing initializes its controller
+			Home = (HomeScreenController)MvcManager.Instance.GetController<HomeScreenModel>();
+			Home.Initialize(new Dictionary<string, object>());
 		}
+
+		public HomeScreenController Home { get; private set; }
 
 		public App App { get; private set; }
 
-		/// <summary>Stands in for 002's AppHelper (not compiled yet): the controllers 003 builds.</summary>
+		/// <summary>Stands in for 002's AppHelper (not compiled yet): the controllers 003 builds, as AppHelper.RegisterMvcTypes adds them.</summary>
 		class TestAppHelper : AppHelperBase
 		{
 			public override void RegisterMvcTypes()
 			{
+				var homeController = new HomeScreenController();
+				MvcManager.Instance.AddController<HomeScreenModel>(homeController);
+				MvcManager.Instance.AddController<CurrentStatusModel>(new CurrentStatusController(homeController));
+				MvcManager.Instance.AddController<TimelineModel>(new TimelineController(homeController));
+				MvcManager.Instance.AddController<RodsOutputModel>(new RodsOutputController());
 				MvcManager.Instance.AddController<SupportingDocModel>(new SupportingDocController());
 			}
 
@@ -63,19 +76,103 @@ namespace Eclipse.Logbook.Tests.Platform
 	{
 		static readonly DateTime Now = DateTime.UtcNow.AddSeconds(-DateTime.UtcNow.Second);
 		readonly App app;
+		readonly HomeScreenController home;
+		readonly EobrFluxRepository fluxRepository = RootWorkItem.Services.Get<EobrFluxRepository>();
 
 		public AppStartTests(StartedApp started)
 		{
 			app = started.App;
+			home = started.Home;
 			LogbookDatabase.ClearAll();
+			fluxRepository.DeleteAllDriverHistory();
+			fluxRepository.DeleteAllTractorHistories();
 		}
 
-		static LogbookCredential SignInDriver()
+		static LogbookCredential SignInDriver(string timezone = "Central")
 		{
-			var driver = new LogbookCredential { EmploymentId = 7, DriverGlobalId = 1001, EmployeeNumber = "jsmith01", CompanyPublicNumber = "123456", TerminalTimezone = "Central" };
+			var driver = new LogbookCredential { EmploymentId = 7, DriverGlobalId = 1001, FirstName = "John", LastName = "Smith", EmployeeNumber = "jsmith01", DriversLicenseNumber = "D1234567",
+				CompanyName = "ACME TRUCKING", CompanyPublicNumber = "123456", TerminalTimezone = timezone, TerminalDefaultJurisdiction = "US 70:8" };
 			LogbookDatabase.UpsertDriverCredential(driver);
 			LogbookDatabase.SetActiveDriver(driver);
 			return driver;
+		}
+
+		/// <summary>The home screen's load (HomeActivity's first one), through to DataLoadCompleted.</summary>
+		void LoadHome()
+		{
+			using (var done = new ManualResetEventSlim())
+			{
+				EventHandler<DataLoadEventArgs> completed = (sender, e) => done.Set();
+				home.DataLoadCompleted += completed;
+				home.LoadData(true, false, "test");
+				Assert.True(done.Wait(10000));
+				home.DataLoadCompleted -= completed;
+			}
+		}
+
+		[Fact]
+		public void ALiveDutyChangeIsSavedToTheDatabase()
+		{
+			SignInDriver();
+			LoadHome();
+			var minute = CurrentTime.UtcNow.WithoutSeconds();
+
+			home.LiveSwitchDutyStatus((int)HomeScreenController.SwitchDutyStatusEvent.Event.OnDuty);
+
+			var saved = LogbookDatabase.GetAllDutyMoments(1001).Single();
+			Assert.Equal((int)DutyStatuses.OnDuty, saved.DutyStatus);
+			Assert.InRange(saved.TimestampUtc, minute, CurrentTime.UtcNow);
+		}
+
+		[Fact]
+		public void DrivingIsRefusedAsALiveSwitch()
+		{
+			SignInDriver();
+			LoadHome();
+
+			home.LiveSwitchDutyStatus((int)HomeScreenController.SwitchDutyStatusEvent.Event.Driving);
+
+			Assert.Empty(LogbookDatabase.GetAllDutyMoments(1001));
+		}
+
+		[Fact]
+		public void TheRoadsideOutputOfADayFromTheTrucksFluxIsWrittenToAFile()
+		{
+			// Yesterday in truck T12 (as FmcsaTranslatorTests): on duty, driving 240 miles with 1001 piloting, on duty, off duty
+			var day = CurrentTime.UtcNow.Date.AddDays(-1).AddHours(5);
+			Func<int, string> at = minutes => day.AddMinutes(minutes).ToString("yyyyMMddHHmmss");
+			SignInDriver("Eastern");
+			LogbookDatabase.SaveVehicle(new Vehicle { TractorNumber = "T12", Vin = "1FUJGHDV0CLBP8834" });
+			fluxRepository.SaveDriverHistory(1001, at(360) + "| |UI_EW |TRACTOR   |1001      |        |A|" + at(359) + "|T12|#10|\r\n");
+			fluxRepository.SaveNewTractorSession("T12", string.Join("\r\n",
+				at(415) + "| |EOBR|POWER|1|T12|95%|#20|",
+				at(415) + "| |EOBR|STOPPED|40.10|-75.25|00124F80 7|T12|#21|",
+				at(420) + "| |UI_EW |LOGIN     |1001      |        |A|" + at(420) + "|True|#22|",
+				at(420) + "| |UI_EW |DUTYCH    |1001      ||A|" + at(420) + "|ONDUTY|#23|",
+				at(449) + "| |EOBR|PILOT|0|T12|A|" + at(449) + "|1001|#25|",
+				at(450) + "| |EOBR|MOVING|40.10|-75.25|00124F80 7|T12|#26|",
+				at(451) + "| |UI_EW |DUTYCH    |1001      ||A|" + at(450) + "|DRIVING|#27|",
+				at(690) + "| |EOBR|STOPPED|40.70|-74.00|001258E0 7|T12|#28|",
+				at(690) + "| |EOBR|PILOT|0|T12|A|" + at(690) + "|0|#29|",
+				at(691) + "| |UI_EW |DUTYCH    |1001      ||A|" + at(690) + "|ONDUTY|#2A|",
+				at(720) + "| |UI_EW |DUTYCH    |1001      ||A|" + at(720) + "|OFFDUTY|#2B|",
+				at(735) + "| |EOBR|POWER|0|T12|95%|#2E|",
+				"| |EOBR  |SIG  |abcdef|"));
+			LoadHome();
+
+			var range = (DateRange)RootWorkItem.Items["CurrentLogRange"];
+			var rods = (RodsOutputController)MvcManager.Instance.GetController<RodsOutputModel>();
+			var document = rods.GenerateFmcsaDocument(CurrentTime.UtcToLocal(range.From, range.Timezone), CurrentTime.UtcToLocal(range.To, range.Timezone));
+			document.ToFile("Fmcsa", CurrentTime.UtcNow, "1");
+
+			var lines = document.ToCsv();
+			Assert.Equal("Smith,John,jsmith01,,D1234567,B2", lines[1]);
+			Assert.Contains("1,T12,-1FUJGHDV0CLBP8834,6C", lines);
+			var events = lines.SkipWhile(line => line != "ELD Event List:").Skip(1).TakeWhile(line => !line.EndsWith(":")).Select(line => line.Split(',')).ToList();
+			Assert.Equal(new[] { "1", "4", "3", "4" }, events.Select(fields => fields[4]));
+			Assert.Equal(CurrentTime.UtcToLocal(day.AddMinutes(450), "Eastern").ToString("MMddyy,HHmmss"), events[2][5] + "," + events[2][6]);
+			var file = Directory.GetFiles(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Fmcsa")).Single();
+			Assert.Equal(lines, File.ReadAllLines(file));
 		}
 
 		[Fact]
