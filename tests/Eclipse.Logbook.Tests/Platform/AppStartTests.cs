@@ -66,7 +66,7 @@ namespace Eclipse.Logbook.Tests.Platform
 		}
 	}
 
-	[CollectionDefinition("App", DisableParallelization = true)]
+	[CollectionDefinition("App")]
 	public class AppCollection : ICollectionFixture<StartedApp>
 	{
 	}
