@@ -174,6 +174,12 @@ namespace Android.App
 			return content.FindViewById(id);
 		}
 
+		/// <summary>The view of this activity that has the focus, or null.</summary>
+		public View CurrentFocus
+		{
+			get { return content.Descendants().FirstOrDefault(v => v.IsFocused); }
+		}
+
 		public void RunOnUiThread(Action action)
 		{
 			StandIn.RunOnUiThread(action);

@@ -258,6 +258,18 @@ namespace Android.Views
 			OnMeasure(widthMeasureSpec, heightMeasureSpec);
 		}
 
+		/// <summary>The size wanted, as far as the measure spec allows.</summary>
+		public static int ResolveSize(int size, int measureSpec)
+		{
+			var specSize = MeasureSpec.GetSize(measureSpec);
+			switch (MeasureSpec.GetMode(measureSpec))
+			{
+				case MeasureSpecMode.Exactly: return specSize;
+				case MeasureSpecMode.AtMost: return Math.Min(size, specSize);
+			}
+			return size;
+		}
+
 		protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
 		{
 			SetMeasuredDimension(GetDefaultSize(SuggestedMinimumWidth, widthMeasureSpec), GetDefaultSize(SuggestedMinimumHeight, heightMeasureSpec));
@@ -960,9 +972,16 @@ namespace Android.Views.InputMethods
 {
 	public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1, NotAlways = 2 }
 
+	public enum ShowFlags { Implicit = 1, Forced = 2 }
+
 	public class InputMethodManager : Java.Lang.Object
 	{
 		public bool HideSoftInputFromWindow(IBinder windowToken, HideSoftInputFlags flags)
+		{
+			return true;
+		}
+
+		public bool ShowSoftInput(Android.Views.View view, ShowFlags flags)
 		{
 			return true;
 		}

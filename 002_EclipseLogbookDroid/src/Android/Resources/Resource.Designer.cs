@@ -610,6 +610,93 @@ namespace Eclipse.Logbook {
             // aapt resource value: 0x7f07001e
             public const int unassigneddrivingcolor = 2131165214;
             
+            // aapt resource value: 0x7f070025
+            public const int Duty_Driving = 2131165221;
+            
+            // aapt resource value: 0x7f070026
+            public const int Duty_Highlight = 2131165222;
+            
+            // aapt resource value: 0x7f070027
+            public const int Duty_OffDuty = 2131165223;
+            
+            // aapt resource value: 0x7f070028
+            public const int Duty_OnDuty = 2131165224;
+            
+            // aapt resource value: 0x7f070029
+            public const int Duty_Rest = 2131165225;
+            
+            // aapt resource value: 0x7f07002a
+            public const int Duty_Sleeper = 2131165226;
+            
+            // aapt resource value: 0x7f07002b
+            public const int Eclipse_Blue = 2131165227;
+            
+            // aapt resource value: 0x7f07002c
+            public const int Eclipse_Yellow = 2131165228;
+            
+            // aapt resource value: 0x7f07002d
+            public const int Grays_Asbestos = 2131165229;
+            
+            // aapt resource value: 0x7f07002e
+            public const int Grays_Black = 2131165230;
+            
+            // aapt resource value: 0x7f07002f
+            public const int Grays_Clouds = 2131165231;
+            
+            // aapt resource value: 0x7f070030
+            public const int Grays_Concrete = 2131165232;
+            
+            // aapt resource value: 0x7f070031
+            public const int Grays_Dark = 2131165233;
+            
+            // aapt resource value: 0x7f070032
+            public const int Grays_Silver = 2131165234;
+            
+            // aapt resource value: 0x7f070033
+            public const int Grays_Special = 2131165235;
+            
+            // aapt resource value: 0x7f070034
+            public const int Greens_Emerald = 2131165236;
+            
+            // aapt resource value: 0x7f070035
+            public const int LightenColor = 2131165237;
+            
+            // aapt resource value: 0x7f070036
+            public const int Oranges_Carrot = 2131165238;
+            
+            // aapt resource value: 0x7f070037
+            public const int Oranges_Pumpkin = 2131165239;
+            
+            // aapt resource value: 0x7f070038
+            public const int colorEclipsePrimaryRedDark = 2131165240;
+            
+            // aapt resource value: 0x7f070039
+            public const int colorWhite = 2131165241;
+            
+            // aapt resource value: 0x7f07003a
+            public const int critical_red = 2131165242;
+            
+            // aapt resource value: 0x7f07003b
+            public const int errorLevel = 2131165243;
+            
+            // aapt resource value: 0x7f07003c
+            public const int primaryText = 2131165244;
+            
+            // aapt resource value: 0x7f07003d
+            public const int scout_green = 2131165245;
+            
+            // aapt resource value: 0x7f07003e
+            public const int version_color = 2131165246;
+            
+            // aapt resource value: 0x7f07003f
+            public const int warning = 2131165247;
+            
+            // aapt resource value: 0x7f070040
+            public const int warningLevel = 2131165248;
+            
+            // aapt resource value: 0x7f070041
+            public const int warning_text_color = 2131165249;
+            
             static Color() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();
             }
@@ -730,6 +817,51 @@ namespace Eclipse.Logbook {
             
             // aapt resource value: 0x7f050013
             public const int dialog_fixed_width_minor = 2131034131;
+            
+            // aapt resource value: 0x7f050025
+            public const int column_width = 2131034149;
+            
+            // aapt resource value: 0x7f050026
+            public const int log_graph_duty_line_height = 2131034150;
+            
+            // aapt resource value: 0x7f050027
+            public const int log_graph_edit_button_circle_radius = 2131034151;
+            
+            // aapt resource value: 0x7f050028
+            public const int log_graph_full_timebar_tick = 2131034152;
+            
+            // aapt resource value: 0x7f050029
+            public const int log_graph_large_button_circle_radius = 2131034153;
+            
+            // aapt resource value: 0x7f05002a
+            public const int log_graph_large_margin = 2131034154;
+            
+            // aapt resource value: 0x7f05002b
+            public const int log_graph_margin = 2131034155;
+            
+            // aapt resource value: 0x7f05002c
+            public const int log_graph_medium_button_circle_radius = 2131034156;
+            
+            // aapt resource value: 0x7f05002d
+            public const int log_graph_moment_bar_height_in_pixels = 2131034157;
+            
+            // aapt resource value: 0x7f05002e
+            public const int log_graph_small_font = 2131034158;
+            
+            // aapt resource value: 0x7f05002f
+            public const int log_graph_smaller_font = 2131034159;
+            
+            // aapt resource value: 0x7f050030
+            public const int log_graph_timebar_icon_height = 2131034160;
+            
+            // aapt resource value: 0x7f050031
+            public const int log_graph_tiny_font = 2131034161;
+            
+            // aapt resource value: 0x7f050032
+            public const int log_graph_touch_flub = 2131034162;
+            
+            // aapt resource value: 0x7f050033
+            public const int log_graph_unselected_moment_radius = 2131034163;
             
             static Dimension() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -1223,6 +1355,138 @@ namespace Eclipse.Logbook {
             
             // aapt resource value: 0x7f0200a0
             public const int Warning = 2130837664;
+            
+            // aapt resource value: 0x7f0200a1
+            public const int Cancel = 2130837665;
+            
+            // aapt resource value: 0x7f0200a2
+            public const int Cancel_Disabled = 2130837666;
+            
+            // aapt resource value: 0x7f0200a3
+            public const int Down = 2130837667;
+            
+            // aapt resource value: 0x7f0200a4
+            public const int Down_Day = 2130837668;
+            
+            // aapt resource value: 0x7f0200a5
+            public const int Down_Disabled = 2130837669;
+            
+            // aapt resource value: 0x7f0200a6
+            public const int Earlier = 2130837670;
+            
+            // aapt resource value: 0x7f0200a7
+            public const int Earlier_Timeslices = 2130837671;
+            
+            // aapt resource value: 0x7f0200a8
+            public const int Later = 2130837672;
+            
+            // aapt resource value: 0x7f0200a9
+            public const int Later_Timeslices = 2130837673;
+            
+            // aapt resource value: 0x7f0200aa
+            public const int Lock = 2130837674;
+            
+            // aapt resource value: 0x7f0200ab
+            public const int More = 2130837675;
+            
+            // aapt resource value: 0x7f0200ac
+            public const int OK_Small = 2130837676;
+            
+            // aapt resource value: 0x7f0200ad
+            public const int OK_Small_Disabled = 2130837677;
+            
+            // aapt resource value: 0x7f0200ae
+            public const int Redo = 2130837678;
+            
+            // aapt resource value: 0x7f0200af
+            public const int Undo = 2130837679;
+            
+            // aapt resource value: 0x7f0200b0
+            public const int Up = 2130837680;
+            
+            // aapt resource value: 0x7f0200b1
+            public const int Up_Day = 2130837681;
+            
+            // aapt resource value: 0x7f0200b2
+            public const int add = 2130837682;
+            
+            // aapt resource value: 0x7f0200b3
+            public const int backwardsarrow = 2130837683;
+            
+            // aapt resource value: 0x7f0200b4
+            public const int badge_check = 2130837684;
+            
+            // aapt resource value: 0x7f0200b5
+            public const int button_square_background = 2130837685;
+            
+            // aapt resource value: 0x7f0200b6
+            public const int checkeddeselected = 2130837686;
+            
+            // aapt resource value: 0x7f0200b7
+            public const int deselected = 2130837687;
+            
+            // aapt resource value: 0x7f0200b8
+            public const int downarrow = 2130837688;
+            
+            // aapt resource value: 0x7f0200b9
+            public const int drawer_shadow = 2130837689;
+            
+            // aapt resource value: 0x7f0200ba
+            public const int forwardarrow = 2130837690;
+            
+            // aapt resource value: 0x7f0200bb
+            public const int icon_activate = 2130837691;
+            
+            // aapt resource value: 0x7f0200bc
+            public const int icon_nav_account = 2130837692;
+            
+            // aapt resource value: 0x7f0200bd
+            public const int icon_nav_account_group = 2130837693;
+            
+            // aapt resource value: 0x7f0200be
+            public const int icon_nav_comment = 2130837694;
+            
+            // aapt resource value: 0x7f0200bf
+            public const int icon_nav_home = 2130837695;
+            
+            // aapt resource value: 0x7f0200c0
+            public const int icon_nav_incident = 2130837696;
+            
+            // aapt resource value: 0x7f0200c1
+            public const int icon_nav_load = 2130837697;
+            
+            // aapt resource value: 0x7f0200c2
+            public const int icon_nav_timeline = 2130837698;
+            
+            // aapt resource value: 0x7f0200c3
+            public const int icon_publish = 2130837699;
+            
+            // aapt resource value: 0x7f0200c4
+            public const int img_nav_button = 2130837700;
+            
+            // aapt resource value: 0x7f0200c5
+            public const int left_off = 2130837701;
+            
+            // aapt resource value: 0x7f0200c6
+            public const int left_on = 2130837702;
+            
+            // aapt resource value: 0x7f0200c7
+            public const int redo = 2130837703;
+            
+            // aapt resource value: 0x7f0200c8
+            public const int right_off = 2130837704;
+            
+            // aapt resource value: 0x7f0200c9
+            public const int right_on = 2130837705;
+            
+            // aapt resource value: 0x7f0200ca
+            public const int truck_delivery = 2130837706;
+            
+            // aapt resource value: 0x7f0200cb
+            public const int undo = 2130837707;
+            
+            // aapt resource value: 0x7f0200cc
+            public const int uparrow = 2130837708;
             
             static Drawable() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -3220,6 +3484,723 @@ namespace Eclipse.Logbook {
             // aapt resource value: 0x7f090025
             public const int withText = 2131296293;
             
+            // aapt resource value: 0x7f090296
+            public const int AbortButton = 2131296918;
+            
+            // aapt resource value: 0x7f090297
+            public const int ActivateError = 2131296919;
+            
+            // aapt resource value: 0x7f090298
+            public const int ActivatedError = 2131296920;
+            
+            // aapt resource value: 0x7f090299
+            public const int ActivatedInternetRequired = 2131296921;
+            
+            // aapt resource value: 0x7f09029a
+            public const int AddTruckButton = 2131296922;
+            
+            // aapt resource value: 0x7f09029b
+            public const int AddTruckCancelButton = 2131296923;
+            
+            // aapt resource value: 0x7f09029c
+            public const int AddTruckDistanceUnitSpinner = 2131296924;
+            
+            // aapt resource value: 0x7f09029d
+            public const int AddTruckError = 2131296925;
+            
+            // aapt resource value: 0x7f09029e
+            public const int AddTruckInternetRequired = 2131296926;
+            
+            // aapt resource value: 0x7f09029f
+            public const int AdditionalDutyEditLayout = 2131296927;
+            
+            // aapt resource value: 0x7f0902a0
+            public const int BtnCoDriverChangeCancel = 2131296928;
+            
+            // aapt resource value: 0x7f0902a1
+            public const int BtnCoDriverChangeNone = 2131296929;
+            
+            // aapt resource value: 0x7f0902a2
+            public const int BtnCoDriverChangeSave = 2131296930;
+            
+            // aapt resource value: 0x7f0902a3
+            public const int BtnDefectAdd = 2131296931;
+            
+            // aapt resource value: 0x7f0902a4
+            public const int BtnDefectAddCancel = 2131296932;
+            
+            // aapt resource value: 0x7f0902a5
+            public const int BtnDefectRepairedCancel = 2131296933;
+            
+            // aapt resource value: 0x7f0902a6
+            public const int BtnDefectRepairedClear = 2131296934;
+            
+            // aapt resource value: 0x7f0902a7
+            public const int BtnDefectRepairedMechanic = 2131296935;
+            
+            // aapt resource value: 0x7f0902a8
+            public const int BtnDefectRepairedOperator = 2131296936;
+            
+            // aapt resource value: 0x7f0902a9
+            public const int BtnDefectRepairedUnresolved = 2131296937;
+            
+            // aapt resource value: 0x7f0902aa
+            public const int BtnJurisdictionCancel = 2131296938;
+            
+            // aapt resource value: 0x7f0902ab
+            public const int BtnJurisdictionOK = 2131296939;
+            
+            // aapt resource value: 0x7f0902ac
+            public const int CoDriversFlowLayout = 2131296940;
+            
+            // aapt resource value: 0x7f0902ad
+            public const int ContactSupportButton = 2131296941;
+            
+            // aapt resource value: 0x7f0902ae
+            public const int DayButtonsLayout = 2131296942;
+            
+            // aapt resource value: 0x7f0902af
+            public const int DetachButton = 2131296943;
+            
+            // aapt resource value: 0x7f0902b0
+            public const int DevicePinEditText = 2131296944;
+            
+            // aapt resource value: 0x7f0902b1
+            public const int DeviceSerialNumberEditText = 2131296945;
+            
+            // aapt resource value: 0x7f0902b2
+            public const int DoneDetails = 2131296946;
+            
+            // aapt resource value: 0x7f0902b3
+            public const int DoneSummary = 2131296947;
+            
+            // aapt resource value: 0x7f0902b4
+            public const int DownloadFileError = 2131296948;
+            
+            // aapt resource value: 0x7f0902b5
+            public const int DriverId = 2131296949;
+            
+            // aapt resource value: 0x7f0902b6
+            public const int DutyGridControl = 2131296950;
+            
+            // aapt resource value: 0x7f0902b7
+            public const int DutyTotalsFlowLayout = 2131296951;
+            
+            // aapt resource value: 0x7f0902b8
+            public const int GetActivationFileButton = 2131296952;
+            
+            // aapt resource value: 0x7f0902b9
+            public const int GetActivationFileInternetRequired = 2131296953;
+            
+            // aapt resource value: 0x7f0902ba
+            public const int GoHomeButton = 2131296954;
+            
+            // aapt resource value: 0x7f0902bb
+            public const int JoinTruckError = 2131296955;
+            
+            // aapt resource value: 0x7f0902bc
+            public const int JoinTruckOkButton = 2131296956;
+            
+            // aapt resource value: 0x7f0902bd
+            public const int JoinTruckPasswordEditField = 2131296957;
+            
+            // aapt resource value: 0x7f0902be
+            public const int LayoutTop = 2131296958;
+            
+            // aapt resource value: 0x7f0902bf
+            public const int LengthRestriction = 2131296959;
+            
+            // aapt resource value: 0x7f0902c0
+            public const int MismatchDescription = 2131296960;
+            
+            // aapt resource value: 0x7f0902c1
+            public const int RODSOutputListView = 2131296961;
+            
+            // aapt resource value: 0x7f0902c2
+            public const int ReactivateButton = 2131296962;
+            
+            // aapt resource value: 0x7f0902c3
+            public const int RecapLayout = 2131296963;
+            
+            // aapt resource value: 0x7f0902c4
+            public const int ReviewRodsOutputButton = 2131296964;
+            
+            // aapt resource value: 0x7f0902c5
+            public const int ReviewSupportingDocButton = 2131296965;
+            
+            // aapt resource value: 0x7f0902c6
+            public const int ShippingDocsFlowLayout = 2131296966;
+            
+            // aapt resource value: 0x7f0902c7
+            public const int SignInLoginError = 2131296967;
+            
+            // aapt resource value: 0x7f0902c8
+            public const int SignInLoginPassword = 2131296968;
+            
+            // aapt resource value: 0x7f0902c9
+            public const int SignInSelectTerminalError = 2131296969;
+            
+            // aapt resource value: 0x7f0902ca
+            public const int SignInTerminalListView = 2131296970;
+            
+            // aapt resource value: 0x7f0902cb
+            public const int SignInTerminalNotListedButton = 2131296971;
+            
+            // aapt resource value: 0x7f0902cc
+            public const int SignInUseSelectedTerminalButton = 2131296972;
+            
+            // aapt resource value: 0x7f0902cd
+            public const int StartError = 2131296973;
+            
+            // aapt resource value: 0x7f0902ce
+            public const int StartInternetRequired = 2131296974;
+            
+            // aapt resource value: 0x7f0902cf
+            public const int StartNextButton = 2131296975;
+            
+            // aapt resource value: 0x7f0902d0
+            public const int TractorsFlowLayout = 2131296976;
+            
+            // aapt resource value: 0x7f0902d1
+            public const int TrailersFlowLayout = 2131296977;
+            
+            // aapt resource value: 0x7f0902d2
+            public const int TruckNumberEditText = 2131296978;
+            
+            // aapt resource value: 0x7f0902d3
+            public const int TruckNumberTextView = 2131296979;
+            
+            // aapt resource value: 0x7f0902d4
+            public const int TruckVinEditText = 2131296980;
+            
+            // aapt resource value: 0x7f0902d5
+            public const int TryAgainButton = 2131296981;
+            
+            // aapt resource value: 0x7f0902d6
+            public const int UnitNumber = 2131296982;
+            
+            // aapt resource value: 0x7f0902d7
+            public const int UpdateTruckDistanceUnitSpinner = 2131296983;
+            
+            // aapt resource value: 0x7f0902d8
+            public const int UpdateTruckError = 2131296984;
+            
+            // aapt resource value: 0x7f0902d9
+            public const int UpdateTruckInternetRequired = 2131296985;
+            
+            // aapt resource value: 0x7f0902da
+            public const int UpgradeButton = 2131296986;
+            
+            // aapt resource value: 0x7f0902db
+            public const int UpgradeError = 2131296987;
+            
+            // aapt resource value: 0x7f0902dc
+            public const int UpgradeInternetRequired = 2131296988;
+            
+            // aapt resource value: 0x7f0902dd
+            public const int UseExistingButton = 2131296989;
+            
+            // aapt resource value: 0x7f0902de
+            public const int UseNewButton = 2131296990;
+            
+            // aapt resource value: 0x7f0902df
+            public const int action_sync = 2131296991;
+            
+            // aapt resource value: 0x7f0902e0
+            public const int availableDrivingProgress = 2131296992;
+            
+            // aapt resource value: 0x7f0902e1
+            public const int btnAddNote = 2131296993;
+            
+            // aapt resource value: 0x7f0902e2
+            public const int btnAllowDriving = 2131296994;
+            
+            // aapt resource value: 0x7f0902e3
+            public const int btnCertify = 2131296995;
+            
+            // aapt resource value: 0x7f0902e4
+            public const int btnClose = 2131296996;
+            
+            // aapt resource value: 0x7f0902e5
+            public const int btnCodriver = 2131296997;
+            
+            // aapt resource value: 0x7f0902e6
+            public const int btnDriver = 2131296998;
+            
+            // aapt resource value: 0x7f0902e7
+            public const int btnJurisdiction = 2131296999;
+            
+            // aapt resource value: 0x7f0902e8
+            public const int btnNextEventJurisdiction = 2131297000;
+            
+            // aapt resource value: 0x7f0902e9
+            public const int btnNextJurisdictionChange = 2131297001;
+            
+            // aapt resource value: 0x7f0902ea
+            public const int btnNexttimelineCoDriverChange = 2131297002;
+            
+            // aapt resource value: 0x7f0902eb
+            public const int btnOffDuty = 2131297003;
+            
+            // aapt resource value: 0x7f0902ec
+            public const int btnOnDuty = 2131297004;
+            
+            // aapt resource value: 0x7f0902ed
+            public const int btnPostTrip = 2131297005;
+            
+            // aapt resource value: 0x7f0902ee
+            public const int btnPreTrip = 2131297006;
+            
+            // aapt resource value: 0x7f0902ef
+            public const int btnPriorEventJurisdiction = 2131297007;
+            
+            // aapt resource value: 0x7f0902f0
+            public const int btnPriorJurisdictionChange = 2131297008;
+            
+            // aapt resource value: 0x7f0902f1
+            public const int btnPriortimelineCoDriverChange = 2131297009;
+            
+            // aapt resource value: 0x7f0902f2
+            public const int btnShipDoc = 2131297010;
+            
+            // aapt resource value: 0x7f0902f3
+            public const int btnSleeper = 2131297011;
+            
+            // aapt resource value: 0x7f0902f4
+            public const int btnTrailerNumber = 2131297012;
+            
+            // aapt resource value: 0x7f0902f5
+            public const int btnTruckNumber = 2131297013;
+            
+            // aapt resource value: 0x7f0902f6
+            public const int btncancel = 2131297014;
+            
+            // aapt resource value: 0x7f0902f7
+            public const int btnok = 2131297015;
+            
+            // aapt resource value: 0x7f0902f8
+            public const int button_add_defect = 2131297016;
+            
+            // aapt resource value: 0x7f0902f9
+            public const int button_add_pretrip_defect = 2131297017;
+            
+            // aapt resource value: 0x7f0902fa
+            public const int button_done = 2131297018;
+            
+            // aapt resource value: 0x7f0902fb
+            public const int button_iFailed = 2131297019;
+            
+            // aapt resource value: 0x7f0902fc
+            public const int button_iInspected = 2131297020;
+            
+            // aapt resource value: 0x7f0902fd
+            public const int button_repair_defect = 2131297021;
+            
+            // aapt resource value: 0x7f0902fe
+            public const int button_repair_pretrip_defect = 2131297022;
+            
+            // aapt resource value: 0x7f0902ff
+            public const int button_scout_sync = 2131297023;
+            
+            // aapt resource value: 0x7f090300
+            public const int button_signout = 2131297024;
+            
+            // aapt resource value: 0x7f090301
+            public const int button_submit = 2131297025;
+            
+            // aapt resource value: 0x7f090302
+            public const int cancel_button = 2131297026;
+            
+            // aapt resource value: 0x7f090303
+            public const int capturecorruptFluxFixButton = 2131297027;
+            
+            // aapt resource value: 0x7f090304
+            public const int certInstructionOne = 2131297028;
+            
+            // aapt resource value: 0x7f090305
+            public const int chatWebview = 2131297029;
+            
+            // aapt resource value: 0x7f090306
+            public const int checkOffList_Table = 2131297030;
+            
+            // aapt resource value: 0x7f090307
+            public const int communicateCancelButton = 2131297031;
+            
+            // aapt resource value: 0x7f090308
+            public const int communicateStatus = 2131297032;
+            
+            // aapt resource value: 0x7f090309
+            public const int corruptFluxExitButton = 2131297033;
+            
+            // aapt resource value: 0x7f09030a
+            public const int defectlist_postTrip = 2131297034;
+            
+            // aapt resource value: 0x7f09030b
+            public const int defectlist_preTrip = 2131297035;
+            
+            // aapt resource value: 0x7f09030c
+            public const int driverLicenseCancelButton = 2131297036;
+            
+            // aapt resource value: 0x7f09030d
+            public const int driverLicenseNumber = 2131297037;
+            
+            // aapt resource value: 0x7f09030e
+            public const int driverLicenseSaveButton = 2131297038;
+            
+            // aapt resource value: 0x7f09030f
+            public const int driversLicenseState = 2131297039;
+            
+            // aapt resource value: 0x7f090310
+            public const int driving1 = 2131297040;
+            
+            // aapt resource value: 0x7f090311
+            public const int driving2 = 2131297041;
+            
+            // aapt resource value: 0x7f090312
+            public const int driving3 = 2131297042;
+            
+            // aapt resource value: 0x7f090313
+            public const int driving4 = 2131297043;
+            
+            // aapt resource value: 0x7f090314
+            public const int driving5 = 2131297044;
+            
+            // aapt resource value: 0x7f090315
+            public const int editreason = 2131297045;
+            
+            // aapt resource value: 0x7f090316
+            public const int enforcementDate = 2131297046;
+            
+            // aapt resource value: 0x7f090317
+            public const int enforcementSaveBtn = 2131297047;
+            
+            // aapt resource value: 0x7f090318
+            public const int enforcementStatusSubHeading = 2131297048;
+            
+            // aapt resource value: 0x7f090319
+            public const int enforcementUdp = 2131297049;
+            
+            // aapt resource value: 0x7f09031a
+            public const int enforcementView1Btn = 2131297050;
+            
+            // aapt resource value: 0x7f09031b
+            public const int enforcementView2Btn = 2131297051;
+            
+            // aapt resource value: 0x7f09031c
+            public const int howToAddBtn = 2131297052;
+            
+            // aapt resource value: 0x7f09031d
+            public const int howToCloseBtn = 2131297053;
+            
+            // aapt resource value: 0x7f09031e
+            public const int howToDeleteBtn = 2131297054;
+            
+            // aapt resource value: 0x7f09031f
+            public const int howToDontShowAgainCheckbox = 2131297055;
+            
+            // aapt resource value: 0x7f090320
+            public const int howToDrivingIsDimBtn = 2131297056;
+            
+            // aapt resource value: 0x7f090321
+            public const int howToGetStartedBtn = 2131297057;
+            
+            // aapt resource value: 0x7f090322
+            public const int howToMultiselectBtn = 2131297058;
+            
+            // aapt resource value: 0x7f090323
+            public const int howToUpdateBtn = 2131297059;
+            
+            // aapt resource value: 0x7f090324
+            public const int internet_required = 2131297060;
+            
+            // aapt resource value: 0x7f090325
+            public const int joinTruckEditRow = 2131297061;
+            
+            // aapt resource value: 0x7f090326
+            public const int joinTruckErrorMessage = 2131297062;
+            
+            // aapt resource value: 0x7f090327
+            public const int joinTruckInternetRequired = 2131297063;
+            
+            // aapt resource value: 0x7f090328
+            public const int joinTruckViewFlipper = 2131297064;
+            
+            // aapt resource value: 0x7f090329
+            public const int joinTruckViewRow = 2131297065;
+            
+            // aapt resource value: 0x7f09032a
+            public const int jointruckcancel = 2131297066;
+            
+            // aapt resource value: 0x7f09032b
+            public const int jointrucknumberedit = 2131297067;
+            
+            // aapt resource value: 0x7f09032c
+            public const int jointrucknumberview = 2131297068;
+            
+            // aapt resource value: 0x7f09032d
+            public const int jointruckok = 2131297069;
+            
+            // aapt resource value: 0x7f09032e
+            public const int jointruckpassword = 2131297070;
+            
+            // aapt resource value: 0x7f09032f
+            public const int label_defect_description = 2131297071;
+            
+            // aapt resource value: 0x7f090330
+            public const int label_defects_count = 2131297072;
+            
+            // aapt resource value: 0x7f090331
+            public const int layout = 2131297073;
+            
+            // aapt resource value: 0x7f090332
+            public const int layoutCurrentStatusSpacer = 2131297074;
+            
+            // aapt resource value: 0x7f090333
+            public const int layoutMiniRestBars = 2131297075;
+            
+            // aapt resource value: 0x7f090334
+            public const int layout_navigate_posttrip = 2131297076;
+            
+            // aapt resource value: 0x7f090335
+            public const int linearLayoutWaiting = 2131297077;
+            
+            // aapt resource value: 0x7f090336
+            public const int next_button_posttrip = 2131297078;
+            
+            // aapt resource value: 0x7f090337
+            public const int ok_button = 2131297079;
+            
+            // aapt resource value: 0x7f090338
+            public const int place_CodriverLastName = 2131297080;
+            
+            // aapt resource value: 0x7f090339
+            public const int place_DriverLastName = 2131297081;
+            
+            // aapt resource value: 0x7f09033a
+            public const int place_Jurisdiction = 2131297082;
+            
+            // aapt resource value: 0x7f09033b
+            public const int place_ShipDoc = 2131297083;
+            
+            // aapt resource value: 0x7f09033c
+            public const int place_TrailerNumber = 2131297084;
+            
+            // aapt resource value: 0x7f09033d
+            public const int place_TruckNumber = 2131297085;
+            
+            // aapt resource value: 0x7f09033e
+            public const int postTrip_nextInspection = 2131297086;
+            
+            // aapt resource value: 0x7f09033f
+            public const int postTrip_priorInspection = 2131297087;
+            
+            // aapt resource value: 0x7f090340
+            public const int progressBarWaiting = 2131297088;
+            
+            // aapt resource value: 0x7f090341
+            public const int progressBarWork = 2131297089;
+            
+            // aapt resource value: 0x7f090342
+            public const int rbtnJurisdiction = 2131297090;
+            
+            // aapt resource value: 0x7f090343
+            public const int rest1 = 2131297091;
+            
+            // aapt resource value: 0x7f090344
+            public const int rest2 = 2131297092;
+            
+            // aapt resource value: 0x7f090345
+            public const int rest3 = 2131297093;
+            
+            // aapt resource value: 0x7f090346
+            public const int rest4 = 2131297094;
+            
+            // aapt resource value: 0x7f090347
+            public const int rest5 = 2131297095;
+            
+            // aapt resource value: 0x7f090348
+            public const int reviewCertificationInfo = 2131297096;
+            
+            // aapt resource value: 0x7f090349
+            public const int reviewCertifyButton = 2131297097;
+            
+            // aapt resource value: 0x7f09034a
+            public const int reviewDriver = 2131297098;
+            
+            // aapt resource value: 0x7f09034b
+            public const int reviewLogDate = 2131297099;
+            
+            // aapt resource value: 0x7f09034c
+            public const int reviewMilesDriven = 2131297100;
+            
+            // aapt resource value: 0x7f09034d
+            public const int reviewNotCertifiedButton = 2131297101;
+            
+            // aapt resource value: 0x7f09034e
+            public const int reviewTimeZoneOffset = 2131297102;
+            
+            // aapt resource value: 0x7f09034f
+            public const int sd_capturephotobutton = 2131297103;
+            
+            // aapt resource value: 0x7f090350
+            public const int sd_datespinner = 2131297104;
+            
+            // aapt resource value: 0x7f090351
+            public const int sd_deletebutton = 2131297105;
+            
+            // aapt resource value: 0x7f090352
+            public const int sd_doctypespinner = 2131297106;
+            
+            // aapt resource value: 0x7f090353
+            public const int sd_imagepreview = 2131297107;
+            
+            // aapt resource value: 0x7f090354
+            public const int sd_locationedittext = 2131297108;
+            
+            // aapt resource value: 0x7f090355
+            public const int sd_otherdoctypeedittext = 2131297109;
+            
+            // aapt resource value: 0x7f090356
+            public const int sd_savebutton = 2131297110;
+            
+            // aapt resource value: 0x7f090357
+            public const int sd_timecheckbox = 2131297111;
+            
+            // aapt resource value: 0x7f090358
+            public const int sd_timepicker = 2131297112;
+            
+            // aapt resource value: 0x7f090359
+            public const int sd_timezonespinner = 2131297113;
+            
+            // aapt resource value: 0x7f09035a
+            public const int sdl_addbutton = 2131297114;
+            
+            // aapt resource value: 0x7f09035b
+            public const int sdl_datespinner = 2131297115;
+            
+            // aapt resource value: 0x7f09035c
+            public const int sdl_listview = 2131297116;
+            
+            // aapt resource value: 0x7f09035d
+            public const int select_timeline_buttons_list = 2131297117;
+            
+            // aapt resource value: 0x7f09035e
+            public const int sendDataButton = 2131297118;
+            
+            // aapt resource value: 0x7f09035f
+            public const int sendDataToSupportBtn = 2131297119;
+            
+            // aapt resource value: 0x7f090360
+            public const int send_ready_to_sync_layout = 2131297120;
+            
+            // aapt resource value: 0x7f090361
+            public const int setting_timestamp = 2131297121;
+            
+            // aapt resource value: 0x7f090362
+            public const int setting_value = 2131297122;
+            
+            // aapt resource value: 0x7f090363
+            public const int setting_value_label = 2131297123;
+            
+            // aapt resource value: 0x7f090364
+            public const int statusTextView = 2131297124;
+            
+            // aapt resource value: 0x7f090365
+            public const int submitToServerButton = 2131297125;
+            
+            // aapt resource value: 0x7f090366
+            public const int synch_instructions = 2131297126;
+            
+            // aapt resource value: 0x7f090367
+            public const int text_carrier_address_line_1 = 2131297127;
+            
+            // aapt resource value: 0x7f090368
+            public const int text_carrier_address_line_2 = 2131297128;
+            
+            // aapt resource value: 0x7f090369
+            public const int text_carrier_address_line_3 = 2131297129;
+            
+            // aapt resource value: 0x7f09036a
+            public const int text_carrier_name = 2131297130;
+            
+            // aapt resource value: 0x7f09036b
+            public const int text_carrier_public_number = 2131297131;
+            
+            // aapt resource value: 0x7f09036c
+            public const int text_driver = 2131297132;
+            
+            // aapt resource value: 0x7f09036d
+            public const int text_home_terminal_address_line_1 = 2131297133;
+            
+            // aapt resource value: 0x7f09036e
+            public const int text_home_terminal_address_line_2 = 2131297134;
+            
+            // aapt resource value: 0x7f09036f
+            public const int text_home_terminal_address_line_3 = 2131297135;
+            
+            // aapt resource value: 0x7f090370
+            public const int text_home_terminal_timezone = 2131297136;
+            
+            // aapt resource value: 0x7f090371
+            public const int timelineImg = 2131297137;
+            
+            // aapt resource value: 0x7f090372
+            public const int timelineText = 2131297138;
+            
+            // aapt resource value: 0x7f090373
+            public const int transmission_error = 2131297139;
+            
+            // aapt resource value: 0x7f090374
+            public const int truckIsNotAvailableButton = 2131297140;
+            
+            // aapt resource value: 0x7f090375
+            public const int tvReason = 2131297141;
+            
+            // aapt resource value: 0x7f090376
+            public const int txtCoDriverEmployeeNumber = 2131297142;
+            
+            // aapt resource value: 0x7f090377
+            public const int txtCoDriverEmployeeNumberLabel = 2131297143;
+            
+            // aapt resource value: 0x7f090378
+            public const int txtCoDriverFirstName = 2131297144;
+            
+            // aapt resource value: 0x7f090379
+            public const int txtCoDriverFirstNameLabel = 2131297145;
+            
+            // aapt resource value: 0x7f09037a
+            public const int txtCoDriverLastName = 2131297146;
+            
+            // aapt resource value: 0x7f09037b
+            public const int txtCoDriverLastNameLabel = 2131297147;
+            
+            // aapt resource value: 0x7f09037c
+            public const int txtDebugLog = 2131297148;
+            
+            // aapt resource value: 0x7f09037d
+            public const int txtDefectDescriptionRepair = 2131297149;
+            
+            // aapt resource value: 0x7f09037e
+            public const int txtEventDescription = 2131297150;
+            
+            // aapt resource value: 0x7f09037f
+            public const int txtJurisdictionTimestamp = 2131297151;
+            
+            // aapt resource value: 0x7f090380
+            public const int txtWorkOrBreakHeader = 2131297152;
+            
+            // aapt resource value: 0x7f090381
+            public const int txtWorkOrBreakSubheading = 2131297153;
+            
+            // aapt resource value: 0x7f090382
+            public const int txttimelineCoDriverTimestamp = 2131297154;
+            
+            // aapt resource value: 0x7f090383
+            public const int video_viewer = 2131297155;
+            
+            // aapt resource value: 0x7f090384
+            public const int viewFlipper = 2131297156;
+            
             static Id() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();
             }
@@ -3480,6 +4461,102 @@ namespace Eclipse.Logbook {
             // aapt resource value: 0x7f03004e
             public const int support_simple_spinner_dropdown_item = 2130903118;
             
+            // aapt resource value: 0x7f03004f
+            public const int CaptureDriversLicenseDialog = 2130903119;
+            
+            // aapt resource value: 0x7f030050
+            public const int ChatFragment = 2130903120;
+            
+            // aapt resource value: 0x7f030051
+            public const int CommunicateDialog = 2130903121;
+            
+            // aapt resource value: 0x7f030052
+            public const int CorruptFluxDialog = 2130903122;
+            
+            // aapt resource value: 0x7f030053
+            public const int DayReviewForm = 2130903123;
+            
+            // aapt resource value: 0x7f030054
+            public const int DriverInfoDialogLayout = 2130903124;
+            
+            // aapt resource value: 0x7f030055
+            public const int EditNotAllowedDialogLayout = 2130903125;
+            
+            // aapt resource value: 0x7f030056
+            public const int EditReasonDialogLayout = 2130903126;
+            
+            // aapt resource value: 0x7f030057
+            public const int Enforcement = 2130903127;
+            
+            // aapt resource value: 0x7f030058
+            public const int Fragment_ActivateFragment = 2130903128;
+            
+            // aapt resource value: 0x7f030059
+            public const int HomeScreen = 2130903129;
+            
+            // aapt resource value: 0x7f03005a
+            public const int ImmediateSettingDialogLayout = 2130903130;
+            
+            // aapt resource value: 0x7f03005b
+            public const int JoinTruckFragment = 2130903131;
+            
+            // aapt resource value: 0x7f03005c
+            public const int NavigationDrawerFragment = 2130903132;
+            
+            // aapt resource value: 0x7f03005d
+            public const int SignInView = 2130903133;
+            
+            // aapt resource value: 0x7f03005e
+            public const int SimpleSpinnerItem = 2130903134;
+            
+            // aapt resource value: 0x7f03005f
+            public const int SpinnerDutyRules = 2130903135;
+            
+            // aapt resource value: 0x7f030060
+            public const int SpinnerItem = 2130903136;
+            
+            // aapt resource value: 0x7f030061
+            public const int TimelineLayout = 2130903137;
+            
+            // aapt resource value: 0x7f030062
+            public const int context_current_status = 2130903138;
+            
+            // aapt resource value: 0x7f030063
+            public const int how_to_current_status = 2130903139;
+            
+            // aapt resource value: 0x7f030064
+            public const int how_to_timeline = 2130903140;
+            
+            // aapt resource value: 0x7f030065
+            public const int jointrucklayout = 2130903141;
+            
+            // aapt resource value: 0x7f030066
+            public const int popup_codriver = 2130903142;
+            
+            // aapt resource value: 0x7f030067
+            public const int popup_jurisdiction = 2130903143;
+            
+            // aapt resource value: 0x7f030068
+            public const int rods_output = 2130903144;
+            
+            // aapt resource value: 0x7f030069
+            public const int select_timeline_buttons_popup = 2130903145;
+            
+            // aapt resource value: 0x7f03006a
+            public const int simple_spinner_item = 2130903146;
+            
+            // aapt resource value: 0x7f03006b
+            public const int supportingdocs = 2130903147;
+            
+            // aapt resource value: 0x7f03006c
+            public const int supportingdocslist = 2130903148;
+            
+            // aapt resource value: 0x7f03006d
+            public const int vehicle_defect_list_item_view = 2130903149;
+            
+            // aapt resource value: 0x7f03006e
+            public const int video_viewer = 2130903150;
+            
             static Layout() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();
             }
@@ -3498,6 +4575,9 @@ namespace Eclipse.Logbook {
             
             // aapt resource value: 0x7f0c0002
             public const int refresh = 2131492866;
+            
+            // aapt resource value: 0x7f0c0003
+            public const int home_settings_menu = 2131492867;
             
             static Menu() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -3586,6 +4666,12 @@ namespace Eclipse.Logbook {
             
             // aapt resource value: 0x7f0a0015
             public const int menu_refresh = 2131361813;
+            
+            // aapt resource value: 0x7f0a001a
+            public const int CloseDrawer = 2131361818;
+            
+            // aapt resource value: 0x7f0a001b
+            public const int OpenDrawer = 2131361819;
             
             static String() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();

@@ -797,7 +797,7 @@ namespace Eclipse.Logbook.Views.Fragments
                 drivingLimitMiniBars[i].ExpiresUtc = drivingLimits[i].Timestamp;
                 drivingLimitMiniBars[i].CurrentUtc = Model.Current;
                 drivingLimitMiniBars[i].Visibility = ViewStates.Visible;
-                drivingLimitMiniBars[i].Status = expired ? ProgressStatus.Red : ProgressStatus.Yellow;
+                drivingLimitMiniBars[i].Status = expired ? ProgressStatus.Bad : ProgressStatus.Neutral;
 
             }
 

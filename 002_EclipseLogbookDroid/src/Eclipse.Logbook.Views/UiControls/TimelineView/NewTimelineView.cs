@@ -1393,7 +1393,7 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
                            LayoutManager.GetMomentBarHeight(),
                            Width,
                            LayoutManager.Height );
-      MomentBarPaint.Color = new Color( Style.GetColor( "Dimmed" ) );
+      MomentBarPaint.Color = new Color( Style.GetColor( "Background" ) );
       canvas.DrawRect( rect, MomentBarPaint );
     }
 
@@ -1698,7 +1698,7 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
                 LayoutManager.GetMargin() * 2,
                 false,
                 new Color( Style.GetColor( "Bright" ) ),
-                new Color( Style.GetColor( "background" ) ),
+                new Color( Style.GetColor( "Background" ) ),
                 "DateButtons",
                 () =>
                 {                    
@@ -1844,7 +1844,7 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
     public override bool OnTouchEvent( MotionEvent e )
     {
       TimelineLayoutManager.VerticalSection clickedSection = LayoutManager.YToSection( e.GetY() );
-      TimelineLayoutManager.HorizontalZone clickedZone = LayoutManager.XToSection( e.GetX() );
+      TimelineLayoutManager.HorizontalSection clickedZone = LayoutManager.XToSection( e.GetX() );
       int clickedRow = LayoutManager.YtoRow( e.GetY() );
       if( e.Action == MotionEventActions.Down )
       {
@@ -1956,7 +1956,7 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
 
     private bool OnTimebarTouch(MotionEvent motionEvent)
     {
-      if( OriginSection != TimelineLayoutManager.VerticalSection.TimeBar )
+      if( OriginSection != TimelineLayoutManager.VerticalSection.Timebar )
         return false;
       return false;
     }
@@ -2006,7 +2006,7 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
         {
           TimelineLayoutManager.VerticalSection clickedSection =
               LayoutManager.YToSection( e.GetY() );
-          TimelineLayoutManager.HorizontalZone clickedZone =
+          TimelineLayoutManager.HorizontalSection clickedZone =
               LayoutManager.XToSection( e.GetX() );
           int clickedRow = LayoutManager.YtoRow( e.GetY() );
 

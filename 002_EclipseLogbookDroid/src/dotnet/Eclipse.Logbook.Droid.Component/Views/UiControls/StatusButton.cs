@@ -37,9 +37,9 @@ namespace Eclipse.Logbook.Views.UiControls
         {
             if (attrs != null)
             {
-                var arr = Context.ObtainStyledAttributes(attrs, Resource.Styleable.StatusButton, 0, 0);
-                IsDimmed = arr.GetBoolean(Resource.Styleable.StatusButton_IsDimmed, false);
-                IsChecked = arr.GetBoolean(Resource.Styleable.StatusButton_IsChecked, false);
+                var arr = Context.ObtainStyledAttributes(attrs, Resource.Styleable.statusbutton, 0, 0);
+                IsDimmed = arr.GetBoolean(Resource.Styleable.statusbutton_state_dimmed, false);
+                IsChecked = arr.GetBoolean(Resource.Styleable.statusbutton_state_checked, false);
                 arr.Recycle();
             }
         }
@@ -74,7 +74,7 @@ namespace Eclipse.Logbook.Views.UiControls
             return drawableState;
         }
 
-        private static readonly int[] StatusButton_Dimmed = { Resource.Attribute.statusButton_IsDimmed };
-        private static readonly int[] StatusButton_Checked = { Resource.Attribute.statusButton_IsChecked };
+        private static readonly int[] StatusButton_Dimmed = { Resource.Attribute.state_dimmed };
+        private static readonly int[] StatusButton_Checked = { Resource.Attribute.state_checked };
     }
 }

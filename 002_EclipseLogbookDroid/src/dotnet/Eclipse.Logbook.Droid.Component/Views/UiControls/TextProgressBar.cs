@@ -46,12 +46,12 @@ namespace Eclipse.Logbook.Views.UiControls
             if (attrs != null)
             {
                 TypedArray arr = Context.ObtainStyledAttributes(attrs, Resource.Styleable.TextProgressBar, 0, 0);
-                Text = arr.GetString(Resource.Styleable.TextProgressBar_Text);
-                TextColor = arr.GetColor(Resource.Styleable.TextProgressBar_TextColor, (int)Color.White);
-                TextSize = arr.GetDimension(Resource.Styleable.TextProgressBar_TextSize, 18);
+                Text = arr.GetString(Resource.Styleable.TextProgressBar_text);
+                TextColor = arr.GetColor(Resource.Styleable.TextProgressBar_textColor, (int)Color.White);
+                TextSize = arr.GetDimension(Resource.Styleable.TextProgressBar_textSize, 18);
                 Status =
                     (ProgressStatus)
-                        arr.GetInteger(Resource.Styleable.TextProgressBar_Status, (int)ProgressStatus.Bad);
+                        arr.GetInteger(Resource.Styleable.TextProgressBar_status, (int)ProgressStatus.Bad);
                 arr.Recycle();
             }
         }
@@ -220,9 +220,9 @@ namespace Eclipse.Logbook.Views.UiControls
             SetMeasuredDimension(width, height);
         }
 
-        private static readonly int[] TextProgressBar_IsNeutral = { Resource.Attribute.TextProgressBar_IsNeutral };
-        private static readonly int[] TextProgressBar_IsBad = { Resource.Attribute.TextProgressBar_IsBad };
-        private static readonly int[] TextProgressBar_IsGood = { Resource.Attribute.TextProgressBar_IsGood };
+        private static readonly int[] TextProgressBar_IsNeutral = { Resource.Attribute.isNeutral };
+        private static readonly int[] TextProgressBar_IsBad = { Resource.Attribute.isBad };
+        private static readonly int[] TextProgressBar_IsGood = { Resource.Attribute.isGood };
     }
 
 }
