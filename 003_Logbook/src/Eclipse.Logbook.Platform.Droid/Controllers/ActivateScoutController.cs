@@ -2,7 +2,6 @@ using Eclipse.Logbook.Application.API;
 using Eclipse.Logbook.Application.Models.Devices;
 using Eclipse.Logbook.Application.Models.Vehicles;
 using Eclipse.Logbook.Async;
-using Eclipse.Logbook.Common.Scout.CommandBuilding;
 using Eclipse.Logbook.Data;
 using Eclipse.Logbook.Mvc.Model;
 using Eclipse.Logbook.Scout.SSID;
@@ -128,7 +127,7 @@ namespace Eclipse.Logbook.Application.Controller
 
                 // Set the devices version.
                 devices[0].FirmwareVersion = version;
-                LogbookWebSession.Devices().Save(devices[0]);
+                LogbookWebSession.Devices().Save(devices[0]).Execute();
 
                 signal.Set("");
 
@@ -408,7 +407,7 @@ namespace Eclipse.Logbook.Application.Controller
 
                 vehicle.Number = truckNumber;
                 vehicle.VIN = vin;
-                vehicle.Id = Convert.ToInt32(device.Id);
+                vehicle.DeviceId = device.Id;
                 LogbookWebSession.Vehicles().Save(vehicle).Execute();
 
                 // Success

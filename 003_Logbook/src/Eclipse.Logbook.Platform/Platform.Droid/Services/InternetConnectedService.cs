@@ -2,7 +2,6 @@ namespace Eclipse.Logbook.Services
 {
 	using System;
 	using System.Timers;
-	using Eclipse.Logbook.Device;
 	using Eclipse.Plugin.Network;
 
 	public class InternetConnectedService
@@ -26,6 +25,7 @@ namespace Eclipse.Logbook.Services
 			reachable = new Eclipse.Plugin.Network.Reachability();
 			PeriodicTimer = new Timer(10);
 			PeriodicTimer.Elapsed += PeriodicTimer_Elapsed;
+			PeriodicTimer.Start();
 		}
 
 		public void UpdateNow()

@@ -2,13 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using Eclipse.Logbook.Configuration;
 using Eclipse.Logbook.Core;
 using Eclipse.Logbook.Core.Flux;
-using Eclipse.Logbook.Plugin.FileSystem;
 using Eclipse.Logbook.Shared.Flux;
 using Eclipse.Logbook.Types;
-using Eclipse.Logbook.Types.Formatting;
 using Eclipse.Logbook.Types.Utility;
 using Eclipse.Plugin;
 using Eclipse.Plugin.FileSystem;
@@ -151,7 +150,7 @@ namespace Eclipse.Logbook.Data
         public IList<string> GetTruckHistoryFilenames(string tractor, DateTime from, DateTime to)
         {
             var history = new List<string>();
-            var filenames = LocalFile.GetFilenames(TractorHistoryFolderPrefix + tractor);
+            var filenames = LocalFile.GetFilenames(TractorHistoryFolderPrefix + tractor).OrderBy(each => each, StringComparer.Ordinal);
 
             string lastBeforeWindow = "", firstAfterWindow = "";
             foreach (string filename in filenames)
@@ -195,7 +194,7 @@ namespace Eclipse.Logbook.Data
             {
                 eobrFlux = FluxDocumentToEobrFluxConverter.Execute(parser.Read(rawFlux), tractorNumber);
             }
-            Timeline<TimelinePilot> pilotTimeline = eobrFlux.Locate<TimelinePilot>(0, tractorNumber);
+            Timeline<TimelinePilot> pilotTimeline = (Timeline<TimelinePilot>)eobrFlux.Locate<TimelinePilot>(0, tractorNumber);
             TimelinePilot timelinePilot = pilotTimeline.LastSetting();
             if (timelinePilot != null)
             {

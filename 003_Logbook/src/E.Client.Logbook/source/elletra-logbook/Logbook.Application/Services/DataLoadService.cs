@@ -13,9 +13,7 @@ using Eclipse.Logbook.Application.Services.Domain;
 using Eclipse.Logbook.Shared.Domain;
 using Eclipse.Logbook.Shared.Flux;
 using System.Globalization;
-using Eclipse.Logbook.Networking;
 using Eclipse.Logbook.Shared.Validation.Types;
-using Eclipse.Logbook.Core.Workflow;
 
 namespace Eclipse.Logbook.Application.Services
 {
@@ -259,7 +257,7 @@ namespace Eclipse.Logbook.Application.Services
 				if (activeDriverCredential == null)
 				{
 					SetIsLoading(results, false);
-					OnNoActiveDriverFound(0, options, results);
+					result.Set(results);
 					return;
 				}
 
