@@ -16,7 +16,6 @@ using Eclipse.Logbook.Views.DialogFragments;
 using Eclipse.Logbook.Views.Fragments;
 using Eclipse.Logbook.Views.UiControls.ListAdapters;
 using Eclipse.Logbook.Application.Services;
-using Eclipse.Logbook.Platform.Droid.Droid;
 using Eclipse.Logbook.Views.Controls;
 using Eclipse.Logbook.Types;
 using Eclipse.Logbook.Data;
@@ -26,7 +25,6 @@ using Eclipse.Mvc;
 using Android.Provider;
 using Android.Nfc;
 using Java.Lang;
-using Eclipse.Logbook.Helpers;
 
 using Process = Android.OS.Process;
 using Eclipse.Logbook.Application.Events;
@@ -36,7 +34,6 @@ using Eclipse.Plugin.Async;
 using Android.Support.V4.View;
 using Android.Graphics;
 using Android.Content.PM;
-using Eclipse.Logbook.Splash;
 
 namespace Eclipse.Logbook.Views.Activities
 {

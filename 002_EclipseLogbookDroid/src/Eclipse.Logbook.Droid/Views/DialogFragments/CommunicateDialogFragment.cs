@@ -16,7 +16,6 @@ using Eclipse.Logbook.Mvc.Model;
 using Eclipse.Plugin.Async;
 using Object = Java.Lang.Object;
 using Eclipse.Plugin.Network;
-using Eclipse.Logbook.Common;
 
 namespace Eclipse.Logbook.Views.DialogFragments
 {

@@ -133,25 +133,25 @@ namespace Eclipse.Logbook.Views.DialogFragments
 
         private void DriverRepairedButton_Click(object sender, EventArgs e)
         {
-            UpdateDefectStatus.Invoke(VehicleDefectStatus.OperatorRepaired);
+            UpdateDefectStatus.Invoke(VehicleDefectStatus.RepairedByDriver);
             Dismiss();
         }
 
         private void MechanicRepairedButton_Click(object sender, EventArgs e)
         {
-            UpdateDefectStatus.Invoke(VehicleDefectStatus.MechanicRepaired);
+            UpdateDefectStatus.Invoke(VehicleDefectStatus.RepairedByMechanic);
             Dismiss();
         }
 
         private void RepairNotNeededButton_Click(object sender, EventArgs e)
         {
-            UpdateDefectStatus.Invoke(VehicleDefectStatus.Resolved);
+            UpdateDefectStatus.Invoke(VehicleDefectStatus.RepairNotNeeded);
             Dismiss();
         }
 
         private void RepairNeededButton_Click(object sender, EventArgs e)
         {
-            UpdateDefectStatus.Invoke(VehicleDefectStatus.Unresolved);
+            UpdateDefectStatus.Invoke(VehicleDefectStatus.RepairNeeded);
             Dismiss();
         }
 

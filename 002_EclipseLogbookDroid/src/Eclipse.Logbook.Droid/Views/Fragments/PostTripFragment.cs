@@ -102,7 +102,7 @@ namespace Eclipse.Logbook.Views.Fragments
 								  TimestampUtc = time.Truncate(TimeSpan.FromSeconds(1)),
 								  ReportingDriverId = driverId,
 								  VehicleNumber = truckNumber,
-								  Status = VehicleDefectStatus.Open
+								  Status = VehicleDefectStatus.RepairNeeded
 							  });
 						  }
 					  });
@@ -132,7 +132,7 @@ namespace Eclipse.Logbook.Views.Fragments
 						  defectToRemove.Status = newStatus;  // what was the new status
 						  defectToRemove.ReportingDriverId = HomeScreenModel.DriverId; // sign it
 
-						  if (defectToRemove.Status != VehicleDefectStatus.Open)
+						  if (defectToRemove.Status != VehicleDefectStatus.RepairNeeded)
 						  {
 							  ActiveDefects.RemoveAt(SelectedDefect);  // if it was repaired remove it since its no longer current and open
 							  if (ActiveDefectListView.SelectedItem == null)

@@ -89,7 +89,7 @@ namespace Eclipse.Logbook.Views.Fragments
 													  TimestampUtc = time.Truncate(TimeSpan.FromSeconds(1)),
 													  ReportingDriverId = driverId,
 													  VehicleNumber = truckNumber,
-													  Status = VehicleDefectStatus.Open
+													  Status = VehicleDefectStatus.RepairNeeded
 												  });
 											  }
 										  });
@@ -119,7 +119,7 @@ namespace Eclipse.Logbook.Views.Fragments
 						  defectToRemove.Status = newStatus;  // what was the new status
 						  defectToRemove.ReportingDriverId = HomeScreenModel.DriverId; // sign it
 
-						  if (defectToRemove.Status != VehicleDefectStatus.Open)
+						  if (defectToRemove.Status != VehicleDefectStatus.RepairNeeded)
 						  {
 							  ActiveDefects.RemoveAt(SelectedDefect);
 							  if (ActiveDefectListView.SelectedItem == null)

@@ -139,7 +139,7 @@ namespace Eclipse.Logbook.Views.Fragments
 			};
 
 			ShowError(false, ""); //reset it
-			Reach = new Plugin.Network.Reachability();
+			Reach = new Eclipse.Plugin.Network.Reachability();
 
 			EverySecondTimer = new Timer(1000);
 			EverySecondTimer.Elapsed += EverySecondTimer_Elapsed;
@@ -158,7 +158,7 @@ namespace Eclipse.Logbook.Views.Fragments
 		}
 
 
-		Plugin.Network.Reachability Reach;
+		Eclipse.Plugin.Network.Reachability Reach;
 
 		void RefreshScreen()
 		{

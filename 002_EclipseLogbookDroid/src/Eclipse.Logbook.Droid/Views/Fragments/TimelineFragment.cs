@@ -9,7 +9,6 @@ using OpenNETCF.IoC;
 using Eclipse.Logbook.Application.Controller;
 using Eclipse.Logbook.Application.Events;
 using Eclipse.Logbook.Application.View.DutyGridView;
-using Eclipse.Logbook.Common;
 using Eclipse.Logbook.Data;
 using Android.Content.PM;
 using Eclipse.Logbook.Views.Activities;

@@ -11,7 +11,6 @@ using Eclipse.Logbook.Application.Controller;
 using Eclipse.Logbook.Views.Activities;
 using Eclipse.Logbook.Views.Fragments;
 using Eclipse.Mvc;
-using Eclipse.Logbook.Db.Document;
 using Eclipse.Logbook.Shared.Domain;
 
 namespace Eclipse.Logbook.Views.DialogFragments

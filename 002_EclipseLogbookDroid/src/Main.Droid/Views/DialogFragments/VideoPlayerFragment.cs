@@ -13,9 +13,7 @@ using Eclipse.Logbook.Application.Models;
 using Eclipse.Logbook.Application;
 using Eclipse.Mvc;
 using Eclipse.Logbook.Application.Controller;
-using Eclipse.Logbook.Application.Models.HOS.EventTypes;
 using Eclipse.Logbook.Views.UiControls.ListAdapters;
-using Eclipse.Logbook.Views.Adapters;
 using Eclipse.Logbook.Types;
 using FragmentManager = Android.Support.V4.App.FragmentManager;
 

@@ -7,19 +7,13 @@ namespace Eclipse.Logbook.Views.Fragments
     using System.Timers;
 
     using Activities;
-    using API;
     using Application;
     using Application.API;
     using Application.Controller;
-    using Application.Interface;
     using Async;
-    using Common.Extensions;
-    using Common.Types;
-    using Controller;
     using Data;
     using DialogFragments;
     using Mvc.Model;
-    using SlideMenu;
     using Types;
     using Views;
 
@@ -30,13 +24,10 @@ namespace Eclipse.Logbook.Views.Fragments
     using Android.Graphics;
 
     using Eclipse.Mvc;
-    using Eclipse.Plugin.Android.Interfaces;
     using Eclipse.Plugin.Async;
     using Android.Content;
-    using Framework.Application.Controller;
     using Newtonsoft.Json;
-    using Plugin.Network;
-    using ScoutInterfaceLibrary;
+    using Eclipse.Plugin.Network;
 
     public class ActivateFragment : MvcFragmentView<ActivateScoutModel>
     {

@@ -10,7 +10,6 @@ using Eclipse.Logbook.Application.Controller;
 using Android.Support.V4.App;
 using Android.Webkit;
 using Eclipse.Logbook.Controllers;
-using Eclipse.Logbook.Library;
 using Eclipse.Logbook.Mvc.Model;
 using Eclipse.Logbook.Plugin.Compression;
 using Eclipse.Logbook.Types;

@@ -217,14 +217,14 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
         /// <returns>
         /// The value of the height.
         /// </returns>
-        public double GetHeightOfDefaultText()
+        public float GetHeightOfDefaultText()
         {
             if (_heightOfDefaultText == 0.0)
             {
                 _heightOfDefaultText = GetHeightOfText(GetDefaultTextSize());
             }
 
-            return _heightOfDefaultText;
+            return (float)_heightOfDefaultText;
         }
 
         /// <summary>
@@ -694,11 +694,11 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
             return convertedRowNumber * rowHeight + GetTimebarSectionHeight() + rowHeight / 2;
         }
 
-        public double GetRowCenter(int rowNumber)
+        public float GetRowCenter(int rowNumber)
         {
             double rowHeight = GetDutyGridHeight() / RowCount;
 
-            return GetRowTop(rowNumber) + rowHeight / 2;
+            return (float)(GetRowTop(rowNumber) + rowHeight / 2);
         }
 
         public bool IsLocationSectionVisible

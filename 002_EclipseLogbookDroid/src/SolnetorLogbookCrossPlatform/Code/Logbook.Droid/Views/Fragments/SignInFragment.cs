@@ -24,7 +24,6 @@ using Eclipse.Logbook.Application.Models.Employments;
 using Eclipse.Logbook.Application.Models.Persons;
 using Eclipse.Logbook.Application.Services;
 using Eclipse.Logbook.Mvc.Model;
-using Eclipse.Logbook.Platform.Droid;
 using Eclipse.Logbook.Shared.Domain;
 using Eclipse.Logbook.Types;
 using Eclipse.Logbook.Types.Utility;
