@@ -93,7 +93,7 @@ namespace Eclipse.Logbook.Views.Fragments
 					CurrentTime.UtcNow,
 					  (desc, driverId, truckNumber, time) =>  // get data from fragement child window and save to log
 					  {
-						  desc = desc.Replace(Environment.NewLine, "");
+						  desc = desc.Replace(System.Environment.NewLine, "");
 						  if (!string.IsNullOrWhiteSpace(desc))
 						  {
 							  ActiveDefects.Add(new VehicleDefect

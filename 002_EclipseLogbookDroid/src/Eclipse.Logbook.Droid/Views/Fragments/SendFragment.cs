@@ -130,7 +130,7 @@ namespace Eclipse.Logbook.Views.Fragments
 								}
 								catch (Exception ex)
 								{
-									ServiceLocator.Get<Plugin.ErrorReporting.IErrorReporter>().Send(ex);
+									ServiceLocator.Get<Eclipse.Plugin.ErrorReporting.IErrorReporter>().Send(ex);
 								}
 								progressDialog.Dismiss(); // remove the busy screen
 

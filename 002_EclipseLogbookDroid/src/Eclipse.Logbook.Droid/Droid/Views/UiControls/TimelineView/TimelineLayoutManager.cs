@@ -589,7 +589,7 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
             return (int)(GetHeightOfTimelineRow() * 2) + GetTimebarFullTickHeight() + GetMargin();
         }
 
-        public double GetTopOfTimelineFirstTextLine()
+        public float GetTopOfTimelineFirstTextLine()
         {
             return 0;
         }
@@ -599,9 +599,9 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
             return GetHeightOfSmallText() + GetMargin() * 2;
         }
 
-        public double GetTopOfTimelineSecondTextLine()
+        public float GetTopOfTimelineSecondTextLine()
         {
-            return GetHeightOfTimelineRow();
+            return (float)GetHeightOfTimelineRow();
         }
 
         public double GetTopOfTimelineTicks()
@@ -714,7 +714,7 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
             return 200;
         }
 
-        public double GetMultipurposeButtonAreaHeight()
+        public float GetMultipurposeButtonAreaHeight()
         {
             return GetButtonHeightInPixels() + GetMargin();
         }
