@@ -43,7 +43,7 @@ namespace Eclipse.Logbook.Types
                 {
                     LastName = value.Substring(0, value.IndexOf(','));
                     var startOfFirstName = value.IndexOf(',') + 2;
-                    var endOfFirstName = value.IndexOf('(') - startOfFirstName - 1;
+                    var endOfFirstName = Math.Max(0, value.IndexOf('(') - startOfFirstName - 1);
                     FirstName = value.Substring(startOfFirstName, endOfFirstName);
                     var startOfEmployeeNumber = value.IndexOf('(') + 1;
                     var endOfEmployeeNumber = value.IndexOf(')') - startOfEmployeeNumber;

@@ -122,7 +122,7 @@ namespace Eclipse.Logbook.Views.DialogFragments
             Timeline = timeline;
             _timestamp = currentSelectedUtc;
             CurrentSelectedUtc = currentSelectedUtc;
-            AllJurisdictions = jurisdictions;
+            AllJurisdictions = jurisdictions ?? new List<string> { activeJurisdiction };
             ActiveJurisdiction = activeJurisdiction;
             Show(manager, "selectjurisdiction");
         }

@@ -217,6 +217,8 @@ namespace Eclipse.Logbook.Views.Fragments
 
 		public override void OnDestroyView()
 		{
+			EverySecondTimer.Elapsed -= EverySecondTimer_Elapsed;
+			EverySecondTimer.Stop();
 			base.OnDestroyView();
 		}
 

@@ -250,7 +250,7 @@ namespace Eclipse.Logbook.Views.Fragments {
 
       //-- Update Recap section --
       AuditService auditService = RootWorkItem.Services.Get<AuditService>();
-      DriverAndDay driverAndDay = new DriverAndDay( HomeScreenModel.DriverId.ToString(), Model.LogDate );
+      DriverAndDay driverAndDay = new DriverAndDay( HomeScreenModel.DriverId.ToString(), dayReviewModel.LogDate );
 
       if ( auditService.Recaps.ContainsKey( driverAndDay ) ) {
         foreach ( KeyValuePair<string, Logbook.Application.Services.RecapDay> Recap in auditService.Recaps[driverAndDay] ) {
@@ -304,7 +304,7 @@ namespace Eclipse.Logbook.Views.Fragments {
           TextView momentsTextView = new TextView( this.Activity.ApplicationContext );
           momentsTextView.TextSize = 18;
           momentsTextView.Text = moment.EditedTimeDisplay + ": " + moment.Description;
-          layout.AddView( momentsTextView, new ViewGroup.LayoutParams( ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent ) );
+          subLayout.AddView( momentsTextView, new ViewGroup.LayoutParams( ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent ) );
         }
 
       }

@@ -62,7 +62,7 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
 			LinePaint.Color = BoxPaint.Color;
 			LinePaint.SetColorFilter(new PorterDuffColorFilter(new Color(Style.GetColor("LightenFilter")), PorterDuff.Mode.Multiply));
 			Show();
-			RectF rectF = new RectF(base.Bounds);
+			RectF rectF = new RectF(BoxBounds);
 			rectF.Left -= (int)LeftEdge;
 			rectF.Right -= (int)LeftEdge;
 			canvas.DrawRoundRect(rectF, 3.5f, 3.5f, BoxPaint);

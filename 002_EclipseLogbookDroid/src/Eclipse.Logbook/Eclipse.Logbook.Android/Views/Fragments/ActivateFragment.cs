@@ -438,6 +438,7 @@ namespace Eclipse.Logbook.Views.Fragments
                 case ActivatePages.CompleteOrFailed:
                     ViewFlipper.DisplayedChild = 7;
                     VisibleErrorMessage = DoneDetails;
+                    DoneDetails.Visibility = ViewStates.Visible;
                     TryAgainButton.Visibility = success ? ViewStates.Gone : ViewStates.Visible;
                     ContactSupportButton.Visibility = success ? ViewStates.Gone : ViewStates.Visible;
                     break;
@@ -703,10 +704,6 @@ namespace Eclipse.Logbook.Views.Fragments
 
                 var certifiedCommands = ActivateScoutController.LoadCertifiedCommands();
                 Communicate(certifiedCommands, true);
-                if (!ErrorExists)
-                {
-                    Navigate(ActivatePages.CompleteOrFailed, true);
-                }
             }
             finally
             {

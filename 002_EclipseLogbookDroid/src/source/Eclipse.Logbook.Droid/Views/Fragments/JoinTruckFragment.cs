@@ -384,7 +384,7 @@ namespace Eclipse.Logbook.Views.Fragments
                     {
                         JoinReleaseTruckController.SaveTruckNumber("");
                         var history = JoinReleaseTruckController.DownloadPersonalHistory(homeScreenModel.Driver.DriverGlobalId, 
-                            personId, TruckNumberEdit.Text).Execute();
+                            personId, TruckNumberView.Text).Execute();
                         JoinReleaseTruckController.SavePersonalHistory(history, homeScreenModel.Driver.DriverGlobalId);
                         DialogResult = true;
                         HomeActivity.NavigateTo<CurrentStatusFragment>(
@@ -396,7 +396,7 @@ namespace Eclipse.Logbook.Views.Fragments
                     else
                     {
                         JoinTruckErrorMessage.Visibility = ViewStates.Visible;
-                        JoinTruckErrorMessage.Text = "Unable to release from truck [" + TruckNumberEdit.Text + "]. Check you password.";
+                        JoinTruckErrorMessage.Text = "Unable to release from truck [" + TruckNumberView.Text + "]. Check you password.";
                     }
                 }
             }
