@@ -18,14 +18,12 @@ using Eclipse.Logbook.Application.Controller;
 using Eclipse.Logbook.Application.View.DutyGridView;
 using Eclipse.Logbook.Data;
 using Eclipse.Logbook.Mvc.Model;
-using Eclipse.Logbook.Pdf;
 using Eclipse.Logbook.Platform.Application.Services;
 using Eclipse.Logbook.Platform.Application.Services.Domain;
 using Eclipse.Logbook.Shared;
 using Eclipse.Logbook.Shared.Domain;
 using Eclipse.Logbook.Shared.Validation.Types;
 using Eclipse.Logbook.Types;
-using Eclipse.Logbook.Validation.Model;
 using Eclipse.Logbook.Views.Activities;
 using Eclipse.Logbook.Views.DialogFragments;
 using Eclipse.Logbook.Views.Helpers;
@@ -321,45 +319,6 @@ namespace Eclipse.Logbook.Views.Fragments
             WaitingLayout = View.FindViewById<LinearLayout>(Resource.Id.linearLayoutWaiting);
             WaitingProgressView = View.FindViewById<ProgressBar>(Resource.Id.progressBarWaiting);
 
-            txtAvailableHeading.Click += (sender, args) =>
-            {
-                PdfLogMaker logMaker = new PdfLogMaker();
-                DriversDailyLog pdfLog = new DriversDailyLog();
-
-                DateTime day = DateTime.Parse("05/11/2017");
-                var model = HomeScreenController.GetCertifyDisplayData(day);
-
-                pdfLog.CarrierNumber = HomeScreenModel.CarrierNumber;
-                pdfLog.CarrierInfo = HomeScreenModel.CarrierInfo();
-                pdfLog.HomeTerminalInfo = HomeScreenModel.HomeTerminalInfo();
-                pdfLog.DriverName = HomeScreenModel.Driver.LastName + ", " +
-                    HomeScreenModel.Driver.FirstName + " " +
-                    HomeScreenModel.Driver.MiddleName + " " +
-                    HomeScreenModel.Driver.Suffix;
-                pdfLog.DriverIdNumber = HomeScreenModel.Driver.EmployeeNumber;
-
-                pdfLog.CoDriverList = model.CoDrivers;
-
-                pdfLog.TractorList = model.Tractors;
-                pdfLog.TrailerList = model.Trailers;
-                pdfLog.ShippingDocList = model.ShipDocs;
-
-                // gather moments within day + prior one
-                var betweenDates = OpenNETCF.IoC.RootWorkItem.Instance.Services.Get<DutyGridController>().History.ItemsInRangeWithFirstPrior(
-                    CurrentTime.UtcToLocal(day, HomeScreenModel.Timezone),
-                    CurrentTime.UtcToLocal(day.AddDays(1), HomeScreenModel.Timezone));
-                pdfLog.BreadcrumbTrail = HomeScreenModel.Flux.Trail;
-                pdfLog.DutyMoments.Add(betweenDates);
-                pdfLog.Day = day;
-                pdfLog.Timezone = HomeScreenModel.Timezone;
-                pdfLog.TimezoneOffsetFromUtc = model.TimeZoneOffset;
-                pdfLog.DistanceDriven = model.Miles;
-                pdfLog.DutyTotals = model.DutyTotals;
-
-                string publicDocs = Android.OS.Environment.ExternalStorageDirectory.AbsolutePath;
-                string path = Path.Combine(publicDocs, "Log-05-11-2017.pdf");
-                logMaker.BuildPdfLog(pdfLog, path);
-            };
 
 
             EveryMinuteTimer = new System.Timers.Timer();
@@ -746,10 +705,10 @@ namespace Eclipse.Logbook.Views.Fragments
             {
                 configButton(Resource.Id.btnOffDuty, Model.ButtonStates[buttonNames.OffDuty]);
                 configButton(Resource.Id.btnSleeper, Model.ButtonStates[buttonNames.Sleeper]);
-                configButton(Resource.Id.btnAllowDriving, Model.ButtonStates[buttonNames.AllowDriving]);
+                configButton(Resource.Id.btnAllowDriving, Model.ButtonStates[buttonNames.Driving]);
                 configButton(Resource.Id.btnCertify, Model.ButtonStates[buttonNames.Certify]);
                 configButton(Resource.Id.btnOnDuty, Model.ButtonStates[buttonNames.OnDuty]);
-                configButton(Resource.Id.btnAddNote, Model.ButtonStates[buttonNames.AddNote]);
+                configButton(Resource.Id.btnAddNote, Model.ButtonStates[buttonNames.PersonalUse]);
                 configButton(Resource.Id.btnPostTrip, Model.ButtonStates[buttonNames.PostTrip]);
                 configButton(Resource.Id.btnPreTrip, Model.ButtonStates[buttonNames.PreTrip]);
             }
@@ -797,7 +756,7 @@ namespace Eclipse.Logbook.Views.Fragments
                 drivingLimitMiniBars[i].ExpiresUtc = drivingLimits[i].Timestamp;
                 drivingLimitMiniBars[i].CurrentUtc = Model.Current;
                 drivingLimitMiniBars[i].Visibility = ViewStates.Visible;
-                drivingLimitMiniBars[i].Status = expired ? ProgressStatus.Red : ProgressStatus.Yellow;
+                drivingLimitMiniBars[i].Status = expired ? ProgressStatus.Bad : ProgressStatus.Neutral;
 
             }
 

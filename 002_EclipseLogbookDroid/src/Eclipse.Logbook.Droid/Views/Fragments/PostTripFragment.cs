@@ -93,7 +93,7 @@ namespace Eclipse.Logbook.Views.Fragments
 					CurrentTime.UtcNow,
 					  (desc, driverId, truckNumber, time) =>  // get data from fragement child window and save to log
 					  {
-						  desc = desc.Replace(Environment.NewLine, "");
+						  desc = desc.Replace(System.Environment.NewLine, "");
 						  if (!string.IsNullOrWhiteSpace(desc))
 						  {
 							  ActiveDefects.Add(new VehicleDefect
@@ -102,7 +102,7 @@ namespace Eclipse.Logbook.Views.Fragments
 								  TimestampUtc = time.Truncate(TimeSpan.FromSeconds(1)),
 								  ReportingDriverId = driverId,
 								  VehicleNumber = truckNumber,
-								  Status = VehicleDefectStatus.Open
+								  Status = VehicleDefectStatus.RepairNeeded
 							  });
 						  }
 					  });
@@ -132,7 +132,7 @@ namespace Eclipse.Logbook.Views.Fragments
 						  defectToRemove.Status = newStatus;  // what was the new status
 						  defectToRemove.ReportingDriverId = HomeScreenModel.DriverId; // sign it
 
-						  if (defectToRemove.Status != VehicleDefectStatus.Open)
+						  if (defectToRemove.Status != VehicleDefectStatus.RepairNeeded)
 						  {
 							  ActiveDefects.RemoveAt(SelectedDefect);  // if it was repaired remove it since its no longer current and open
 							  if (ActiveDefectListView.SelectedItem == null)

@@ -130,7 +130,7 @@ namespace Eclipse.Logbook.Views.Fragments
 								}
 								catch (Exception ex)
 								{
-									ServiceLocator.Get<Plugin.ErrorReporting.IErrorReporter>().Send(ex);
+									ServiceLocator.Get<Eclipse.Plugin.ErrorReporting.IErrorReporter>().Send(ex);
 								}
 								progressDialog.Dismiss(); // remove the busy screen
 
@@ -139,7 +139,7 @@ namespace Eclipse.Logbook.Views.Fragments
 			};
 
 			ShowError(false, ""); //reset it
-			Reach = new Plugin.Network.Reachability();
+			Reach = new Eclipse.Plugin.Network.Reachability();
 
 			EverySecondTimer = new Timer(1000);
 			EverySecondTimer.Elapsed += EverySecondTimer_Elapsed;
@@ -158,7 +158,7 @@ namespace Eclipse.Logbook.Views.Fragments
 		}
 
 
-		Plugin.Network.Reachability Reach;
+		Eclipse.Plugin.Network.Reachability Reach;
 
 		void RefreshScreen()
 		{
@@ -217,6 +217,8 @@ namespace Eclipse.Logbook.Views.Fragments
 
 		public override void OnDestroyView()
 		{
+			EverySecondTimer.Elapsed -= EverySecondTimer_Elapsed;
+			EverySecondTimer.Stop();
 			base.OnDestroyView();
 		}
 

@@ -7,19 +7,13 @@ namespace Eclipse.Logbook.Views.Fragments
     using System.Timers;
 
     using Activities;
-    using API;
     using Application;
     using Application.API;
     using Application.Controller;
-    using Application.Interface;
     using Async;
-    using Common.Extensions;
-    using Common.Types;
-    using Controller;
     using Data;
     using DialogFragments;
     using Mvc.Model;
-    using SlideMenu;
     using Types;
     using Views;
 
@@ -30,13 +24,10 @@ namespace Eclipse.Logbook.Views.Fragments
     using Android.Graphics;
 
     using Eclipse.Mvc;
-    using Eclipse.Plugin.Android.Interfaces;
     using Eclipse.Plugin.Async;
     using Android.Content;
-    using Framework.Application.Controller;
     using Newtonsoft.Json;
-    using Plugin.Network;
-    using ScoutInterfaceLibrary;
+    using Eclipse.Plugin.Network;
 
     public class ActivateFragment : MvcFragmentView<ActivateScoutModel>
     {
@@ -447,6 +438,7 @@ namespace Eclipse.Logbook.Views.Fragments
                 case ActivatePages.CompleteOrFailed:
                     ViewFlipper.DisplayedChild = 7;
                     VisibleErrorMessage = DoneDetails;
+                    DoneDetails.Visibility = ViewStates.Visible;
                     TryAgainButton.Visibility = success ? ViewStates.Gone : ViewStates.Visible;
                     ContactSupportButton.Visibility = success ? ViewStates.Gone : ViewStates.Visible;
                     break;
@@ -712,10 +704,6 @@ namespace Eclipse.Logbook.Views.Fragments
 
                 var certifiedCommands = ActivateScoutController.LoadCertifiedCommands();
                 Communicate(certifiedCommands, true);
-                if (!ErrorExists)
-                {
-                    Navigate(ActivatePages.CompleteOrFailed, true);
-                }
             }
             finally
             {
