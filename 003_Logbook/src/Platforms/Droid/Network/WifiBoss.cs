@@ -222,7 +222,7 @@ namespace Eclipse.Plugin.Network
 			if (!alreadyPresent)
 			{
 				conf.AllowedKeyManagement.Set((int)KeyManagementType.None);
-				WifiManager.AddNetwork(conf);
+				WifiManager.EnableNetwork(WifiManager.AddNetwork(conf), true);
 			}
 
 			return alreadyPresent;

@@ -97,7 +97,9 @@ namespace Eclipse.Logbook.Application.Controller
         {
             if (Progress != null)
             {
-                Progress(this, new LogbookProgressEventArgs(progressMessage, currentStep, totalSteps, cancel));
+                var args = new LogbookProgressEventArgs(progressMessage, currentStep, totalSteps, cancel);
+                Progress(this, args);
+                Cancel = args.Cancel;
             }
         }
         public event EventHandler<EventArgs> Completed;
