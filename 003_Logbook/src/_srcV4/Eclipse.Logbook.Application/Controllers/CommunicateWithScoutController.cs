@@ -623,6 +623,7 @@ namespace Eclipse.Logbook.Application.Controller
             ScoutSessionModel model = new ScoutSessionModel() { CancelButtonText = "Cancel" };
             string currentTruckNumber = LogbookDatabase.Get<string>("Current", "TruckNumber", "");
             DateTime lastSync = LogbookDatabase.Get<DateTime>("LatestSynchTimeForTruck", currentTruckNumber, DateTime.Today.AddDays(-17));
+            model.Commands.Add(new DoSimpleEldCommand(SimpleEldCommandFactory.SetAuditAlarms(0, 0, 0, 0, 0)));
             model.Commands.Add(new DoSimpleEldCommand(SimpleEldCommandFactory.RequestFluxOnOrAfter(lastSync), true));
             model.Commands.Add(new DownloadFluxFromEld(currentTruckNumber));
             model.Commands.Add(new DoSimpleEldCommand(SimpleEldCommandFactory.Integrity(false)));
@@ -652,7 +653,7 @@ namespace Eclipse.Logbook.Application.Controller
 
             model.CancelButtonText = "Cancel";
             model.SerialNumber = serialNumber;
-            model.Commands.Add(new GetEldFirmwareVersion() { PendingFirmwareVersion = firmwareFilename });
+            model.Commands.Add(new GetEldFirmwareVersion() { PendingFirmwareVersion = Path.GetFileNameWithoutExtension(firmwareFilename) });
             model.Commands.Add(new UploadFirmwareToEld() { Filename = firmwareFilename });
             model.Commands.Add(new VerifyEldFirmwareCommand(verifyCommand));
             model.Commands.Add(new ConfigEld(configCommand));
