@@ -222,7 +222,7 @@ namespace Eclipse.Logbook.Application.Controller
                                 GoodbyeEld deviceCommand = command as GoodbyeEld;
                                 scout.Do(deviceCommand);
                             }
-                            else if (command is DoSimpleEldCommand)
+                            else if (command is DoSimpleEldCommand && !(command is SetTruck || command is FlashFirmwareToEldCommand))
                             {
                                 var simple = command as DoSimpleEldCommand;
                                 var settings = WebClientSettings.ScoutSettings;
