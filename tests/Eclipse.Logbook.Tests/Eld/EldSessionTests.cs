@@ -1,0 +1,236 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Android.Runtime;
+using Eclipse.Logbook.Application.Controller;
+using Eclipse.Logbook.Application.Services.Domain;
+using Eclipse.Logbook.Core;
+using Eclipse.Logbook.Data;
+using Eclipse.Logbook.Mvc.Model;
+using Eclipse.Logbook.Scout.SSID;
+using Eclipse.Logbook.Shared.Domain;
+using Eclipse.Logbook.Tests.Platform;
+using Eclipse.Logbook.Types;
+using ICSharpCode.SharpZipLib.Checksum;
+using OpenNETCF.IoC;
+using ScoutEld;
+using Xunit;
+
+namespace Eclipse.Logbook.Tests.Eld
+{
+	/// <summary>
+	/// ELD sessions as the app's communicate dialog runs them (scan, connect, communicate, again while the ELD says continue),
+	/// against the Scout ELD stand-in on one 127.0.0.1 port that the app's ELD setting points at.
+	/// </summary>
+	[Collection("App")]
+	public class EldSessionTests : IDisposable
+	{
+		const int Driver = 1001;
+		const string Truck = "T1", Carrier = "1234567", Serial = "4321";
+		static readonly int Port = FreePort();
+		static readonly DateTime Now = DateTime.UtcNow.AddSeconds(-DateTime.UtcNow.Second);
+		readonly App app;
+		readonly string folder = Path.Combine(Path.GetTempPath(), "prireto-eld-" + Guid.NewGuid().ToString("N"));
+		ScoutEldStandIn eld;
+
+		public EldSessionTests(StartedApp started)
+		{
+			app = started.App;
+			Environment.SetEnvironmentVariable("PRIRETO_ELD_ADDRESS", "127.0.0.1:" + Port);
+			Directory.CreateDirectory(folder);
+			LogbookDatabase.ClearAll();
+			Repository.DeleteAllTractorHistories();
+			Repository.DeleteSubmitPacket();
+			var driver = new LogbookCredential { EmploymentId = 7, DriverGlobalId = Driver, EmployeeNumber = "jsmith01", CompanyPublicNumber = Carrier, TerminalTimezone = "Central" };
+			LogbookDatabase.UpsertDriverCredential(driver);
+			LogbookDatabase.SetActiveDriver(driver);
+			LogbookDatabase.Set("Current", "TruckNumber", Truck);
+			Repository.SaveDriverHistory(Driver, Now.AddDays(-1).ToString("yyyyMMddHHmmss") + "| |UI_EW|TRACTOR|1001||A|" + Now.AddDays(-1).ToString("yyyyMMddHHmmss") + "|T1|\r\n");
+		}
+
+		public void Dispose()
+		{
+			if (eld != null)
+				eld.Dispose();
+			lock (StandIn.WifiNetworks)
+				StandIn.WifiNetworks.Clear();
+		}
+
+		static EobrFluxRepository Repository
+		{
+			get { return RootWorkItem.Services.Get<EobrFluxRepository>(); }
+		}
+
+		static int FreePort()
+		{
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port;
+		}
+
+		/// <summary>Starts the ELD and announces its Wi-Fi name in the Android stand-in's scan, as the host does.</summary>
+		void StartEld(string truck, string trip = null)
+		{
+			string tripFile = null;
+			if (trip != null)
+				File.WriteAllText(tripFile = Path.Combine(folder, "trip.txt"), trip);
+			eld = new ScoutEldStandIn(new ScoutEldOptions { Port = Port, TruckNumber = truck, Carrier = Carrier, SerialNumber = Serial, TripFile = tripFile });
+			Announce(eld.Ssid);
+			eld.SsidChanged += Announce;
+			eld.Start();
+		}
+
+		static void Announce(string ssid)
+		{
+			lock (StandIn.WifiNetworks)
+			{
+				StandIn.WifiNetworks.Clear();
+				StandIn.WifiNetworks.Add(ssid);
+			}
+		}
+
+		/// <summary>As CommunicateDialogFragment: find the truck's ELD, join its Wi-Fi, communicate; again while it says continue.</summary>
+		static CommunicationResult Communicate(ScoutSessionModel model, string serialNumber, Action<CommunicateWithScoutController> listen = null)
+		{
+			var controller = new CommunicateWithScoutController();
+			controller.Initialize(new Dictionary<string, object> { { "ScoutSession", model } });
+			controller.TruckNumber = Truck;
+			if (listen != null)
+				listen(controller);
+			while (true)
+			{
+				var hotspot = controller.ScanForTruckScout(Truck, serialNumber, Carrier).Execute();
+				if (hotspot == null)
+					return null;
+				Assert.True(controller.TryForcingScoutConnection(hotspot).Execute());
+				var result = controller.Communicate().Execute();
+				if (!result.Successful || !result.Continue)
+					return result;
+			}
+		}
+
+		DataLoadResults Load()
+		{
+			return app.DataLoadService.Load(new DataLoadOptions { ShouldForceReload = true, TriggeredBy = "test" }, null).Execute();
+		}
+
+		ScoutSessionModel InstallFirmware(string crc)
+		{
+			var firmware = Path.Combine(folder, "RL_1-0.hex");
+			File.WriteAllText(firmware, ":10010000214601360121470136007EFE09D2190140\r\n:00000001FF\r\n");
+			var crc32 = new Crc32();
+			crc32.Update(File.ReadAllBytes(firmware));
+			// The certified lines the logbook server issues for this ELD
+			return CommunicateWithScoutController.BuildInstallFirmwareSessionModel(Serial, Truck, firmware,
+				"verify|" + Serial + "|" + (crc ?? crc32.Value.ToString("x8")), "config|" + SsidHelper.BuildStandardSsid(Truck, "DOT", Carrier) + "|J1939", "flash|" + Serial);
+		}
+
+		[Fact]
+		public void ACommitSessionSendsTheSavedDutyChangesToTheEld()
+		{
+			StartEld(Truck);
+			LogbookDatabase.SaveDutyMoments(Driver, new List<DutyMoment>
+			{
+				new DutyMoment(Now.AddHours(-2), (int)DutyStatuses.OnDuty) { CommittedUtc = DutyMoment.PersistedButNotCommited },
+				new DutyMoment(Now.AddHours(-1), (int)DutyStatuses.OffDuty) { CommittedUtc = DutyMoment.PersistedButNotCommited }
+			});
+
+			var result = Communicate(CommunicateWithScoutController.BuildCommitSessionModel(Driver, CurrentTime.UtcNow, true), "");
+
+			Assert.True(result.Successful, result.Error);
+			Assert.Empty(LogbookDatabase.GetUnCommittedDutyMoments(Driver, CurrentTime.UtcNow));
+			var flux = Repository.GetTractorHistory(Truck, result.FluxSession, new EobrFlux());
+			Assert.Equal(new[] { 4, 1 }, ((DutyMomentList)flux.Locate<DutyMoment>(Driver, "")).Select(moment => moment.DutyStatus));
+			Assert.Contains("DUTYCH", Repository.GetSubmitPacket());
+		}
+
+		[Fact]
+		public void ARetrieveSessionBringsBackATruckSessionThatLoadsWithTheTripsDriving()
+		{
+			var trip = string.Join("\n", Enumerable.Range(0, 13).Select(i => Now.AddHours(-4).AddMinutes(5 * i).ToString("yyyyMMddHHmmss")
+				+ " " + (35 + 0.01 * Math.Min(i, 10)).ToString(CultureInfo.InvariantCulture) + " -90.0"));
+			StartEld(Truck, trip);
+
+			var result = Communicate(CommunicateWithScoutController.BuildRetrieveSessionModel("DOT", Carrier), "");
+
+			Assert.True(result.Successful, result.Error);
+			var results = Load();
+			Assert.Equal(13, results.Flux.Waypoints.Count);
+			// Nobody piloted the truck: the trip is unassigned driving
+			Assert.Contains(results.UnaccountedDutyChanges, moment => moment.DutyStatus == (int)DutyStatuses.Driving && moment.TimestampUtc < Now.AddHours(-3));
+		}
+
+		[Fact]
+		public void EnableAndDisablePilotSessionsStartAndEndTheDriversDriving()
+		{
+			StartEld(Truck);
+
+			var enabled = Communicate(CommunicateWithScoutController.BuildEnablePilotSessionModel(Driver, Driver, 600, 840, 700, 30), "");
+			Assert.True(enabled.Successful, enabled.Error);
+			Assert.Equal(Driver, Load().Flux.LookupPilot(CurrentTime.UtcNow));
+
+			var disabled = Communicate(CommunicateWithScoutController.BuildDisablePilotSessionModel(), "");
+			Assert.True(disabled.Successful, disabled.Error);
+			Assert.Equal(0, Load().Flux.LookupPilot(CurrentTime.UtcNow));
+		}
+
+		[Fact]
+		public void ThePersonalUseSessionCommitsTheReasonAndUnlocksPersonalUse()
+		{
+			StartEld(Truck);
+			LogbookDatabase.TimelineUpsert(new TimelinePersonalUseRequest { DriverGlobalId = Driver, TimestampUtc = Now, Value = "Going home" });
+
+			var result = Communicate(CommunicateWithScoutController.BuildUnlockPersonalUseSessionModel(Driver, CurrentTime.UtcNow, "", 5, 5, 999), "");
+
+			Assert.True(result.Successful, result.Error);
+			Assert.Empty(LogbookDatabase.TimelineLoadAll<TimelinePersonalUseRequest>(Driver));
+			var flux = Load().Flux;
+			Assert.Equal("Going home", flux.PersonalUseRequests.LastSetting().Value);
+			Assert.Equal("1", flux.PersonalUses.LastSetting().Value);
+		}
+
+		[Fact]
+		public void TheFirmwareInstallSessionFlashesTheEldAndFindsItAgainUnderItsTrucksName()
+		{
+			StartEld(null);
+
+			var result = Communicate(InstallFirmware(null), Serial);
+
+			Assert.True(result.Successful, result.Error);
+			Assert.Equal("RL_1-0", eld.Version);
+			Assert.Equal("ELD T1 - DOT #1234567", eld.Ssid);
+			Assert.True(LogbookDatabase.Get<bool>("Activate", "TruckNumberSet", false));
+			Assert.Equal("Already up to date.", Communicate(InstallFirmware(null), Serial).Error);
+		}
+
+		[Fact]
+		public void WithNoEldARefusedLineOrACancelTheSessionFails()
+		{
+			// No ELD on the air
+			Assert.Null(Communicate(CommunicateWithScoutController.BuildRetrieveSessionModel("DOT", Carrier), ""));
+
+			// On the air but not answering
+			StartEld(Truck);
+			eld.Dispose();
+			Assert.Equal("Unable to communicate with ELD.", Communicate(CommunicateWithScoutController.BuildRetrieveSessionModel("DOT", Carrier), "").Error);
+
+			// The driver cancels
+			StartEld(Truck);
+			var cancelled = Communicate(CommunicateWithScoutController.BuildRetrieveSessionModel("DOT", Carrier), "",
+				controller => controller.Progress += (sender, e) => e.Cancel = e.ProgressMessage == "Pull history from ELD.");
+			Assert.Equal("Cancelled by user", cancelled.Error);
+			eld.Dispose();
+
+			// The ELD refuses a verify line that does not match the uploaded firmware
+			StartEld(null);
+			Assert.Equal("Failed to verify activation file.", Communicate(InstallFirmware("00000000"), Serial).Error);
+			Assert.Equal("RL_0-2", eld.Version);
+		}
+	}
+}
