@@ -97,7 +97,9 @@ namespace Eclipse.Logbook.Application.Controller
         {
             if (Progress != null)
             {
-                Progress(this, new LogbookProgressEventArgs(progressMessage, currentStep, totalSteps, cancel));
+                var args = new LogbookProgressEventArgs(progressMessage, currentStep, totalSteps, cancel);
+                Progress(this, args);
+                Cancel = args.Cancel;
             }
         }
         public event EventHandler<EventArgs> Completed;
@@ -220,7 +222,7 @@ namespace Eclipse.Logbook.Application.Controller
                                 GoodbyeEld deviceCommand = command as GoodbyeEld;
                                 scout.Do(deviceCommand);
                             }
-                            else if (command is DoSimpleEldCommand)
+                            else if (command is DoSimpleEldCommand && !(command is SetTruck || command is FlashFirmwareToEldCommand))
                             {
                                 var simple = command as DoSimpleEldCommand;
                                 var settings = WebClientSettings.ScoutSettings;
@@ -621,6 +623,7 @@ namespace Eclipse.Logbook.Application.Controller
             ScoutSessionModel model = new ScoutSessionModel() { CancelButtonText = "Cancel" };
             string currentTruckNumber = LogbookDatabase.Get<string>("Current", "TruckNumber", "");
             DateTime lastSync = LogbookDatabase.Get<DateTime>("LatestSynchTimeForTruck", currentTruckNumber, DateTime.Today.AddDays(-17));
+            model.Commands.Add(new DoSimpleEldCommand(SimpleEldCommandFactory.SetAuditAlarms(0, 0, 0, 0, 0)));
             model.Commands.Add(new DoSimpleEldCommand(SimpleEldCommandFactory.RequestFluxOnOrAfter(lastSync), true));
             model.Commands.Add(new DownloadFluxFromEld(currentTruckNumber));
             model.Commands.Add(new DoSimpleEldCommand(SimpleEldCommandFactory.Integrity(false)));
@@ -650,7 +653,7 @@ namespace Eclipse.Logbook.Application.Controller
 
             model.CancelButtonText = "Cancel";
             model.SerialNumber = serialNumber;
-            model.Commands.Add(new GetEldFirmwareVersion() { PendingFirmwareVersion = firmwareFilename });
+            model.Commands.Add(new GetEldFirmwareVersion() { PendingFirmwareVersion = Path.GetFileNameWithoutExtension(firmwareFilename) });
             model.Commands.Add(new UploadFirmwareToEld() { Filename = firmwareFilename });
             model.Commands.Add(new VerifyEldFirmwareCommand(verifyCommand));
             model.Commands.Add(new ConfigEld(configCommand));
