@@ -62,6 +62,9 @@ namespace AndroidHost
 			StandIn.ResourceClass = typeof(Eclipse.Logbook.Resource);
 			StandIn.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Android", "Resources");
 			StandIn.BecomeUiThread();
+			var eld = System.Environment.GetEnvironmentVariable("PRIRETO_ELD_ADDRESS");
+			if (!string.IsNullOrEmpty(eld))
+				ListenToTheEld(eld);
 			var applicationType = app.GetTypes().Single(t => t.GetCustomAttribute<ApplicationAttribute>() != null);
 			var application = (Android.App.Application)Activator.CreateInstance(applicationType);
 			application.OnCreate();
@@ -69,6 +72,25 @@ namespace AndroidHost
 			StandIn.StartActivity(launcher);
 			StandIn.RunUntilIdle();
 			PrintScreen();
+		}
+
+		System.Threading.Timer eldAnnouncer;
+
+		/// <summary>The Wi-Fi scan lists the name the stand-in ELD at the ELD's address announces (its /ssid page), as it changes.</summary>
+		void ListenToTheEld(string eldAddress)
+		{
+			var http = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(1) };
+			eldAnnouncer = new System.Threading.Timer(_ =>
+			{
+				string ssid = null;
+				try { ssid = http.GetStringAsync("http://" + eldAddress + "/ssid").Result.Trim(); } catch (Exception) { }
+				lock (StandIn.WifiNetworks)
+				{
+					StandIn.WifiNetworks.Clear();
+					if (!string.IsNullOrEmpty(ssid))
+						StandIn.WifiNetworks.Add(ssid);
+				}
+			}, null, TimeSpan.Zero, TimeSpan.FromSeconds(1));
 		}
 
 		/// <summary>Runs one command; false after quit.</summary>

@@ -57,7 +57,7 @@ namespace ScoutEld
 		/// <summary>The truck it is installed in; none: unassigned.</summary>
 		public string TruckNumber { get; set; }
 
-		public string Authority { get; set; } = "DOT";
+		public string Authority { get; set; } = "US DOT";
 
 		public string Carrier { get; set; } = "";
 

@@ -128,7 +128,7 @@ namespace Eclipse.Logbook.Tests.Eld
 			crc32.Update(File.ReadAllBytes(firmware));
 			// The certified lines the logbook server issues for this ELD
 			return CommunicateWithScoutController.BuildInstallFirmwareSessionModel(Serial, Truck, firmware,
-				"verify|" + Serial + "|" + (crc ?? crc32.Value.ToString("x8")), "config|" + SsidHelper.BuildStandardSsid(Truck, "DOT", Carrier) + "|J1939", "flash|" + Serial);
+				"verify|" + Serial + "|" + (crc ?? crc32.Value.ToString("x8")), "config|" + SsidHelper.BuildStandardSsid(Truck, "US DOT", Carrier) + "|J1939", "flash|" + Serial);
 		}
 
 		[Fact]
@@ -157,7 +157,7 @@ namespace Eclipse.Logbook.Tests.Eld
 				+ " " + (35 + 0.01 * Math.Min(i, 10)).ToString(CultureInfo.InvariantCulture) + " -90.0"));
 			StartEld(Truck, trip);
 
-			var result = Communicate(CommunicateWithScoutController.BuildRetrieveSessionModel("DOT", Carrier), "");
+			var result = Communicate(CommunicateWithScoutController.BuildRetrieveSessionModel("US DOT", Carrier), "");
 
 			Assert.True(result.Successful, result.Error);
 			var results = Load();
@@ -204,7 +204,7 @@ namespace Eclipse.Logbook.Tests.Eld
 
 			Assert.True(result.Successful, result.Error);
 			Assert.Equal("RL_1-0", eld.Version);
-			Assert.Equal("ELD T1 - DOT #1234567", eld.Ssid);
+			Assert.Equal("ELD T1 - US DOT #1234567", eld.Ssid);
 			Assert.True(LogbookDatabase.Get<bool>("Activate", "TruckNumberSet", false));
 			Assert.Equal("Already up to date.", Communicate(InstallFirmware(null), Serial).Error);
 		}
@@ -213,16 +213,16 @@ namespace Eclipse.Logbook.Tests.Eld
 		public void WithNoEldARefusedLineOrACancelTheSessionFails()
 		{
 			// No ELD on the air
-			Assert.Null(Communicate(CommunicateWithScoutController.BuildRetrieveSessionModel("DOT", Carrier), ""));
+			Assert.Null(Communicate(CommunicateWithScoutController.BuildRetrieveSessionModel("US DOT", Carrier), ""));
 
 			// On the air but not answering
 			StartEld(Truck);
 			eld.Dispose();
-			Assert.Equal("Unable to communicate with ELD.", Communicate(CommunicateWithScoutController.BuildRetrieveSessionModel("DOT", Carrier), "").Error);
+			Assert.Equal("Unable to communicate with ELD.", Communicate(CommunicateWithScoutController.BuildRetrieveSessionModel("US DOT", Carrier), "").Error);
 
 			// The driver cancels
 			StartEld(Truck);
-			var cancelled = Communicate(CommunicateWithScoutController.BuildRetrieveSessionModel("DOT", Carrier), "",
+			var cancelled = Communicate(CommunicateWithScoutController.BuildRetrieveSessionModel("US DOT", Carrier), "",
 				controller => controller.Progress += (sender, e) => e.Cancel = e.ProgressMessage == "Pull history from ELD.");
 			Assert.Equal("Cancelled by user", cancelled.Error);
 			eld.Dispose();

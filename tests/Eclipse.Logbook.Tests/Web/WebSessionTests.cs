@@ -80,7 +80,7 @@ namespace Eclipse.Logbook.Tests.Web
 			var signIn = new SignInController();
 
 			Assert.True(LogbookWebSession.LoginAsDeviceAsync().Execute());
-			var carrier = signIn.GetCarrierAsync("DOT", "123456").Execute().Single();
+			var carrier = signIn.GetCarrierAsync("US DOT", "123456").Execute().Single();
 			var employment = signIn.GetEmploymentsAsync(carrier.CompanyId, "1001").Execute().Single();
 			Assert.True(signIn.LoginWithEmploymentAsync("", carrier.PublicNumber, employment.EmployeeNumber, "trucker1").Execute());
 			signIn.SavePassword("trucker1");
@@ -106,7 +106,7 @@ namespace Eclipse.Logbook.Tests.Web
 			try
 			{
 				Assert.False(new SignInController().LoginWithEmploymentAsync("", "123456", "1001", "hauler22").Execute());
-				Assert.Equal(0, new JoinReleaseTruckController().Login("DOT", "123456", "1002", "trucker1").Execute());
+				Assert.Equal(0, new JoinReleaseTruckController().Login("US DOT", "123456", "1002", "trucker1").Execute());
 			}
 			finally
 			{
@@ -122,7 +122,7 @@ namespace Eclipse.Logbook.Tests.Web
 		{
 			var trucks = new JoinReleaseTruckController();
 
-			var personId = trucks.Login("DOT", "123456", "1001", "trucker1").Execute();
+			var personId = trucks.Login("US DOT", "123456", "1001", "trucker1").Execute();
 			var truck = trucks.FindTruck("T12").Execute();
 			var joined = trucks.JoinTruck(personId, truck.Id.ToString(), truck.Number).Execute();
 			var current = trucks.GetCurrentTruck(personId).Execute();
@@ -144,7 +144,7 @@ namespace Eclipse.Logbook.Tests.Web
 			var now = DateTime.UtcNow.AddSeconds(-DateTime.UtcNow.Second);
 			var repository = RootWorkItem.Services.Get<EobrFluxRepository>();
 			repository.SaveSubmitPacket(
-				"| |EOBR|ECLIPSE|4321|00:11:22:33:44:55|ELD T12 - DOT #123456|3|\r\n" +
+				"| |EOBR|ECLIPSE|4321|00:11:22:33:44:55|ELD T12 - US DOT #123456|3|\r\n" +
 				FluxTime(now.AddHours(-3)) + "| |UI_EW|DUTYCH|1||A|" + FluxTime(now.AddHours(-3)) + "|ONDUTY|\r\n" +
 				FluxTime(now.AddHours(-2)) + "| |UI_EW|DUTYCH|1||A|" + FluxTime(now.AddHours(-2)) + "|DRIVING|\r\n" +
 				FluxTime(now.AddHours(-1)) + "|>|MASTER|SUBMIT|A|" + FluxTime(now.AddHours(-1)) + "|" + FluxTime(now.AddDays(13)) + "|4321|SIGNATURE|\r\n");
@@ -178,14 +178,14 @@ namespace Eclipse.Logbook.Tests.Web
 			Assert.Equal(ActivatePages.Download, activate.PickADestinationAsync("T77", Vin, "4321").Execute().Destination);
 			Assert.Equal("No Device found", activate.DownloadFirmwareAsync("T77", Vin, "ABC999", "4321").Execute());
 			Assert.Equal("", activate.DownloadFirmwareAsync("T77", Vin, "ABC123", "4321").Execute());
-			var commands = activate.RequestInstallFirmwareCertifiedCommandsAsync("DOT", "123456", "T77", Vin, "4321", "ABC123", "9").Execute();
+			var commands = activate.RequestInstallFirmwareCertifiedCommandsAsync("US DOT", "123456", "T77", Vin, "4321", "ABC123", "9").Execute();
 
 			Assert.True(activate.IsFirmwareDownloaded);
 			Assert.StartsWith(":10000000", File.ReadAllText(activate.FirmwareFullPath));
 			Assert.True(LogbookWebSession.IsDeviceInstalledAsync("4321").Execute());
 			Assert.Equal(ActivatePages.Attached, activate.PickADestinationAsync("T77", Vin, "4321").Execute().Destination);
 			Assert.Equal("verify|4321|843dd9a6", commands.Verify);
-			Assert.Equal("config|ELD T77 - DOT #123456|9", commands.Config);
+			Assert.Equal("config|ELD T77 - US DOT #123456|9", commands.Config);
 			Assert.Equal("flash|4321", commands.Flash);
 			Assert.Equal("detach|4321", commands.Detach);
 			Assert.True(activate.DetachEldAsync("4321", "ABC123", "T77", Vin).Execute());
