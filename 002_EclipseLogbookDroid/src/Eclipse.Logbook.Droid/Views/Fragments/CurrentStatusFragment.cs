@@ -18,6 +18,7 @@ using Eclipse.Logbook.Application.Controller;
 using Eclipse.Logbook.Application.View.DutyGridView;
 using Eclipse.Logbook.Data;
 using Eclipse.Logbook.Mvc.Model;
+using Eclipse.Logbook.Pdf;
 using Eclipse.Logbook.Platform.Application.Services;
 using Eclipse.Logbook.Platform.Application.Services.Domain;
 using Eclipse.Logbook.Shared;
@@ -319,6 +320,45 @@ namespace Eclipse.Logbook.Views.Fragments
             WaitingLayout = View.FindViewById<LinearLayout>(Resource.Id.linearLayoutWaiting);
             WaitingProgressView = View.FindViewById<ProgressBar>(Resource.Id.progressBarWaiting);
 
+            txtAvailableHeading.Click += (sender, args) =>
+            {
+                PdfLogMaker logMaker = new PdfLogMaker();
+                DriversDailyLog pdfLog = new DriversDailyLog();
+
+                DateTime day = DateTime.Parse("05/11/2017");
+                var model = HomeScreenController.GetCertifyDisplayData(day);
+
+                pdfLog.CarrierNumber = HomeScreenModel.CarrierNumber;
+                pdfLog.CarrierInfo = HomeScreenModel.CarrierInfo();
+                pdfLog.HomeTerminalInfo = HomeScreenModel.HomeTerminalInfo();
+                pdfLog.DriverName = HomeScreenModel.Driver.LastName + ", " +
+                    HomeScreenModel.Driver.FirstName + " " +
+                    HomeScreenModel.Driver.MiddleName + " " +
+                    HomeScreenModel.Driver.Suffix;
+                pdfLog.DriverIdNumber = HomeScreenModel.Driver.EmployeeNumber;
+
+                pdfLog.CoDriverList = model.CoDrivers;
+
+                pdfLog.TractorList = model.Tractors;
+                pdfLog.TrailerList = model.Trailers;
+                pdfLog.ShippingDocList = model.ShipDocs;
+
+                // gather moments within day + prior one
+                var betweenDates = OpenNETCF.IoC.RootWorkItem.Instance.Services.Get<DutyGridController>().History.ItemsInRangeWithFirstPrior(
+                    CurrentTime.UtcToLocal(day, HomeScreenModel.Timezone),
+                    CurrentTime.UtcToLocal(day.AddDays(1), HomeScreenModel.Timezone));
+                pdfLog.BreadcrumbTrail = HomeScreenModel.Flux.Trail;
+                pdfLog.DutyMoments.Add(betweenDates);
+                pdfLog.Day = day;
+                pdfLog.Timezone = HomeScreenModel.Timezone;
+                pdfLog.TimezoneOffsetFromUtc = model.TimeZoneOffset;
+                pdfLog.DistanceDriven = model.Miles;
+                pdfLog.DutyTotals = model.DutyTotals;
+
+                string publicDocs = Android.OS.Environment.ExternalStorageDirectory.AbsolutePath;
+                string path = System.IO.Path.Combine(publicDocs, "Log-05-11-2017.pdf");
+                logMaker.BuildPdfLog(pdfLog, path);
+            };
 
 
             EveryMinuteTimer = new System.Timers.Timer();
