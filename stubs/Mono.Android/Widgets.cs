@@ -689,9 +689,10 @@ namespace Android.Widget
 			}
 		}
 
-		public class ItemClickEventArgs : EventArgs
+		/// <summary>The row an item event is about (Android's ItemClick and ItemSelected carry the same fields).</summary>
+		public abstract class ItemEventArgs : EventArgs
 		{
-			public ItemClickEventArgs(AdapterView parent, View view, int position, long id)
+			protected ItemEventArgs(AdapterView parent, View view, int position, long id)
 			{
 				Parent = parent;
 				View = view;
@@ -705,20 +706,14 @@ namespace Android.Widget
 			public long Id { get; private set; }
 		}
 
-		public class ItemSelectedEventArgs : EventArgs
+		public class ItemClickEventArgs : ItemEventArgs
 		{
-			public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id)
-			{
-				Parent = parent;
-				View = view;
-				Position = position;
-				Id = id;
-			}
+			public ItemClickEventArgs(AdapterView parent, View view, int position, long id) : base(parent, view, position, id) { }
+		}
 
-			public AdapterView Parent { get; private set; }
-			public View View { get; private set; }
-			public int Position { get; private set; }
-			public long Id { get; private set; }
+		public class ItemSelectedEventArgs : ItemEventArgs
+		{
+			public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id) : base(parent, view, position, id) { }
 		}
 	}
 

@@ -2,36 +2,18 @@ using System.Collections.Generic;
 using Android.Content;
 using Android.Views;
 using Android.Widget;
+using Eclipse.Logbook.Views.ListAdapters;
 
 namespace Eclipse.Logbook.Views.UiControls.ListAdapters
 {
     /// <summary>
     /// Rows of icon, name, value and second icon (layout list_item).
     /// </summary>
-    public class FancyListAdapter<T> : BaseAdapter<T> where T : ListItemValue
+    public class FancyListAdapter<T> : ItemListAdapter<T> where T : ListItemValue
     {
-        private readonly Context context;
-        private readonly List<T> items;
-
         public FancyListAdapter(Context context, List<T> items)
+            : base(context, items)
         {
-            this.context = context;
-            this.items = items;
-        }
-
-        public override int Count
-        {
-            get { return items.Count; }
-        }
-
-        public override T this[int position]
-        {
-            get { return items[position]; }
-        }
-
-        public override long GetItemId(int position)
-        {
-            return position;
         }
 
         public override View GetView(int position, View convertView, ViewGroup parent)
