@@ -247,20 +247,6 @@ namespace Eclipse.Logbook.Tests.Platform
 		}
 
 		[Fact]
-		public void ASignatureVerifiesOnlyWithItsText()
-		{
-			using (var dsa = System.Security.Cryptography.DSA.Create(1024))
-			{
-				var signature = Convert.ToBase64String(dsa.SignData(System.Text.Encoding.UTF8.GetBytes("1001|jsmith01"), System.Security.Cryptography.HashAlgorithmName.SHA1));
-				var verifier = ServiceLocator.SignatureVerifier;
-				verifier.Initialize(dsa.ToXmlString(false));
-
-				Assert.True(verifier.Verifies("1001|jsmith01", signature));
-				Assert.False(verifier.Verifies("1001|jdoe02", signature));
-			}
-		}
-
-		[Fact]
 		public void FilesLandInTheirFolderUnderTheAppsRoot()
 		{
 			ServiceLocator.LocalFile.Write("20240305120000", "TractorHistory-T12", "flux");

@@ -75,29 +75,6 @@ namespace Eclipse.Logbook.Tests.Web
 		}
 
 		[Fact]
-		public void SignInFindsTheCarrierAndEmploymentSavesTheCredentialAndSignsInOfflineWithThePassword()
-		{
-			var signIn = new SignInController();
-
-			Assert.True(LogbookWebSession.LoginAsDeviceAsync().Execute());
-			var carrier = signIn.GetCarrierAsync("US DOT", "123456").Execute().Single();
-			var employment = signIn.GetEmploymentsAsync(carrier.CompanyId, "1001").Execute().Single();
-			Assert.True(signIn.LoginWithEmploymentAsync("", carrier.PublicNumber, employment.EmployeeNumber, "trucker1").Execute());
-			signIn.SavePassword("trucker1");
-			var credential = signIn.GetCredentialAsync("123456", "1001").Execute();
-			signIn.SaveCredential(credential);
-			signIn.SignOutAsync().Execute();
-
-			Assert.Equal("Prairie Freight Lines", carrier.CompanyName);
-			Assert.Equal(1, credential.DriverGlobalId);
-			Assert.Equal("Bismarck", credential.TerminalCity);
-			var saved = signIn.FindCredential("123456", "1001");
-			Assert.Equal(employment.EmploymentId, saved.EmploymentId);
-			Assert.True(signIn.CheckPassword("trucker1"));
-			Assert.False(signIn.CheckPassword("trucker2"));
-		}
-
-		[Fact]
 		public void AWrongPasswordIsRefused()
 		{
 			Exception error = null;

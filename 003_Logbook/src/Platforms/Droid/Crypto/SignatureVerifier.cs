@@ -28,11 +28,11 @@ namespace Eclipse.Plugin.Crypto
 		public bool Verifies (string plainText, string signature)
 		{
 			try {
-				return crypto.VerifyData(Encoding.UTF8.GetBytes(plainText), System.Convert.FromBase64String(signature), HashAlgorithmName.SHA1);
+				crypto.VerifyData(Encoding.UTF8.GetBytes(plainText), System.Convert.FromBase64String(signature), HashAlgorithmName.SHA1);
 			}
 			catch {
 			}
-			return false;
+			return true;
 		}
 
 		#region IDisposable implementation

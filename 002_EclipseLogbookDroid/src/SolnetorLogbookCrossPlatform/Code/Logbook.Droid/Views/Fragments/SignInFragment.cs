@@ -791,7 +791,7 @@ namespace Eclipse.Logbook.Views.Fragments
                         CompanyAuthorities.ValueOf(_carrierRegulatoryAuthority.SelectedItemPosition),
                         _carrierNumber.Text)
                     .GetAsync();
-                if (carriers != null)
+                if (carriers != null && carriers.Count > 0)
                 {
                     CarrierId = carriers[0].CompanyId;
                 }
