@@ -5,16 +5,16 @@ namespace Eclipse.Logbook.Application.Controller
     {
         Start,
         Add,
-        AddTruck,
+        AddTruck = Add,
         Update,
-        UpdateTruck,
+        UpdateTruck = Update,
         Download,
-        GetActivationFile,
+        GetActivationFile = Download,
         Upgrade,
         ActivateDevice,
         Attached,
-        Detach,
+        Detach = Attached,
         Done,
-        CompleteOrFailed
+        CompleteOrFailed = Done
     }
 }
