@@ -52,7 +52,7 @@ namespace ScoutEld
 
 		public string TripFile { get; set; }
 
-		public string SerialNumber { get; set; } = "4321";
+		public string SerialNumber { get; set; } = "654321";
 
 		/// <summary>The truck it is installed in; none: unassigned.</summary>
 		public string TruckNumber { get; set; }

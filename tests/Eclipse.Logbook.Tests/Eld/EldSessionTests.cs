@@ -30,7 +30,7 @@ namespace Eclipse.Logbook.Tests.Eld
 	public class EldSessionTests : IDisposable
 	{
 		const int Driver = 1001;
-		const string Truck = "T1", Carrier = "1234567", Serial = "4321";
+		const string Truck = "T1", Carrier = "1234567", Serial = "654321";
 		static readonly int Port = FreePort();
 		static readonly DateTime Now = DateTime.UtcNow.AddSeconds(-DateTime.UtcNow.Second);
 		readonly App app;

@@ -117,21 +117,21 @@ namespace Eclipse.Logbook.Tests.Web
 		public void SubmittedFluxGivesAReceiptAndTheDriversHistory()
 		{
 			SignIn();
-			LogbookWebSession.InstallDevice(1, "4321", "ABC123").Execute();
+			LogbookWebSession.InstallDevice(1, "654321", "ABC123").Execute();
 			var now = DateTime.UtcNow.AddSeconds(-DateTime.UtcNow.Second);
 			var repository = RootWorkItem.Services.Get<EobrFluxRepository>();
 			repository.SaveSubmitPacket(
-				"| |EOBR|ECLIPSE|4321|00:11:22:33:44:55|ELD T12 - US DOT #123456|3|\r\n" +
+				"| |EOBR|ECLIPSE|654321|00:11:22:33:44:55|ELD T12 - US DOT #123456|3|\r\n" +
 				FluxTime(now.AddHours(-3)) + "| |UI_EW|DUTYCH|1||A|" + FluxTime(now.AddHours(-3)) + "|ONDUTY|\r\n" +
 				FluxTime(now.AddHours(-2)) + "| |UI_EW|DUTYCH|1||A|" + FluxTime(now.AddHours(-2)) + "|DRIVING|\r\n" +
-				FluxTime(now.AddHours(-1)) + "|>|MASTER|SUBMIT|A|" + FluxTime(now.AddHours(-1)) + "|" + FluxTime(now.AddDays(13)) + "|4321|SIGNATURE|\r\n");
+				FluxTime(now.AddHours(-1)) + "|>|MASTER|SUBMIT|A|" + FluxTime(now.AddHours(-1)) + "|" + FluxTime(now.AddDays(13)) + "|654321|SIGNATURE|\r\n");
 			string message = null;
 
 			var receipt = new SendServerFluxController().SubmitNewDataToServer((r, m) => message = m).Execute();
 			var history = new JoinReleaseTruckController().DownloadPersonalHistory(1, 0, "").Execute();
 
 			Assert.Equal("Submit Successful", message);
-			Assert.Equal(4321, receipt.DeviceSerialNumber);
+			Assert.Equal(654321, receipt.DeviceSerialNumber);
 			Assert.Equal("T12", receipt.TractorNumber);
 			Assert.True(receipt.NextRequiredSubmit > now.AddDays(13));
 			Assert.Equal("", repository.GetSubmitPacket());
@@ -148,25 +148,25 @@ namespace Eclipse.Logbook.Tests.Web
 			var activate = new ActivateScoutController();
 			activate.Initialize(new Dictionary<string, object>());
 
-			Assert.False(activate.ValidateSerialNumberAsync("4321", "ABC999").Execute());
-			Assert.True(activate.ValidateSerialNumberAsync("4321", "ABC123").Execute());
-			Assert.Equal(ActivatePages.Add, activate.PickADestinationAsync("T77", Vin, "4321").Execute().Destination);
-			Assert.Equal("", activate.AddTruckAsync("T77", Vin, "4321", 0).Execute());
-			Assert.Equal(ActivatePages.Download, activate.PickADestinationAsync("T77", Vin, "4321").Execute().Destination);
-			Assert.Equal("No Device found", activate.DownloadFirmwareAsync("T77", Vin, "ABC999", "4321").Execute());
-			Assert.Equal("", activate.DownloadFirmwareAsync("T77", Vin, "ABC123", "4321").Execute());
-			var commands = activate.RequestInstallFirmwareCertifiedCommandsAsync("US DOT", "123456", "T77", Vin, "4321", "ABC123", "9").Execute();
+			Assert.False(activate.ValidateSerialNumberAsync("654321", "ABC999").Execute());
+			Assert.True(activate.ValidateSerialNumberAsync("654321", "ABC123").Execute());
+			Assert.Equal(ActivatePages.Add, activate.PickADestinationAsync("T77", Vin, "654321").Execute().Destination);
+			Assert.Equal("", activate.AddTruckAsync("T77", Vin, "654321", 0).Execute());
+			Assert.Equal(ActivatePages.Download, activate.PickADestinationAsync("T77", Vin, "654321").Execute().Destination);
+			Assert.Equal("No Device found", activate.DownloadFirmwareAsync("T77", Vin, "ABC999", "654321").Execute());
+			Assert.Equal("", activate.DownloadFirmwareAsync("T77", Vin, "ABC123", "654321").Execute());
+			var commands = activate.RequestInstallFirmwareCertifiedCommandsAsync("US DOT", "123456", "T77", Vin, "654321", "ABC123", "9").Execute();
 
 			Assert.True(activate.IsFirmwareDownloaded);
 			Assert.StartsWith(":10000000", File.ReadAllText(activate.FirmwareFullPath));
-			Assert.True(LogbookWebSession.IsDeviceInstalledAsync("4321").Execute());
-			Assert.Equal(ActivatePages.Attached, activate.PickADestinationAsync("T77", Vin, "4321").Execute().Destination);
-			Assert.Equal("verify|4321|843dd9a6", commands.Verify);
+			Assert.True(LogbookWebSession.IsDeviceInstalledAsync("654321").Execute());
+			Assert.Equal(ActivatePages.Attached, activate.PickADestinationAsync("T77", Vin, "654321").Execute().Destination);
+			Assert.Equal("verify|654321|843dd9a6", commands.Verify);
 			Assert.Equal("config|ELD T77 - US DOT #123456|9", commands.Config);
-			Assert.Equal("flash|4321", commands.Flash);
-			Assert.Equal("detach|4321", commands.Detach);
-			Assert.True(activate.DetachEldAsync("4321", "ABC123", "T77", Vin).Execute());
-			Assert.False(LogbookWebSession.IsDeviceInstalledAsync("4321").Execute());
+			Assert.Equal("flash|654321", commands.Flash);
+			Assert.Equal("detach|654321", commands.Detach);
+			Assert.True(activate.DetachEldAsync("654321", "ABC123", "T77", Vin).Execute());
+			Assert.False(LogbookWebSession.IsDeviceInstalledAsync("654321").Execute());
 			activate.DeleteFirmwareFile();
 		}
 	}
