@@ -1,5 +1,5 @@
 // Stand-in for the Android/Java libraries (Mono.Android): Android.Graphics, Android.Graphics.Drawables and Android.Text.
-// A Canvas keeps its draw calls (a host lists the text drawn); Paint measures text at a plausible average glyph width.
+// A Canvas keeps its draw calls (a host lists the text and the drawable resources drawn); Paint measures text at a plausible average glyph width.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -353,6 +353,9 @@ namespace Android.Graphics
 		public void DrawText(string text, float x, float y, Paint paint) { Add("text", x, y, x + paint.MeasureText(text), y, paint, text); }
 		public void DrawText(string text, int start, int end, float x, float y, Paint paint) { DrawText(text.Substring(start, end - start), x, y, paint); }
 		public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint) { Add("bitmap", left, top, left + bitmap.Width, top + bitmap.Height, paint); }
+
+		/// <summary>A drawable resource of the app drawn at its bounds, recorded by its name.</summary>
+		internal void DrawResource(string name, Rect bounds, int alpha) { Add("image", bounds.Left, bounds.Top, bounds.Right, bounds.Bottom, new Paint { Color = new Color(alpha << 24) }, name); }
 	}
 
 	public class Bitmap : Java.Lang.Object
@@ -499,6 +502,7 @@ namespace Android.Graphics.Drawables
 
 		public override void Draw(Canvas canvas)
 		{
+			canvas.DrawResource(Name, Bounds, Alpha);
 		}
 
 		public override void SetAlpha(int alpha)

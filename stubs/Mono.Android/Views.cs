@@ -862,9 +862,14 @@ namespace Android.Views
 
 	public class GestureDetector : Java.Lang.Object
 	{
+		/// <summary>How long a finger rests before a long press (ViewConfiguration's default).</summary>
+		public const int LongPressTimeout = 500;
+
 		readonly IOnGestureListener listener;
+		readonly Handler handler = new Handler();
 		MotionEvent down, last;
-		bool moved;
+		bool moved, inLongPress;
+		int downs;
 
 		public GestureDetector(IOnGestureListener listener)
 		{
@@ -876,25 +881,34 @@ namespace Android.Views
 		{
 		}
 
-		/// <summary>Down, then moves (scrolls), then up: a tap when nothing moved.</summary>
+		/// <summary>Down, then moves (scrolls), then up: a tap when nothing moved; a long press when the finger rests.</summary>
 		public bool OnTouchEvent(MotionEvent e)
 		{
 			switch (e.Action)
 			{
 				case MotionEventActions.Down:
 					down = last = e;
-					moved = false;
+					moved = inLongPress = false;
+					var pressed = ++downs;
+					handler.PostDelayed(() =>
+					{
+						if (pressed != downs || down == null || moved)
+							return;
+						inLongPress = true;
+						listener.OnLongPress(down);
+					}, LongPressTimeout);
 					return listener.OnDown(e);
 				case MotionEventActions.Move:
-					if (down == null)
+					if (down == null || inLongPress)
 						return false;
 					moved = true;
 					var handled = listener.OnScroll(down, e, last.GetX() - e.GetX(), last.GetY() - e.GetY());
 					last = e;
 					return handled;
 				case MotionEventActions.Up:
-					var tap = down != null && !moved && listener.OnSingleTapUp(e);
+					var tap = down != null && !moved && !inLongPress && listener.OnSingleTapUp(e);
 					down = null;
+					inLongPress = false;
 					return tap;
 			}
 			return false;

@@ -791,7 +791,18 @@ namespace Android.Widget
 		public bool IsFinished { get; private set; }
 		public int CurrX { get; private set; }
 		public int CurrY { get; private set; }
-		public int FinalX { get; set; }
+		int finalX;
+
+		/// <summary>As on Android, a new final position restarts the scroll.</summary>
+		public int FinalX
+		{
+			get { return finalX; }
+			set
+			{
+				finalX = value;
+				IsFinished = false;
+			}
+		}
 		public int FinalY { get; private set; }
 
 		/// <summary>A fling travels a third of a second's velocity (within the bounds) in one step.</summary>
