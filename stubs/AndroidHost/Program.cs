@@ -107,7 +107,10 @@ namespace AndroidHost
 					case "screen":
 						break;
 					case "tap":
-						Find<View>(parts[1]).PerformClick();
+						var tapped = Find<View>(parts[1]);
+						if (Untouchable(tapped, parts[1]))
+							break;
+						tapped.PerformClick();
 						break;
 					case "type":
 						Find<EditText>(parts[1]).Text = parts.Length > 2 ? parts[2] : "";
@@ -115,10 +118,20 @@ namespace AndroidHost
 					case "pick":
 						var list = Find<AdapterView>(parts[1]);
 						var position = int.Parse(parts[2]);
+						if (position < 0 || position >= list.Count)
+						{
+							output.WriteLine(parts[1] + " has no item " + position + ": not picked");
+							break;
+						}
 						if (list is Spinner)
 							list.SetSelection(position);
 						else
 							list.PerformItemClick(null, position, position);
+						break;
+					case "press":
+					case "longpress":
+					case "drag":
+						Touch(parts[0], parts[1], parts.Length > 2 ? parts[2] : "");
 						break;
 					case "menu":
 						if (!StandIn.SelectMenuItem(IdOf(parts[1])))
@@ -152,9 +165,77 @@ namespace AndroidHost
 			return true;
 		}
 
-		static int IdOf(string name)
+		/// <summary>A device touches only what is shown and enabled: says so of any other view.</summary>
+		bool Untouchable(View view, string name)
 		{
-			var id = Android.App.Application.Context.Resources.GetIdentifier(name, "id", null);
+			if (!view.IsShown)
+				output.WriteLine(name + " is hidden: not touched");
+			else if (!view.Enabled)
+				output.WriteLine(name + " is disabled: not touched");
+			return !view.IsShown || !view.Enabled;
+		}
+
+		/// <summary>
+		/// A finger on the view of that id name at points in its own coordinates ("X Y", for a drag "X1 Y1 X2 Y2"): a press
+		/// (down, up), a long press (down, a second's rest, up) or a drag (down, moves in steps, up). As on Android, the
+		/// down goes to the deepest shown view under the point that takes it, and the rest of the gesture follows it there.
+		/// </summary>
+		void Touch(string gesture, string name, string points)
+		{
+			var root = Find<View>(name);
+			if (Untouchable(root, name))
+				return;
+			var p = points.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+			if (p.Length != (gesture == "drag" ? 4 : 2))
+				throw new ArgumentException(gesture == "drag" ? "drag ID X1 Y1 X2 Y2" : gesture + " ID X Y");
+			View target = null;
+			float dx = 0, dy = 0;
+			foreach (var hit in Under(root, p[0], p[1]))
+				if (hit.Item1.OnTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Down, hit.Item2, hit.Item3, 0)))
+				{
+					target = hit.Item1;
+					dx = p[0] - hit.Item2;
+					dy = p[1] - hit.Item3;
+					break;
+				}
+			StandIn.RunUntilIdle();
+			if (target == null)
+				return;
+			if (gesture == "longpress")
+				StandIn.RunFor(TimeSpan.FromMilliseconds(GestureDetector.LongPressTimeout * 2));
+			float x = p[0], y = p[1];
+			if (gesture == "drag")
+			{
+				const int steps = 10;
+				for (int i = 1; i <= steps; i++)
+				{
+					x = p[0] + (p[2] - p[0]) * i / steps;
+					y = p[1] + (p[3] - p[1]) * i / steps;
+					target.OnTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Move, x - dx, y - dy, 0));
+					StandIn.RunUntilIdle(10);
+				}
+			}
+			target.OnTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Up, x - dx, y - dy, 0));
+		}
+
+		/// <summary>The shown views under a point of view (in its coordinates), deepest and topmost first, each with the point in its own coordinates.</summary>
+		static IEnumerable<Tuple<View, float, float>> Under(View view, float x, float y)
+		{
+			if (!view.IsShown || x < 0 || y < 0 || x >= view.Width || y >= view.Height)
+				yield break;
+			var group = view as ViewGroup;
+			for (int i = group == null ? -1 : group.ChildCount - 1; i >= 0; i--)
+			{
+				var child = group.GetChildAt(i);
+				foreach (var hit in Under(child, x - child.Left, y - child.Top))
+					yield return hit;
+			}
+			yield return Tuple.Create(view, x, y);
+		}
+
+		static int IdOf(string name, string type = "id")
+		{
+			var id = Android.App.Application.Context.Resources.GetIdentifier(name, type, null);
 			if (id == 0)
 				throw new ArgumentException("no id " + name);
 			return id;
@@ -255,6 +336,9 @@ namespace AndroidHost
 			var text = Describe(view);
 			if (name != null || !string.IsNullOrEmpty(text))
 				output.WriteLine(new string(' ', depth * 2) + (name ?? "-") + " " + view.GetType().Name + (string.IsNullOrEmpty(text) ? "" : " " + text));
+			var entries = Entries(view);
+			if (entries != null)
+				output.WriteLine(new string(' ', depth * 2 + 2) + entries);
 			var list = view as AdapterView;
 			if (list != null)
 			{
@@ -300,7 +384,33 @@ namespace AndroidHost
 				parts.Add("selected " + spinner.SelectedItemPosition);
 			if (!view.Enabled)
 				parts.Add("disabled");
+			var drawn = Seen(view).Where(o => o.Kind == "text" || o.Kind == "image").Select(o => o.Kind == "text" ? "\"" + o.Text + "\" " + (int)o.X + "," + (int)o.Y : o.Text + " " + (int)((o.X + o.Right) / 2) + "," + (int)((o.Y + o.Bottom) / 2)).Distinct().ToList();
+			if (drawn.Count > 0)
+				parts.Add("drew " + string.Join(", ", drawn));
 			return string.Join(" ", parts);
+		}
+
+		/// <summary>What the view's last drawing shows: the calls not fully transparent that reach into its bounds.</summary>
+		static List<Android.Graphics.DrawOp> Seen(View view)
+		{
+			var drawing = view.LastDrawing;
+			if (drawing == null)
+				return new List<Android.Graphics.DrawOp>();
+			lock (drawing.Ops)
+				return drawing.Ops.Where(o => o.Color.A > 0 && Math.Max(o.X, o.Right) >= 0 && Math.Min(o.X, o.Right) <= view.Width && Math.Max(o.Y, o.Bottom) >= 0 && Math.Min(o.Y, o.Bottom) <= view.Height).ToList();
+		}
+
+		/// <summary>A timeline's entries as it draws them: the bars on the duty rows and the dots on the moment bar, named by their duty colour, from x to x.</summary>
+		static string Entries(View view)
+		{
+			if (!(view is Eclipse.Logbook.Views.UiControls.TimelineView.NewTimelineView) || !view.IsShown)
+				return null;
+			var duties = new[] { "OffDuty", "Sleeper", "Driving", "OnDuty" }.ToDictionary(d => view.Resources.GetColor(IdOf("Duty_" + d, "color")).ToArgb(), d => d);
+			var seen = Seen(view).Where(o => duties.ContainsKey(o.Color.ToArgb())).ToList();
+			Func<float, int> clip = x => (int)Math.Max(0, Math.Min(view.Width, x));
+			var bars = seen.Where(o => o.Kind == "rect" && clip(o.X) < clip(o.Right)).Select(o => duties[o.Color.ToArgb()] + " " + clip(o.X) + "-" + clip(o.Right));
+			var dots = seen.Where(o => o.Kind == "circle").Select(o => duties[o.Color.ToArgb()] + " " + (int)((o.X + o.Right) / 2) + "," + (int)((o.Y + o.Bottom) / 2));
+			return "bars: " + string.Join(", ", bars) + (dots.Any() ? "; dots: " + string.Join(", ", dots) : "");
 		}
 	}
 }
