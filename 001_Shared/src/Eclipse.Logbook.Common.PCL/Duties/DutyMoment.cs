@@ -63,7 +63,12 @@ namespace Eclipse.Logbook.Types
 
 		public bool WasAddedLive { get; set; }
 
-		public bool IsDeleted { get; set; }
+		/// <summary>A deleted moment has the deleted duty status, -1 (DutyRowManager's "Deleted", the segment builder's flag)</summary>
+		public bool IsDeleted
+		{
+			get { return DutyStatus == -1; }
+			set { if (value) DutyStatus = -1; }
+		}
 
 		public string Author { get; set; }
 
