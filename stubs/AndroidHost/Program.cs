@@ -364,6 +364,9 @@ namespace AndroidHost
 			var text = view as TextView;
 			if (text != null && !string.IsNullOrEmpty(text.Text))
 				parts.Add("\"" + text.Text.Replace("\n", "\\n") + "\"");
+			var web = view as Android.Webkit.WebView;
+			if (web != null && !string.IsNullOrEmpty(web.Text))
+				parts.Add("\"" + web.Text.Replace("\n", "\\n") + "\"");
 			if (compound != null)
 				parts.Add(compound.Checked ? "checked" : "unchecked");
 			var status = view as Eclipse.Logbook.Views.UiControls.StatusButton;

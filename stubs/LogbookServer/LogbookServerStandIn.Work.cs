@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Eclipse.Logbook.Application.Models.Companies;
+using Eclipse.Logbook.Application.Models.Conversations;
 using Eclipse.Logbook.Application.Models.Devices;
 using Eclipse.Logbook.Application.Models.Employments;
 using Eclipse.Logbook.Application.Models.Files;
@@ -75,6 +76,8 @@ namespace LogbookServer
 					return Credentials();
 				case "SupportingDocumentModel":
 					return SupportingDocument.Get().WithSecurity(AccessTypes.Read).ToModel();
+				case "CommentModel":
+					return CommentModel.Get();
 			}
 			throw new ArgumentException("No data " + model);
 		}

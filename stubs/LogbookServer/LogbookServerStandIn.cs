@@ -2,7 +2,7 @@
 // 127.0.0.1 and answers the requests of the app's LogbookWebSession (003 Application/API), JSON both ways:
 //   GET  /data/{Model}?$filter=...   the rows of a model (DeviceModel, VehicleModel, VehiclePersonModel, EmploymentModel,
 //                                    PersonModel, CompanyModel, OfficeModel, LogbookCredential, Firmware, InstallationModel,
-//                                    SupportingDocumentModel), filtered
+//                                    SupportingDocumentModel, CommentModel), filtered
 //   POST /data/{Model}               saves the model sent, answers it as saved
 //   POST /api/login                  SessionModel {Domain, Identity, Password}: AuthenticationResult; 401 on a wrong password
 //   POST /api/login/device           {SerialNumber}: true, signed in as a device

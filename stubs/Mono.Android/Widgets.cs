@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Android.Content;
 using Android.Content.Res;
 using Android.Graphics;
@@ -857,5 +858,25 @@ namespace Android.Webkit
 	{
 		public WebView(Context context) : base(context) { }
 		public WebView(Context context, IAttributeSet attrs) : base(context, attrs) { }
+
+		/// <summary>The page loaded last, as the app handed it in.</summary>
+		public string Data { get; private set; }
+
+		public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl)
+		{
+			Data = data;
+		}
+
+		/// <summary>The page's text as the browser shows it: a line a paragraph or line break, no tags, entities decoded.</summary>
+		public string Text
+		{
+			get
+			{
+				var text = Regex.Replace(Data ?? "", @"\s+", " ");
+				text = Regex.Replace(text, @"<(br|/?p|/?div|/?li|/?tr|/?h[1-6])\b[^>]*>", "\n", RegexOptions.IgnoreCase);
+				text = System.Net.WebUtility.HtmlDecode(Regex.Replace(text, "<[^>]*>", ""));
+				return string.Join("\n", text.Split('\n').Select(line => line.Trim()).Where(line => line.Length > 0));
+			}
+		}
 	}
 }

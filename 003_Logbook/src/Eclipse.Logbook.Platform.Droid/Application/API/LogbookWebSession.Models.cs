@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
+using Eclipse.Logbook.Application.Models.Conversations;
 using Eclipse.Logbook.Application.Models.Devices;
 using Eclipse.Logbook.Application.Models.Employments;
 using Eclipse.Logbook.Application.Models.Login;
@@ -77,6 +78,7 @@ namespace Eclipse.Logbook.Application.API
         public static Endpoint<LogbookCredential> Credentials() { return Get<LogbookCredential>(); }
         public static Endpoint<Firmware> Firmware() { return Get<Firmware>(); }
         public static Endpoint<SupportingDocumentModel> SupportingDocument() { return Get<SupportingDocumentModel>(); }
+        public static Endpoint<CommentModel> Comments() { return Get<CommentModel>(); }
 
         /// <summary>
         /// The entities of one type on the server: a query, and Save.
