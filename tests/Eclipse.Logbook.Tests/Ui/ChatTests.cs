@@ -1,0 +1,24 @@
+using System.Linq;
+using Eclipse.Logbook.Tests.Web;
+using Xunit;
+
+namespace Eclipse.Logbook.Tests.Ui
+{
+	/// <summary>The support conversation through the host, behind the credential check, against the server stand-in.</summary>
+	public class ChatTests
+	{
+		[Fact]
+		public void TheChatShowsTheDriversConversationWithSupport()
+		{
+			using (var server = new LogbookServerProcess())
+			{
+				var screens = new HostProcess(server.BaseUrl).Run(HostProcess.SignIn.Concat(new[] { "navigate ChatFragment Chat", "wait 1" }).ToArray());
+
+				var chat = HostProcess.After(screens, "wait 1");
+				Assert.Contains("chatWebview WebView \"Jim ", chat);
+				Assert.Contains("\\nThe server does not know my ELD's serial.\\nSupport ", chat);
+				Assert.Contains("\\nSend us the serial and PIN on its label, please.\"", chat);
+			}
+		}
+	}
+}
