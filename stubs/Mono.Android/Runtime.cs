@@ -119,9 +119,13 @@ namespace Android.Runtime
 				BecomeUiThread();
 			var end = DateTime.UtcNow.AddMilliseconds(maxMilliseconds);
 			Action action;
-			while (DateTime.UtcNow < end && queue.TryTake(out action, quietMilliseconds))
-				Run(action);
-			Android.App.Activity.RunTraversals();
+			do
+			{
+				while (DateTime.UtcNow < end && queue.TryTake(out action, quietMilliseconds))
+					Run(action);
+				Android.App.Activity.RunTraversals();
+			}
+			while (DateTime.UtcNow < end && queue.Count > 0); // a layout posts its selection events: run them and lay out again
 		}
 
 		/// <summary>Runs queued work as it arrives for the given time (timers and background work go on meanwhile).</summary>

@@ -236,7 +236,7 @@ namespace Eclipse.Logbook.Types
             if (includeFutureDates)
                 end = MainDate.AddDays(DaysForward);
 
-            for (var date = MainDate.AddDays(-DaysBack); date < end; date = date.AddDays(1))
+            for (var date = MainDate.AddDays(-DaysBack + 1); date <= end; date = date.AddDays(1))
                 outList.Add(date.ToString("d"));
 
             outList.Reverse();
@@ -250,7 +250,7 @@ namespace Eclipse.Logbook.Types
             if (includeFutureDates)
                 end = MainDate.AddDays(DaysForward);
 
-            for (var date = MainDate.AddDays(-DaysBack); date < end; date = date.AddDays(1))
+            for (var date = MainDate.AddDays(-DaysBack + 1); date <= end; date = date.AddDays(1))
                 outList.Add(date);
 
             outList.Reverse();

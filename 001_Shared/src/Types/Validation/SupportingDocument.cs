@@ -29,7 +29,7 @@ namespace Eclipse.Logbook.Shared.Validation.Types
             }
         }
 
-        public String Timezone{ get; private set; }
+        public String Timezone{ get; set; }
 
         [Indexed]
         public Int64 TimestampUtcInt { get; set; }

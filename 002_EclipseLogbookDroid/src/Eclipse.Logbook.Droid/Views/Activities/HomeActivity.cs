@@ -358,7 +358,7 @@ namespace Eclipse.Logbook.Views.Activities
 
 		public bool AnyFragmentsLoaded(global::Android.Support.V4.App.FragmentManager manager)
 		{
-			return manager.BackStackEntryCount > 1;
+			return manager.FindFragmentById(Resource.Id.content_frame) != null;
 		}
 
 		private static void PushWithouAdjacentDuplicates(BackStackItem backStackItem)

@@ -446,6 +446,8 @@ namespace Eclipse.Logbook.Views.Fragments
             dataLoadService.DataLoadCompleted -= dataLoadService_DataLoadCompleted;
 
             CurrentStatusController.AuditCompleted -= CurrentStatusControllerOnAuditCompleted;
+
+            OpenNETCF.IoC.RootWorkItem.Instance.Services.Get<NotificationService>().Notify -= NotificationService_Notify;
             
             if (EveryMinuteTimer != null)
             {
@@ -515,7 +517,7 @@ namespace Eclipse.Logbook.Views.Fragments
 
         private bool shouldBailIfNoTruck()
         {
-            return HomeScreenController.CurrentTruckNumber == string.Empty;
+            return string.IsNullOrEmpty(HomeScreenController.CurrentTruckNumber);
         }
 
         public override void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater)

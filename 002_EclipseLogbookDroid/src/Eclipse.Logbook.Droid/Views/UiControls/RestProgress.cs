@@ -9,6 +9,10 @@ namespace Eclipse.Logbook.Views.UiControls
     /// </summary>
     public class RestProgress : TextProgressBar
     {
+        private DateTime target;
+        private DateTime restStarted;
+        private DateTime current;
+
         public RestProgress(Context context)
             : base(context)
         {
@@ -19,16 +23,28 @@ namespace Eclipse.Logbook.Views.UiControls
         {
         }
 
-        public DateTime Target { get; set; }
+        public DateTime Target
+        {
+            get { return target; }
+            set { target = value; Refresh(); }
+        }
 
-        public DateTime RestStarted { get; set; }
+        public DateTime RestStarted
+        {
+            get { return restStarted; }
+            set { restStarted = value; Refresh(); }
+        }
 
-        public DateTime Current { get; set; }
+        public DateTime Current
+        {
+            get { return current; }
+            set { current = value; Refresh(); }
+        }
 
         public void Refresh()
         {
-            Max = Math.Max(1, (int)(Target - RestStarted).TotalMinutes);
-            Progress = Math.Max(0, Math.Min(Max, (int)(Current - RestStarted).TotalMinutes));
+            Max = Math.Max(1, (int)(target - restStarted).TotalMinutes);
+            Progress = Math.Max(0, Math.Min(Max, (int)(current - restStarted).TotalMinutes));
             Invalidate();
         }
     }
