@@ -113,6 +113,12 @@ namespace AndroidHost
 						Find<EditText>(parts[1]).Text = parts.Length > 2 ? parts[2] : "";
 						break;
 					case "pick":
+						var group = Find<View>(parts[1]) as RadioGroup;
+						if (group != null)
+						{
+							group.GetChildAt(int.Parse(parts[2])).PerformClick();
+							break;
+						}
 						var list = Find<AdapterView>(parts[1]);
 						var position = int.Parse(parts[2]);
 						if (list is Spinner)

@@ -81,12 +81,13 @@ namespace LogbookServer
 
 		/// <summary>
 		/// No server class: the signed-in driver's credentials, one an employment, as the app keeps them for signing in
-		/// offline. CredentialExpires is the end of the driver's licence. The server signs them with its private key, which
-		/// is not to be had here, so CredentialSignature stays empty.
+		/// offline, with the jurisdictions the audit engine holds. CredentialExpires is the end of the driver's licence. The
+		/// server signs them with its private key, which is not to be had here, so CredentialSignature stays empty.
 		/// </summary>
 		private IEnumerable<LogbookCredential> Credentials()
 		{
 			var personId = LogbookSession.Current.PersonId;
+			var jurisdictions = new PrireTo.Audit.TJurisdictions();
 			foreach (var employment in Employment.Get().ByPerson(personId).ToList())
 			{
 				var person = employment.Employee;
@@ -105,6 +106,7 @@ namespace LogbookServer
 					TerminalAddress2 = employment.Office.Address.AddressLine2, TerminalCity = employment.Office.Address.City,
 					TerminalStateProvince = employment.Office.Address.State, TerminalPostalCode = employment.Office.Address.PostalCode,
 					TerminalDefaultJurisdiction = company.DefaultJurisdiction,
+					AvailableJurisdictions = Enumerable.Range(0, jurisdictions.Count).Select(i => jurisdictions[i].Name).ToList(),
 					CredentialExpires = licence == null || licence.Expires == null ? DateTime.UtcNow : licence.Expires.Value,
 					LastModified = DateTime.UtcNow,
 					CredentialSignature = ""

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Android.Runtime;
 using Eclipse.Logbook.Views.Activities;
 
@@ -11,7 +12,8 @@ namespace Eclipse.Logbook.Tests.Ui
 	/// <summary>
 	/// The app in the Android host, each run its own process (the app's state is static), on a data folder kept across
 	/// runs. It takes the host's commands and, for tests only, "navigate FRAGMENT TAG": HomeActivity.NavigateTo, as a
-	/// drawer item calls it once the credential check has let it through. No user command reaches it.
+	/// drawer item calls it once the credential check has let it through, and "jurisdiction": the Jurisdiction item's
+	/// dialog, as that item opens it past the check. No user command reaches them.
 	/// </summary>
 	public class HostProcess
 	{
@@ -81,15 +83,19 @@ namespace Eclipse.Logbook.Tests.Ui
 			while ((line = Console.ReadLine()) != null)
 			{
 				var parts = line.Split(' ');
-				if (parts[0] != "navigate")
+				if (parts[0] != "navigate" && parts[0] != "jurisdiction")
 				{
 					if (!host.Run(line))
 						break;
 					continue;
 				}
 				screen.WriteLine("> " + line);
-				var fragment = typeof(HomeActivity).Assembly.GetTypes().Single(t => t.Name == parts[1]);
-				StandIn.RunOnUiThread(() => HomeActivity.NavigateTo(fragment, (HomeActivity)StandIn.CurrentActivity, parts[2]));
+				var home = (HomeActivity)StandIn.CurrentActivity;
+				if (parts[0] == "jurisdiction")
+					StandIn.RunOnUiThread(() => typeof(HomeActivity).GetMethod("ShowSelectJurisdictionDialog", BindingFlags.NonPublic | BindingFlags.Instance)
+						.Invoke(home, new object[] { home.Model.Driver, home.Model.JurisdictionsTimeline }));
+				else
+					StandIn.RunOnUiThread(() => HomeActivity.NavigateTo(typeof(HomeActivity).Assembly.GetTypes().Single(t => t.Name == parts[1]), home, parts[2]));
 				StandIn.RunUntilIdle();
 				host.PrintScreen();
 			}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Eclipse.Logbook.Core.Extensions;
+using Newtonsoft.Json;
 using SQLite;
 
 namespace Eclipse.Logbook.Shared.Domain
@@ -44,6 +45,16 @@ namespace Eclipse.Logbook.Shared.Domain
 
         [Ignore]
         public List<string> AvailableJurisdictions { get; set; }
+
+        /// <summary>
+        /// AvailableJurisdictions as the database keeps it (a JSON list)
+        /// </summary>
+        [JsonIgnore]
+        public string AvailableJurisdictionsJson
+        {
+            get { return AvailableJurisdictions == null ? null : JsonConvert.SerializeObject(AvailableJurisdictions); }
+            set { AvailableJurisdictions = value == null ? null : JsonConvert.DeserializeObject<List<string>>(value); }
+        }
 
         public DateTime CredentialExpires { get; set; }
         public bool RequireSignIn { get; set; }

@@ -63,7 +63,7 @@ namespace Eclipse.Logbook.Views.Fragments
                 App.BuildZipFile();
 
                 Intent emailIntent = new Intent(Intent.ActionSend);
-                Java.IO.File file = new Java.IO.File(PATH);
+                Java.IO.File file = new Java.IO.File(System.IO.Path.Combine(PATH, "PrireToELD.zip"));
                 Android.Net.Uri uri = Android.Net.Uri.FromFile(file);
 				file.SetReadable(true, false);
                 emailIntent.PutExtra(Intent.ExtraEmail, new string[] { "support@logbook-help.example" });
