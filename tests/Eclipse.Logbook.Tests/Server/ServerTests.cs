@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
@@ -14,6 +15,7 @@ using Eclipse.Logbook.Extensions;
 using Eclipse.Logbook.Security;
 using Eclipse.Logbook.Shared.Flux;
 using Eclipse.Logbook.Web;
+using LogbookServer;
 using Xunit;
 
 namespace Eclipse.Logbook.Tests.Server
@@ -22,7 +24,9 @@ namespace Eclipse.Logbook.Tests.Server
     {
         public ServerTests()
         {
-            var store = new MemoryDataContext();
+            var path = Path.GetTempFileName();
+            File.WriteAllText(path, "{}");
+            var store = new JsonFileStore(path, path);
             DataStore.Instance = () => store;
             LogbookSession.Current = new LogbookSession { LoginId = 1, PersonId = 1001, Role = RoleTypes.User };
         }
