@@ -49,7 +49,7 @@ namespace LogbookServer
 					// no server class: a vehicle as the app's VehicleModel, with the device installed in it now ("" when none)
 					return Vehicle.Get().WithSecurity(AccessTypes.Read).ToList().Select(each =>
 					{
-						var installed = each.Devices.FirstOrDefault(tracked => tracked.StartUtc <= DateTime.UtcNow && (tracked.FinishUtc == null || tracked.FinishUtc > DateTime.UtcNow));
+						var installed = each.Devices.FirstOrDefault(tracked => tracked.Device.GetInstalledVehicle(DateTime.UtcNow) == tracked);
 						return new VehicleModel { Id = each.VehicleId, Number = each.Number, VIN = each.VIN, StartDate = each.StartDate, EndDate = each.EndDate, DistanceUnitType = each.DistanceUnitType, DeviceId = installed == null ? "" : installed.DeviceId.ToString() };
 					});
 				case "VehiclePersonModel":
@@ -117,43 +117,54 @@ namespace LogbookServer
 			}
 		}
 
-		/// <summary>POST data/{model}: saves the model through its server class and answers it as saved.</summary>
+		/// <summary>POST data/{model}: saves the model through its server class and answers the row as stored.</summary>
 		private object Save(string model, JObject body)
 		{
 			switch (model)
 			{
 				case "DeviceModel":
-					var device = body.ToObject<DeviceModel>();
-					Device.Save(device);
+					var device = Device.Save(body.ToObject<DeviceModel>());
 					DataStore.Save();
-					return device;
+					return Stored<DeviceModel>(model, each => each.Id == device.DeviceId.ToString());
 				case "VehicleModel":
-					var vehicle = body.ToObject<VehicleModel>();
-					vehicle.Id = Vehicle.Save(vehicle).VehicleId;
+					var vehicle = Vehicle.Save(body.ToObject<VehicleModel>());
 					DataStore.Save();
-					return vehicle;
+					return Stored<VehicleModel>(model, each => each.Id == vehicle.VehicleId);
 				case "VehiclePersonModel":
 					return SaveVehiclePerson(body.ToObject<VehiclePersonModel>());
 				case "EmploymentModel":
-					var employment = body.ToObject<EmploymentModel>();
-					employment.EmploymentId = employment.ApplyChanges().EmploymentId;
+					var employment = body.ToObject<EmploymentModel>().ApplyChanges();
 					DataStore.Save();
-					return employment;
+					return Stored<EmploymentModel>(model, each => each.EmploymentId == employment.EmploymentId);
 				case "PersonModel":
 				case "CompanyModel":
 				case "OfficeModel":
 					var saved = (IDataModel)body.ToObject(typeof(CompanyModel).Assembly.GetTypes().Single(each => each.Name == model && each.Namespace.StartsWith("Eclipse.Logbook.Application.Models")));
 					saved.Save();
 					DataStore.Save();
-					return saved;
+					// the key the model's Save sets: PersonId, CompanyId, OfficeId
+					var key = saved.GetType().GetProperty(model.Replace("Model", "Id"));
+					return Stored<object>(model, each => Equals(key.GetValue(each), key.GetValue(saved)));
 				case "SupportingDocumentModel":
-					// no server class: the document's row (its image comes by api/files)
+					// no server class: the document's row (its image comes by api/files), as the entity's policy lets it be written
 					var document = body.ToObject<SupportingDocumentModel>();
-					DataStore.Add(new SupportingDocument { Id = document.Id, EmploymentId = document.EmploymentId, DocumentType = document.DocumentType, TimestampUtc = document.TimestampUtc, TimestampLocal = document.TimestampLocal, Timezone = document.Timezone, HasTime = document.HasTime, Location = document.Location, SubmittedUtc = DateTime.UtcNow });
+					var row = new[] { new SupportingDocument { Id = document.Id, EmploymentId = document.EmploymentId, DocumentType = document.DocumentType, TimestampUtc = document.TimestampUtc, TimestampLocal = document.TimestampLocal, Timezone = document.Timezone, HasTime = document.HasTime, Location = document.Location, SubmittedUtc = DateTime.UtcNow } }
+						.AsQueryable().WithSecurity(AccessTypes.Write).FirstOrDefault();
+					if (row == null)
+					{
+						throw new UnauthorizedAccessException(LogbookLocalization.InsufficientPermission);
+					}
+					DataStore.Add(row);
 					DataStore.Save();
-					return document;
+					return Stored<SupportingDocumentModel>(model, each => each.Id == row.Id);
 			}
 			throw new ArgumentException("Cannot save " + model);
+		}
+
+		/// <summary>A saved row as GET data/{model} answers it.</summary>
+		private object Stored<T>(string model, Func<T, bool> saved)
+		{
+			return Rows(model).Cast<T>().FirstOrDefault(saved);
 		}
 
 		/// <summary>

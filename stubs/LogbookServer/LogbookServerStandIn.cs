@@ -3,7 +3,7 @@
 //   GET  /data/{Model}?$filter=...   the rows of a model (DeviceModel, VehicleModel, VehiclePersonModel, EmploymentModel,
 //                                    PersonModel, CompanyModel, OfficeModel, LogbookCredential, Firmware, InstallationModel,
 //                                    SupportingDocumentModel, CommentModel), filtered
-//   POST /data/{Model}               saves the model sent, answers it as saved
+//   POST /data/{Model}               saves the model sent, answers the row as stored
 //   POST /api/login                  SessionModel {Domain, Identity, Password}: AuthenticationResult; 401 on a wrong password
 //   POST /api/login/device           {SerialNumber}: true, signed in as a device
 //   POST /api/persons/history        {PersonId}: the flux kept for that driver
