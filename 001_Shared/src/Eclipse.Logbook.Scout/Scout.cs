@@ -116,7 +116,6 @@ namespace Eclipse.Logbook.Scout
         {
             try
             {
-                int refusals = 0;
                 for (int i = 0; i < scoutPacket.Count; i++)
                 {
                     var item = scoutPacket[i];
@@ -129,8 +128,6 @@ namespace Eclipse.Logbook.Scout
 
                     if(result.ToLower().Contains("bad data"))
                     {
-                        if (++refusals == 5)
-                            throw new Exception("The ELD refused the line: " + item);
                         // retry..
                         i--;
                     }
