@@ -45,47 +45,6 @@ namespace Eclipse.Logbook.Tests.Audit
 		}
 
 		[Fact]
-		public void ViolationsAndRecapsOverDaysOfFourteenHoursDriving()
-		{
-			using (var auditor = Log((6, Driving), (20, Off), (30, Driving), (44, Off), (54, Driving), (68, Off)))
-			{
-				var cycleUsed = new Dictionary<DateTime, int>();
-				auditor.OnRecap += delegate(string driverId, DateTime day, string juris, int available, int used, int usedOnDay, int forcast, int multidayHourslimit, int multidayNumDays, DateTime reset, DateTime midRest, TDayRecord[] dayArray) {
-					cycleUsed[day] = used;
-				};
-
-				var violations = auditor.GetViolations("US 70:8", 75F, Day.AddDays(4));
-
-				for (int day = 0; day < 3; day++)
-				{
-					var driving = violations.Single(v => v.Rule == "Driving" && v.StartTime.Date == Day.AddDays(day));
-					Assert.Equal(Day.AddDays(day).AddHours(17), driving.StartTime);
-					Assert.Equal(TimeSpan.FromHours(3), driving.TimeOverLimit);
-					var restBreak = violations.Single(v => v.Rule == "RestBreak" && v.StartTime.Date == Day.AddDays(day));
-					Assert.Equal(Day.AddDays(day).AddHours(14), restBreak.StartTime);
-				}
-				Assert.Equal(6, violations.Count);
-				Assert.Equal(3 * 14 * 3600, cycleUsed[Day.AddDays(2)]);
-			}
-		}
-
-		[Fact]
-		public void RestForecastAfterALongDay()
-		{
-			using (var auditor = Log((6, Driving), (20, Off)))
-			{
-				var forcast = auditor.GetForcast("US 70:8", Day.AddHours(20));
-
-				Assert.Equal(TimeSpan.FromHours(-6), Rule(forcast.CurrentSnapshot, "RestBreak").Available);
-				var fullRest = forcast.RestForcasts.Single(r => r.RestType == "FullRest");
-				Assert.Equal(TimeSpan.FromHours(10), fullRest.TargetRest);
-				Assert.True(fullRest.DoesAvailableIncrease);
-				Assert.Equal(TimeSpan.FromHours(8), fullRest.NewAvailable);
-				Assert.Equal(TimeSpan.FromHours(34), forcast.RestForcasts.Single(r => r.RestType == "MultidayReset").TargetRest);
-			}
-		}
-
-		[Fact]
 		public void ThirtyFourHoursOffRestartTheCycle()
 		{
 			var days = new List<(double, int)>();

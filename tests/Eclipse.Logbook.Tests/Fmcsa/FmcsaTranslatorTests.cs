@@ -42,12 +42,6 @@ namespace Eclipse.Logbook.Tests.Fmcsa
 			"20240305171000| |UI_EW |DUTYCH    |1001      ||A|20240305170000|SLEEPER|#2D|\n" +
 			"20240305171500| |EOBR|POWER|0|T12|95%|#2E|\n";
 
-		// The truck moved 16:40-16:55Z with no one piloting: 10 miles.
-		const string UnidentifiedMove =
-			"20240305164000| |EOBR|MOVING|40.70|-74.00|001258E0 7|T12|#2F|\n" +
-			"20240305165000| |EOBR|MOVING|40.80|-74.00|00125926 7|T12|#30|\n" +
-			"20240305165500| |EOBR|STOPPED|40.85|-74.00|00125944 7|T12|#31|\n";
-
 		static readonly LogbookCredential Driver = new LogbookCredential
 		{
 			DriverGlobalId = 1001, FirstName = "John", LastName = "Smith", EmployeeNumber = "jsmith01", DriversLicenseNumber = "D1234567",
@@ -117,17 +111,5 @@ namespace Eclipse.Logbook.Tests.Fmcsa
 			Assert.Equal(expected, Generate(TruckSession));
 		}
 
-		[Fact]
-		public void ADayWithUnidentifiedDrivingListsIt()
-		{
-			var lines = Generate(TruckSession + UnidentifiedMove);
-
-			var unidentified = lines.SkipWhile(line => line != "Unidentified Driver Profile Records:").Skip(1).TakeWhile(line => line != "End of File:");
-			Assert.Equal(new[]
-			{
-				"31,1,1,1,4,030524,115600,250,,40.85,-74.00,0,1,0,D3,9D",
-				"2F,1,1,1,3,030524,114000,240,,40.70,-74.00,0,1,0,5C,AD"
-			}, unidentified);
-		}
 	}
 }

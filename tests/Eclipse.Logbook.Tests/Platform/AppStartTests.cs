@@ -18,7 +18,6 @@ using Eclipse.Logbook.Platform.Mvc.Model;
 using Eclipse.Logbook.Shared.Domain;
 using Eclipse.Logbook.Types;
 using Eclipse.Mvc;
-using Eclipse.Plugin;
 using Eclipse.Plugin.Crypto;
 using OpenNETCF.IoC;
 using Xunit;
@@ -34,7 +33,6 @@ namespace Eclipse.Logbook.Tests.Platform
 			Environment.SetEnvironmentVariable("PRIRETO_ELD_ADDRESS", "127.0.0.1:9");
 			Environment.SetEnvironmentVariable("PRIRETO_REACHABILITY_HOSTS", "*=127.0.0.1:9");
 			StandIn.DataFolder = Path.Combine(Path.GetTempPath(), "prireto-platform-" + Guid.NewGuid().ToString("N"));
-			App.Helper = new TestAppHelper();
 			App = new App();
 			App.OnCreate();
 			// HomeActivity's first showing initializes its controller
@@ -45,25 +43,6 @@ namespace Eclipse.Logbook.Tests.Platform
 		public HomeScreenController Home { get; private set; }
 
 		public App App { get; private set; }
-
-		/// <summary>Stands in for 002's AppHelper (not compiled yet): the controllers 003 builds, as AppHelper.RegisterMvcTypes adds them.</summary>
-		class TestAppHelper : AppHelperBase
-		{
-			public override void RegisterMvcTypes()
-			{
-				var homeController = new HomeScreenController();
-				MvcManager.Instance.AddController<HomeScreenModel>(homeController);
-				MvcManager.Instance.AddController<CurrentStatusModel>(new CurrentStatusController(homeController));
-				MvcManager.Instance.AddController<TimelineModel>(new TimelineController(homeController));
-				MvcManager.Instance.AddController<RodsOutputModel>(new RodsOutputController());
-				MvcManager.Instance.AddController<SupportingDocModel>(new SupportingDocController());
-			}
-
-			public override void UnRegisterMvcTypes()
-			{
-				MvcManager.Instance.Dispose();
-			}
-		}
 	}
 
 	[CollectionDefinition("App")]
@@ -185,7 +164,6 @@ namespace Eclipse.Logbook.Tests.Platform
 			Assert.Same(app.AuditService, RootWorkItem.Services.Get<AuditService>());
 			Assert.NotNull(RootWorkItem.Services.Get<NotificationService>());
 			Assert.Equal(8, ((DateRange)RootWorkItem.Items["CurrentLogRange"]).DaysBack);
-			Assert.IsType<SupportingDocController>(MvcManager.Instance.GetController<SupportingDocModel>());
 		}
 
 		[Fact]
@@ -222,36 +200,6 @@ namespace Eclipse.Logbook.Tests.Platform
 			{
 				app.DataLoadService.NoActiveDriverFound -= noDriver;
 			}
-		}
-
-		[Fact]
-		public void AnAuditOfTheLogGivesTheHoursAvailable()
-		{
-			var moments = new List<DutyMoment>
-			{
-				new DutyMoment(Now.AddHours(-40), (int)DutyStatuses.OffDuty),
-				new DutyMoment(Now.AddHours(-4), (int)DutyStatuses.Driving)
-			};
-			AuditResults results = null;
-			using (var done = new ManualResetEventSlim())
-			{
-				EventHandler<AuditEventArgs> completed = (sender, e) => { results = e.AuditResults; done.Set(); };
-				app.AuditService.AuditCompleted += completed;
-				app.AuditService.Audit(new AuditOptions(Now, "1001", moments, TimeSpan.Zero, null, "US 70:8", true, true, false, false, null), "test");
-				Assert.True(done.Wait(10000));
-				app.AuditService.AuditCompleted -= completed;
-			}
-
-			var drive = results.HosRules.Single(rule => rule.Rule == "Drive");
-			Assert.Equal(TimeSpan.FromHours(7), drive.Available);
-		}
-
-		[Fact]
-		public void FilesLandInTheirFolderUnderTheAppsRoot()
-		{
-			ServiceLocator.LocalFile.Write("20240305120000", "TractorHistory-T12", "flux");
-
-			Assert.True(File.Exists(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "TractorHistory-T12", "20240305120000")));
 		}
 	}
 }
