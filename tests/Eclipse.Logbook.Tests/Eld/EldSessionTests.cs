@@ -5,7 +5,10 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using Android.Runtime;
+using Android.Support.V4.App;
+using Android.Widget;
 using Eclipse.Logbook.Application.Controller;
 using Eclipse.Logbook.Application.Services.Domain;
 using Eclipse.Logbook.Core;
@@ -15,6 +18,7 @@ using Eclipse.Logbook.Scout.SSID;
 using Eclipse.Logbook.Shared.Domain;
 using Eclipse.Logbook.Tests.Platform;
 using Eclipse.Logbook.Types;
+using Eclipse.Logbook.Views.DialogFragments;
 using ICSharpCode.SharpZipLib.Checksum;
 using OpenNETCF.IoC;
 using ScoutEld;
@@ -23,7 +27,7 @@ using Xunit;
 namespace Eclipse.Logbook.Tests.Eld
 {
 	/// <summary>
-	/// ELD sessions as the app's communicate dialog runs them (scan, connect, communicate, again while the ELD says continue),
+	/// ELD sessions run by the app's communicate dialog (scan, connect, communicate, again while the ELD says continue),
 	/// against the Scout ELD stand-in on one 127.0.0.1 port that the app's ELD setting points at.
 	/// </summary>
 	[Collection("App")]
@@ -95,23 +99,40 @@ namespace Eclipse.Logbook.Tests.Eld
 			}
 		}
 
-		/// <summary>As CommunicateDialogFragment: find the truck's ELD, join its Wi-Fi, communicate; again while it says continue.</summary>
-		static CommunicationResult Communicate(ScoutSessionModel model, string serialNumber, Action<CommunicateWithScoutController> listen = null)
+		/// <summary>
+		/// Runs the session as the app does: its CommunicateDialogFragment shown on an activity (as HomeActivity.CommunicateWithEld
+		/// shows it), this thread the UI thread, until the dialog completes, shows an error, or the driver taps Cancel after
+		/// cancelAfter. The result is what the dialog gave: the flux session it completed with, or the error it showed.
+		/// </summary>
+		static CommunicationResult Communicate(ScoutSessionModel model, string serialNumber, TimeSpan? cancelAfter = null)
 		{
-			var controller = new CommunicateWithScoutController();
-			controller.Initialize(new Dictionary<string, object> { { "ScoutSession", model } });
-			controller.TruckNumber = Truck;
-			if (listen != null)
-				listen(controller);
-			while (true)
+			var context = SynchronizationContext.Current;
+			StandIn.BecomeUiThread();
+			try
 			{
-				var hotspot = controller.ScanForTruckScout(Truck, serialNumber, Carrier).Execute();
-				if (hotspot == null)
-					return null;
-				Assert.True(controller.TryForcingScoutConnection(hotspot).Execute());
-				var result = controller.Communicate().Execute();
-				if (!result.Successful || !result.Continue)
-					return result;
+				StandIn.StartActivity(typeof(FragmentActivity));
+				StandIn.RunUntilIdle();
+				var activity = (FragmentActivity)StandIn.CurrentActivity;
+				var result = new CommunicationResult();
+				var dialog = new CommunicateDialogFragment(model);
+				dialog.ShowDialog(activity.SupportFragmentManager, "US DOT", Carrier, serialNumber, session => { result.FluxSession = session; result.Successful = true; }, reason => result.Error = reason);
+				var end = DateTime.UtcNow + (cancelAfter ?? TimeSpan.FromMinutes(3));
+				while (!result.Successful && result.Error == null && DateTime.UtcNow < end)
+				{
+					StandIn.RunFor(TimeSpan.FromMilliseconds(200));
+					var status = dialog.View == null ? null : dialog.View.FindViewById<TextView>(Resource.Id.communicateStatus);
+					if (status != null && status.Text.StartsWith("Error", StringComparison.OrdinalIgnoreCase))
+						result.Error = status.Text;
+				}
+				if (cancelAfter != null)
+					dialog.View.FindViewById<Button>(Resource.Id.communicateCancelButton).PerformClick();
+				activity.Finish();
+				StandIn.RunUntilIdle();
+				return result;
+			}
+			finally
+			{
+				SynchronizationContext.SetSynchronizationContext(context);
 			}
 		}
 
@@ -206,30 +227,23 @@ namespace Eclipse.Logbook.Tests.Eld
 			Assert.Equal("RL_1-0", eld.Version);
 			Assert.Equal("ELD T1 - US DOT #1234567", eld.Ssid);
 			Assert.True(LogbookDatabase.Get<bool>("Activate", "TruckNumberSet", false));
-			Assert.Equal("Already up to date.", Communicate(InstallFirmware(null), Serial).Error);
+			Assert.Equal("Error: Already up to date.", Communicate(InstallFirmware(null), Serial).Error);
 		}
 
 		[Fact]
 		public void WithNoEldARefusedLineOrACancelTheSessionFails()
 		{
-			// No ELD on the air
-			Assert.Null(Communicate(CommunicateWithScoutController.BuildRetrieveSessionModel("US DOT", Carrier), ""));
+			// No ELD on the air: the dialog waits for it until the driver cancels
+			Assert.Equal("Cancelled by user", Communicate(CommunicateWithScoutController.BuildRetrieveSessionModel("US DOT", Carrier), "", TimeSpan.FromSeconds(3)).Error);
 
 			// On the air but not answering
 			StartEld(Truck);
 			eld.Dispose();
-			Assert.Equal("Unable to communicate with ELD.", Communicate(CommunicateWithScoutController.BuildRetrieveSessionModel("US DOT", Carrier), "").Error);
-
-			// The driver cancels
-			StartEld(Truck);
-			var cancelled = Communicate(CommunicateWithScoutController.BuildRetrieveSessionModel("US DOT", Carrier), "",
-				controller => controller.Progress += (sender, e) => e.Cancel = e.ProgressMessage == "Pull history from ELD.");
-			Assert.Equal("Cancelled by user", cancelled.Error);
-			eld.Dispose();
+			Assert.Equal("Error: Unable to communicate with ELD.", Communicate(CommunicateWithScoutController.BuildRetrieveSessionModel("US DOT", Carrier), "").Error);
 
 			// The ELD refuses a verify line that does not match the uploaded firmware
 			StartEld(null);
-			Assert.Equal("Failed to verify activation file.", Communicate(InstallFirmware("00000000"), Serial).Error);
+			Assert.Equal("Error: Failed to verify activation file.", Communicate(InstallFirmware("00000000"), Serial).Error);
 			Assert.Equal("RL_0-2", eld.Version);
 		}
 	}

@@ -33,6 +33,8 @@ namespace Eclipse.Logbook.Tests.Platform
 			Environment.SetEnvironmentVariable("PRIRETO_ELD_ADDRESS", "127.0.0.1:9");
 			Environment.SetEnvironmentVariable("PRIRETO_REACHABILITY_HOSTS", "*=127.0.0.1:9");
 			StandIn.DataFolder = Path.Combine(Path.GetTempPath(), "prireto-platform-" + Guid.NewGuid().ToString("N"));
+			StandIn.ResourceClass = typeof(Resource);
+			StandIn.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Android", "Resources");
 			App = new App();
 			App.OnCreate();
 			// HomeActivity's first showing initializes its controller
