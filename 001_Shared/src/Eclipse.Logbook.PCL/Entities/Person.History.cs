@@ -8,13 +8,22 @@ namespace Eclipse.Logbook.Entities
     public partial class Person
     {
         /// <summary>
-        ///   The driver's duty changes from fromUtc to toUtc (and the one in force at fromUtc) as flux lines, oldest first.
+        ///   The driver's duty changes, truck joins and releases and settings from fromUtc to toUtc (and those in force at
+        ///   fromUtc) as flux lines, oldest first (by the record's time, column 7).
         /// </summary>
         public static string GetHistory(int personId, DateTime fromUtc, DateTime toUtc)
         {
             var dutyChanges = DataStore.Get<DutyChange>().ByPersonWithinRange(personId, fromUtc, toUtc);
+            var joins = DataStore.Get<VehiclePerson>().ByPerson(personId).ByDateRange(fromUtc, toUtc, true).ToList();
+            var settings = DataStore.Get<Setting>().Where(each => each.PersonId == personId && each.TimestampUtc <= toUtc).ToList();
+            settings = settings.Where(each => each.TimestampUtc >= fromUtc)
+                .Concat(settings.Where(each => each.TimestampUtc < fromUtc).GroupBy(each => each.Key).Select(each => each.OrderBy(setting => setting.TimestampUtc).Last())).ToList();
 
-            return string.Join("\r\n", dutyChanges.OrderBy(each => each.TimestampUtc).Select(each => each.ToScoutRecord()));
+            var records = dutyChanges.Select(each => each.ToScoutRecord())
+                .Concat(joins.SelectMany(each => each.ToScoutRecords()))
+                .Concat(settings.Select(each => each.ToScoutRecord()));
+
+            return string.Join("\r\n", records.OrderBy(each => each.Split('|')[7], StringComparer.Ordinal));
         }
     }
 

@@ -20,6 +20,12 @@ namespace Eclipse.Logbook.Entities
 
         public int? VehicleId { get; set; }
 
+        /// <summary>The setting as a committed flux setting line (its time as the commit time).</summary>
+        public string ToScoutRecord()
+        {
+            return string.Format("{0}| |MASTER|{1}|{2}|{3}|A|{0}|{4}", TimestampUtc.ToString("yyyyMMddHHmmss"), Key, PersonId, Reference, Value);
+        }
+
         public static Setting CreatePersonSetting(FluxSetting setting)
         {
             return DataStore.Add(new Setting
