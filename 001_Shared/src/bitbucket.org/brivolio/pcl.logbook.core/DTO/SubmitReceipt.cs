@@ -62,7 +62,7 @@ namespace Eclipse.Logbook.Types
             string serialNumber = DeviceSerialNumber.ToString().PadRight(8);
             string serverSignature = Signature;
 
-            return String.Format("{0}|{1}|{2}|{3}|{4}|{5}|{6}|{7}", scoutAction, author, recordType, recordVersion, submittedtUtc, requiredSubmitInt, serialNumber, serverSignature);
+            return String.Format("{0}|{1}|{2}|{3}|{4}|{5}|{6}|{7}|", scoutAction, author, recordType, recordVersion, submittedtUtc, requiredSubmitInt, serialNumber, serverSignature);
         }
 
         public static SubmitReceipt FromFluxSubmit(FluxSubmit fluxSubmit)
