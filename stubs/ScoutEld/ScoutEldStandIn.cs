@@ -12,7 +12,9 @@
 // commit time, and an event time of "@" with the same), or a command keyword|args (001's SimpleEldCommandFactory):
 //   bye | truck|<truck> | keys|<ein>|<min>|<mdn> | integrity|<0 or 1> | history|<yyyyMMddHHmmss> | server
 //   audit|<driving>|<shift>|<egregious>|<warning>|<pilot driver id>   records PILOT <id> (0: nobody pilots the truck)
-//   personal|<minutes to start>|<unmoving minutes to end>|<max minutes or 0>   records PERSONAL 1
+//   personal|<minutes to start>|<unmoving minutes to end>|<max minutes or 0>   records PERSONAL 1, and PERSONAL 0 once
+//     personal use ends: the truck did not move within the minutes to start, or stood still for the unmoving minutes
+//     after it moved (from its first STOPPED waypoint), or the max minutes (0: no limit) have passed
 // or one of the certified lines the logbook server issues (RequestEld*Command; issue 8's server stand-in):
 //   verify|<serial>|<crc>   crc: CRC-32 (as zip) of the uploaded firmware file, 8 hex digits, any case
 //   config|<ssid>|<bus>     the Wi-Fi name (and engine bus) it takes when it next starts
@@ -109,6 +111,8 @@ namespace ScoutEld
 		byte[] upload;
 		bool verified;
 		DateTime historySince = DateTime.MinValue;
+		DateTime? personalSince;
+		int[] personalLimits;
 
 		/// <summary>Raised with the new Wi-Fi name after a flash or detach.</summary>
 		public event Action<string> SsidChanged;
@@ -275,9 +279,13 @@ namespace ScoutEld
 					Record(string.Format(CultureInfo.InvariantCulture, "{0}| |EOBR  |PILOT     |0         |{1,-10}||{0}|{2}|", Now(), truck, pilot));
 					return Ok;
 				case "personal":
-					if (args.Length < 4)
+					if (args.Length < 4 || !args.Skip(1).Take(3).All(arg => int.TryParse(arg, NumberStyles.Integer, CultureInfo.InvariantCulture, out _)))
 						return BadData;
-					Record(string.Format(CultureInfo.InvariantCulture, "{0}| |EOBR  |PERSONAL  |0         |{1,-10}||1|", Now(), truck));
+					EndPersonalUse();
+					var now = Now();
+					Record(string.Format(CultureInfo.InvariantCulture, "{0}| |EOBR  |PERSONAL  |0         |{1,-10}||1|", now, truck));
+					personalSince = DateTime.ParseExact(now, TimeFormat, CultureInfo.InvariantCulture);
+					personalLimits = args.Skip(1).Take(3).Select(arg => int.Parse(arg, CultureInfo.InvariantCulture)).ToArray();
 					return Ok;
 				case "verify":
 					verified = args.Length >= 3 && args[1] == options.SerialNumber && upload != null && string.Equals(args[2], Crc(upload), StringComparison.OrdinalIgnoreCase);
@@ -347,8 +355,32 @@ namespace ScoutEld
 			return since;
 		}
 
+		/// <summary>Records PERSONAL 0 at the end of the personal use in force, once that time has come (the personal line's limits).</summary>
+		void EndPersonalUse()
+		{
+			if (personalSince == null)
+				return;
+			var since = personalSince.Value;
+			Func<Waypoint, DateTime> time = each => DateTime.ParseExact(each.Time, TimeFormat, CultureInfo.InvariantCulture);
+			var moves = trip.Where(each => each.IsMoving && time(each) > since).Select(time).ToList();
+			var end = since.AddMinutes(personalLimits[0]);
+			if (moves.Count > 0 && moves[0] <= end)
+			{
+				var stop = trip.Where(each => !each.IsMoving && time(each) > moves[0]).Select(time)
+					.FirstOrDefault(stopped => !moves.Any(move => move > stopped && move <= stopped.AddMinutes(personalLimits[1])));
+				end = stop == DateTime.MinValue ? DateTime.MaxValue : stop.AddMinutes(personalLimits[1]);
+			}
+			if (personalLimits[2] > 0 && since.AddMinutes(personalLimits[2]) < end)
+				end = since.AddMinutes(personalLimits[2]);
+			if (end > DateTime.UtcNow)
+				return;
+			Record(string.Format(CultureInfo.InvariantCulture, "{0}| |EOBR  |PERSONAL  |0         |{1,-10}||0|", end.ToString(TimeFormat, CultureInfo.InvariantCulture), truck));
+			personalSince = null;
+		}
+
 		string Flux(DateTime since)
 		{
+			EndPersonalUse();
 			var from = since.ToString(TimeFormat, CultureInfo.InvariantCulture);
 			var now = Now();
 			var lines = new List<string>();
