@@ -1,5 +1,6 @@
 // Stand-in for the Android/Java libraries (Mono.Android): Android.Net, Android.Net.Wifi and Android.Telephony.
-// A Wi-Fi scan lists StandIn.WifiNetworks and joining one of them succeeds; this machine's network counts as connected Wi-Fi.
+// A Wi-Fi scan lists this machine's network and StandIn.WifiNetworks, and joining one of them succeeds; this machine's network
+// counts as connected Wi-Fi while no other is joined.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -100,9 +101,12 @@ namespace Android.Net.Wifi
 		public SupplicantState SupplicantState { get; internal set; }
 	}
 
-	/// <summary>Scans list StandIn.WifiNetworks; enabling a configured network that is announced connects to it.</summary>
+	/// <summary>Scans list this machine's network and StandIn.WifiNetworks; enabling a configured network that is listed connects to it.</summary>
 	public class WifiManager : Java.Lang.Object
 	{
+		/// <summary>This machine's network: the Wi-Fi the device is on while it has joined no other.</summary>
+		public static readonly string MachineNetwork = Environment.MachineName;
+
 		static readonly List<WifiConfiguration> configured = new List<WifiConfiguration>();
 		static WifiConfiguration connected;
 		static bool enabled = true;
@@ -131,7 +135,7 @@ namespace Android.Net.Wifi
 			get
 			{
 				lock (StandIn.WifiNetworks)
-					return enabled ? StandIn.WifiNetworks.Select(s => new ScanResult { Ssid = s }).ToList() : new List<ScanResult>();
+					return enabled ? new[] { MachineNetwork }.Concat(StandIn.WifiNetworks).Select(s => new ScanResult { Ssid = s }).ToList() : new List<ScanResult>();
 			}
 		}
 
@@ -150,7 +154,7 @@ namespace Android.Net.Wifi
 			{
 				var network = connected;
 				return network == null
-					? new WifiInfo { SSID = "<unknown ssid>", SupplicantState = enabled ? SupplicantState.Disconnected : SupplicantState.Inactive }
+					? (enabled ? new WifiInfo { SSID = "\"" + MachineNetwork + "\"", SupplicantState = SupplicantState.Completed } : new WifiInfo { SSID = "<unknown ssid>", SupplicantState = SupplicantState.Inactive })
 					: new WifiInfo { SSID = network.Ssid, SupplicantState = SupplicantState.Completed };
 			}
 		}
@@ -183,7 +187,7 @@ namespace Android.Net.Wifi
 				if (network == null || !enabled)
 					return false;
 				lock (StandIn.WifiNetworks)
-					if (StandIn.WifiNetworks.Contains((network.Ssid ?? "").Trim('"')))
+					if ((network.Ssid ?? "").Trim('"') == MachineNetwork || StandIn.WifiNetworks.Contains((network.Ssid ?? "").Trim('"')))
 						connected = network;
 				return true;
 			}
