@@ -28,6 +28,9 @@ namespace Eclipse.Logbook.Tests.Ui
 
 		public string EldAddress { get; set; }
 
+		/// <summary>PRIRETO_REACHABILITY_HOSTS; none: every host is the server.</summary>
+		public string Reach { get; set; }
+
 		/// <summary>Starts the app, runs the commands, quits; the screens printed.</summary>
 		public string Run(params string[] commands)
 		{
@@ -36,7 +39,7 @@ namespace Eclipse.Logbook.Tests.Ui
 			start.ArgumentList.Add(Data);
 			start.Environment["PRIRETO_SERVER_URL"] = ServerUrl;
 			start.Environment["PRIRETO_ELD_ADDRESS"] = EldAddress;
-			start.Environment["PRIRETO_REACHABILITY_HOSTS"] = "*=" + new Uri(ServerUrl).Authority;
+			start.Environment["PRIRETO_REACHABILITY_HOSTS"] = Reach ?? "*=" + new Uri(ServerUrl).Authority;
 			using (var host = Process.Start(start))
 			{
 				host.ErrorDataReceived += (sender, e) => { };

@@ -36,6 +36,12 @@ namespace Eclipse.Logbook.Tests.Web
 
 		public string BaseUrl { get; private set; }
 
+		/// <summary>The store file (store.json) of its data folder.</summary>
+		public string Store
+		{
+			get { return Path.Combine(dataFolder, "store.json"); }
+		}
+
 		public void Dispose()
 		{
 			process.Kill();
