@@ -27,7 +27,7 @@ namespace Eclipse.Logbook.Tests.Ui
 
 				Assert.Contains("button_submit Button \"Submit\"", HostProcess.After(screens, "menu action_submit"));
 				Assert.Contains("transmission_error TextView \"Submit Successful\"", HostProcess.After(screens, "wait"));
-				Assert.Contains("\"SerialNumber\": \"4321\"", File.ReadAllText(server.Store).Split("\"FluxFile\"")[1]);
+				Assert.Contains("\"SerialNumber\": \"654321\"", File.ReadAllText(server.Store).Split("\"FluxFile\"")[1]);
 			}
 		}
 	}
