@@ -186,9 +186,9 @@ namespace Android.Net.Wifi
 				var network = configured.FirstOrDefault(c => c.NetworkId == netId);
 				if (network == null || !enabled)
 					return false;
-				lock (StandIn.WifiNetworks)
-					if ((network.Ssid ?? "").Trim('"') == MachineNetwork || StandIn.WifiNetworks.Contains((network.Ssid ?? "").Trim('"')))
-						connected = network;
+				var ssid = (network.Ssid ?? "").Trim('"');
+				if (ScanResults.Any(result => result.Ssid == ssid))
+					connected = network;
 				return true;
 			}
 		}
