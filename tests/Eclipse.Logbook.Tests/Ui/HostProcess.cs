@@ -63,6 +63,12 @@ namespace Eclipse.Logbook.Tests.Ui
 			"type SignInLoginPassword trucker1", "tap SignInSignInButton", "wait 2"
 		};
 
+		/// <summary>Truck T12 joined from the drawer's Truck screen with the driver's password (the join syncs with the ELD).</summary>
+		public static readonly string[] JoinT12 =
+		{
+			"navigate JoinTruckFragment Truck", "type TruckNumberEditText T12", "type JoinTruckPasswordEditField trucker1", "tap JoinTruckOkButton", "wait 5"
+		};
+
 		/// <summary>The screen printed after the last command that starts with the given text.</summary>
 		public static string After(string screens, string command)
 		{

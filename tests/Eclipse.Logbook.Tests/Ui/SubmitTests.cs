@@ -19,7 +19,7 @@ namespace Eclipse.Logbook.Tests.Ui
 				eld.Start();
 				// the sync server out of reach: the data load leaves the flux the join takes from the ELD unsubmitted
 				var app = new HostProcess(server.BaseUrl, "127.0.0.1:" + eld.Port) { Reach = "sync-server.example=127.0.0.1:9,*=" + new Uri(server.BaseUrl).Authority };
-				app.Run(HostProcess.SignIn.Concat(new[] { "navigate JoinTruckFragment Truck", "type TruckNumberEditText T12", "type JoinTruckPasswordEditField trucker1", "tap JoinTruckOkButton", "wait 5" }).ToArray());
+				app.Run(HostProcess.SignIn.Concat(HostProcess.JoinT12).ToArray());
 				eld.Dispose();
 
 				// later, away from the truck, on this machine's network

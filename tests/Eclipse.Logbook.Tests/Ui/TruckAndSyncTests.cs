@@ -15,7 +15,6 @@ namespace Eclipse.Logbook.Tests.Ui
 	/// </summary>
 	public sealed class TruckAndSyncTests : IDisposable
 	{
-		static readonly string[] Join = { "navigate JoinTruckFragment Truck", "type TruckNumberEditText T12", "type JoinTruckPasswordEditField trucker1", "tap JoinTruckOkButton", "wait 4" };
 		static readonly string[] CertifyOneDay = { "navigate DayReviewFragment Certify", "tap reviewCertifyButton", "wait 1" };
 		readonly LogbookServerProcess server = new LogbookServerProcess();
 		readonly string trip = Path.Combine(Path.GetTempPath(), "prireto-trip-" + Guid.NewGuid().ToString("N"));
@@ -49,10 +48,10 @@ namespace Eclipse.Logbook.Tests.Ui
 		{
 			var app = App();
 
-			var joined = app.Run(Commands(HostProcess.SignIn, Join, new[] { "navigate JoinTruckFragment Truck", "tap truckIsNotAvailableButton", "type JoinTruckPasswordEditField trucker1", "tap JoinTruckOkButton", "wait 2" }));
+			var joined = app.Run(Commands(HostProcess.SignIn, HostProcess.JoinT12, new[] { "navigate JoinTruckFragment Truck", "tap truckIsNotAvailableButton", "type JoinTruckPasswordEditField trucker1", "tap JoinTruckOkButton", "wait 2" }));
 			var released = app.Run(HostProcess.SignIn);
 
-			Assert.Contains("btnTruckNumber TextView \"T12\"", HostProcess.After(joined, "wait 4"));
+			Assert.Contains("btnTruckNumber TextView \"T12\"", HostProcess.After(joined, "wait 5"));
 			Assert.Contains("btnTruckNumber TextView \"None\"", HostProcess.After(released, "wait 2"));
 		}
 
@@ -61,7 +60,7 @@ namespace Eclipse.Logbook.Tests.Ui
 		{
 			var app = App();
 			// The join syncs with the ELD and submits to the server; the receipt and the certification wait for the next sync
-			app.Run(Commands(HostProcess.SignIn, Join, CertifyOneDay));
+			app.Run(Commands(HostProcess.SignIn, HostProcess.JoinT12, CertifyOneDay));
 
 			var started = app.Run("wait 6");
 
@@ -83,7 +82,7 @@ namespace Eclipse.Logbook.Tests.Ui
 			var app = App();
 			var untilStopped = (int)(minute - start).TotalSeconds + 65;
 
-			var screens = app.Run(Commands(HostProcess.SignIn, Join, new[] { "navigate DayReviewFragment Certify" },
+			var screens = app.Run(Commands(HostProcess.SignIn, HostProcess.JoinT12, new[] { "navigate DayReviewFragment Certify" },
 				Enumerable.Repeat("tap reviewCertifyButton", 7).ToArray(),
 				new[] { "wait 1", "tap btnOnDuty", "tap btnPreTrip", "tap button_iInspected", "wait 1", "tap btnAllowDriving", "wait " + untilStopped, "tap btnOffDuty", "wait 6",
 					"menu action_sync", "wait 10", "navigate DayReviewFragment Certify" }));
@@ -99,7 +98,7 @@ namespace Eclipse.Logbook.Tests.Ui
 		{
 			var app = App();
 			// Certified, then committed to the ELD and submitted to the server by the join's sync
-			var certified = app.Run(Commands(HostProcess.SignIn, CertifyOneDay, Join));
+			var certified = app.Run(Commands(HostProcess.SignIn, CertifyOneDay, HostProcess.JoinT12));
 
 			var reloaded = App().Run(Commands(HostProcess.SignIn, new[] { "navigate DayReviewFragment Certify" }));
 
