@@ -21,7 +21,7 @@ namespace Eclipse.Logbook.Tests.Ui
 				Assert.True(added.Success);
 				string x = added.Groups[1].Value, y = added.Groups[2].Value;
 
-				var screens = app.Run(OpenTimeline.Concat(new[] { "press layout " + x + " " + y, "drag layout " + x + " " + y + " " + (int.Parse(x) + 450) + " " + y }).ToArray());
+				var screens = app.Run(HostProcess.SignIn.Concat(OpenTimeline).Concat(new[] { "press layout " + x + " " + y, "drag layout " + x + " " + y + " " + (int.Parse(x) + 450) + " " + y }).ToArray());
 
 				Assert.Matches(@"dots: OnDuty \d+,", HostProcess.After(screens, "tap howToCloseBtn"));
 				var moved = Regex.Match(HostProcess.After(screens, "drag"), @"bars: OffDuty 0-(\d+), OnDuty \1-1080; dots: OnDuty \1,");
