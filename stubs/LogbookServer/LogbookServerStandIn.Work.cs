@@ -204,7 +204,7 @@ namespace LogbookServer
 				case "login":
 					return Login(body.ToObject<SessionModel>());
 				case "login/device":
-					return LoginAsDevice((string)body["SerialNumber"]);
+					return LoginAsDevice();
 				case "persons/history":
 					if ((int)body["PersonId"] != LogbookSession.Current.PersonId || !LogbookSession.Current.IsAuthenticated)
 					{
@@ -280,13 +280,9 @@ namespace LogbookServer
 			return new AuthenticationResult { Token = Guid.NewGuid().ToString("N"), Session = session };
 		}
 
-		/// <summary>No server class: the devices' login (the seed's login with the Device role), for a known serial number or none.</summary>
-		private bool LoginAsDevice(string serialNumber)
+		/// <summary>No server class: the devices' login (the seed's login with the Device role), for any serial number (the app sends 0 after a restart with a truck).</summary>
+		private bool LoginAsDevice()
 		{
-			if (!string.IsNullOrEmpty(serialNumber) && !Device.Get().BySerialNumber(serialNumber).Any())
-			{
-				return false;
-			}
 			var login = Eclipse.Logbook.Entities.Login.Get().FirstOrDefault(each => each.Role == RoleTypes.Device);
 			session = new LogbookSession { Login = login, LoginId = login.LoginId, Role = RoleTypes.Device };
 			return true;

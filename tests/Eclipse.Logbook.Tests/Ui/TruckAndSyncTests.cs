@@ -52,6 +52,7 @@ namespace Eclipse.Logbook.Tests.Ui
 			var released = app.Run(HostProcess.SignIn);
 
 			Assert.Contains("btnTruckNumber TextView \"T12\"", HostProcess.After(joined, "wait 5"));
+			Assert.Contains("fragment: CurrentStatusFragment (Home)", HostProcess.After(released, "wait 2"));
 			Assert.Contains("btnTruckNumber TextView \"None\"", HostProcess.After(released, "wait 2"));
 		}
 
