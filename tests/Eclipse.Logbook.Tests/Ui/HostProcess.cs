@@ -33,6 +33,9 @@ namespace Eclipse.Logbook.Tests.Ui
 		/// <summary>PRIRETO_REACHABILITY_HOSTS; none: every host is the server.</summary>
 		public string Reach { get; set; }
 
+		/// <summary>TZ, the device's time zone; none: this machine's.</summary>
+		public string TimeZone { get; set; }
+
 		/// <summary>Starts the app, runs the commands, quits; the screens printed.</summary>
 		public string Run(params string[] commands)
 		{
@@ -42,6 +45,8 @@ namespace Eclipse.Logbook.Tests.Ui
 			start.Environment["PRIRETO_SERVER_URL"] = ServerUrl;
 			start.Environment["PRIRETO_ELD_ADDRESS"] = EldAddress;
 			start.Environment["PRIRETO_REACHABILITY_HOSTS"] = Reach ?? "*=" + new Uri(ServerUrl).Authority;
+			if (TimeZone != null)
+				start.Environment["TZ"] = TimeZone;
 			using (var host = Process.Start(start))
 			{
 				host.ErrorDataReceived += (sender, e) => { };

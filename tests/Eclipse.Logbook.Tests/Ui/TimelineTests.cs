@@ -1,11 +1,15 @@
+using System;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Eclipse.Logbook.Application.API;
 using Eclipse.Logbook.Tests.Web;
 using Xunit;
 
 namespace Eclipse.Logbook.Tests.Ui
 {
-	/// <summary>The timeline through the host's touch commands, reached from Certify after an online sign-in.</summary>
+	/// <summary>The timeline through the host's touch commands, reached from Certify or the drawer's Timeline item after an online sign-in.</summary>
+	[Collection("App")]
 	public class TimelineTests
 	{
 		static readonly string[] OpenTimeline = { "navigate DayReviewFragment Certify", "tap timelineText", "tap howToCloseBtn" };
@@ -26,6 +30,22 @@ namespace Eclipse.Logbook.Tests.Ui
 				Assert.Matches(@"dots: OnDuty \d+,", HostProcess.After(screens, "tap howToCloseBtn"));
 				var moved = Regex.Match(HostProcess.After(screens, "drag"), @"bars: OffDuty 0-(\d+), OnDuty \1-1080; dots: OnDuty \1,");
 				Assert.True(moved.Success && int.Parse(moved.Groups[1].Value) > int.Parse(x) + 200, HostProcess.After(screens, "drag"));
+			}
+		}
+
+		[Fact]
+		public void AViolationShowsOnTheTimelineOfADeviceOffUtc()
+		{
+			using (var server = new LogbookServerProcess())
+			{
+				// 11 h 5 min of driving on the server: the 11 h driving limit passed 5 minutes ago, within the timeline's view of now
+				var started = DateTime.UtcNow.AddMinutes(-665).ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture);
+				LogbookWebSession.BaseUrl = server.BaseUrl;
+				LogbookWebSession.ParseFlux("| |EOBR|ECLIPSE|654321|00:11:22:33:44:55|ELD T12 - US DOT #123456|3|\r\n" + started + "| |UI_EW|DUTYCH|1||A|" + started + "|DRIVING|\r\n").Execute();
+
+				var screens = new HostProcess(server.BaseUrl) { TimeZone = "America/Chicago" }.Run(HostProcess.SignIn.Concat(new[] { "navigate TimelineFragment Timeline", "tap howToCloseBtn" }).ToArray());
+
+				Assert.Contains("\"Driving\" ", HostProcess.After(screens, "tap howToCloseBtn"));
 			}
 		}
 	}

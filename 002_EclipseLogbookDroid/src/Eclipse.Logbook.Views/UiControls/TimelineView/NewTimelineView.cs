@@ -528,7 +528,7 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
         {
           foreach (var violation in value)
           {
-            if (violation.StartTime <= CurrentTime.Now)
+            if (violation.StartTime <= CurrentTime.UtcNow)
             {
               this.HosViolationDrawables.Add(new HosViolationDrawable(LayoutManager, Style, violation, AuditAsOfTime));
             }
