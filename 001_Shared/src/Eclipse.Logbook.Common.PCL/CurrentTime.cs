@@ -54,7 +54,7 @@ namespace Eclipse.Logbook.Types
 				else if (TodayOverride != DateTime.MinValue)
 				{
 					TimeSpan difference = TodayOverride - DateTime.Today;
-					return DateTime.Now + difference;
+					return DateTime.Now - difference;
 				}
 				return DateTime.Now;
 			}

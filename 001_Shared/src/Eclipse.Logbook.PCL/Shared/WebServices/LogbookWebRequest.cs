@@ -113,6 +113,7 @@ namespace Eclipse.Logbook.Shared.WebRequests
 
                     if(webResponse.HasError)
                     {
+                        retryCount++;
                         statusCode = webResponse.StatusCode;
                         lastException = new Exception(webResponse.ErrorMessage);
                         continue;
@@ -226,10 +227,7 @@ namespace Eclipse.Logbook.Shared.WebRequests
 
         private string GetQueryString()
         {
-            var pairs = GetType().GetProperties().Where(p => p.GetValue(this) != null)
-                .Select(p => p.Name + "=" + Uri.EscapeDataString(Convert.ToString(p.GetValue(this), System.Globalization.CultureInfo.InvariantCulture)));
-            var query = string.Join("&", pairs);
-            return query == "" ? "" : "?" + query;
+            return "";       
         }
 
         protected string Data { get; set; }
