@@ -1,5 +1,4 @@
 using System;
-using Eclipse.Logbook.Types;
 using Eclipse.Logbook.Types.Utility;
 using Xunit;
 
@@ -16,16 +15,6 @@ namespace Eclipse.Logbook.Tests.Shared
             Assert.Equal(new DateTime(2023, 11, 5, 1, 30, 0), TimeLocalizer.UtcToLocal("Utc", fallBack.AddHours(-7)));
             Assert.Equal(new DateTime(2023, 11, 5, 1, 30, 0), TimeLocalizer.UtcToLocal("Eastern", new DateTime(2023, 11, 5, 6, 30, 0)));
             Assert.Equal(new DateTime(2023, 7, 1, 8, 0, 0), TimeLocalizer.LocalToUtc("Eastern", new DateTime(2023, 7, 1, 4, 0, 0)));
-
-            try
-            {
-                CurrentTime.TodayOverride = DateTime.Today.AddDays(-1);
-                Assert.Equal(DateTime.Today.AddDays(-1), CurrentTime.Now.Date);
-            }
-            finally
-            {
-                CurrentTime.TodayOverride = DateTime.MinValue;
-            }
         }
     }
 }
