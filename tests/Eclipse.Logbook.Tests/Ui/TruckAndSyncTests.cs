@@ -103,8 +103,14 @@ namespace Eclipse.Logbook.Tests.Ui
 			var reloaded = App().Run(Commands(HostProcess.SignIn, new[] { "navigate DayReviewFragment Certify" }));
 
 			var day = new Regex("reviewLogDate TextView \"(.*)\"");
-			Assert.NotEqual(day.Match(HostProcess.After(certified, "navigate DayReviewFragment Certify")).Groups[1].Value,
-				day.Match(HostProcess.After(reloaded, "navigate DayReviewFragment Certify")).Groups[1].Value);
+			var certifiedDay = day.Match(HostProcess.After(certified, "navigate DayReviewFragment Certify"));
+			var reloadedScreen = HostProcess.After(reloaded, "navigate DayReviewFragment Certify");
+			var reloadedDay = day.Match(reloadedScreen);
+			Assert.True(certifiedDay.Success && reloadedDay.Success);
+			Assert.NotEqual(certifiedDay.Groups[1].Value, reloadedDay.Groups[1].Value);
+			// The certified day's button is not selected (a day not certified is)
+			var date = DateTime.ParseExact(certifiedDay.Groups[1].Value, "MMMM d, yyyy", CultureInfo.InvariantCulture);
+			Assert.Contains("StatusButton \"" + date.Day + "\"\n", reloadedScreen);
 		}
 	}
 }
