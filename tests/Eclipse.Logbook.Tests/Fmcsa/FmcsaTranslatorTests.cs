@@ -18,14 +18,14 @@ namespace Eclipse.Logbook.Tests.Fmcsa
 	public class FmcsaTranslatorTests
 	{
 		// The driver's history as the server last synced it, 11:00Z: truck T12 and co-driver 1002.
-		const string DriverHistory =
+		internal const string DriverHistory =
 			"20240305110000| |UI_EW |TRACTOR   |1001      |        |A|20240305105900|T12|#10|\n" +
 			"20240305110000| |UI_EW |CODRIVER  |1001      |        |A|20240305105900|1002|#11|\n";
 
 		// The ELD's session in T12 on Tuesday 5 March 2024 (Eastern, UTC-5): engine on, login, on duty, a certification
 		// of the day before, driving 12:30-16:30Z with 1001 piloting (240 miles), on duty, off duty re-entered as
 		// sleeper, logout, engine off. Odometers are J1708 tenths of miles: 124F80 = 120000.0, 1258E0 = 120240.0.
-		const string TruckSession =
+		internal const string TruckSession =
 			"20240305115500| |EOBR|POWER|1|T12|95%|#20|\n" +
 			"20240305115500| |EOBR|STOPPED|40.10|-75.25|00124F80 7|T12|#21|\n" +
 			"20240305120000| |UI_EW |LOGIN     |1001      |        |A|20240305120000|True|#22|\n" +

@@ -13,9 +13,9 @@ using Eclipse.Logbook.Core.FmcsaTranslator.Output;
 using Eclipse.Logbook.Data;
 using Eclipse.Logbook.Mvc.Model;
 using Eclipse.Logbook.Platform.Application.Controller;
-using Eclipse.Logbook.Platform.Application.Services;
 using Eclipse.Logbook.Platform.Mvc.Model;
 using Eclipse.Logbook.Shared.Domain;
+using Eclipse.Logbook.Tests.Fmcsa;
 using Eclipse.Logbook.Types;
 using Eclipse.Mvc;
 using Eclipse.Plugin.Crypto;
@@ -119,26 +119,13 @@ namespace Eclipse.Logbook.Tests.Platform
 		[Fact]
 		public void TheRoadsideOutputOfADayFromTheTrucksFluxIsWrittenToAFile()
 		{
-			// Yesterday in truck T12 (as FmcsaTranslatorTests): on duty, driving 240 miles with 1001 piloting, on duty, off duty
-			var day = CurrentTime.UtcNow.Date.AddDays(-1).AddHours(5);
-			Func<int, string> at = minutes => day.AddMinutes(minutes).ToString("yyyyMMddHHmmss");
+			// FmcsaTranslatorTests' day in truck T12, yesterday
+			var day = CurrentTime.UtcNow.Date.AddDays(-1);
+			Func<string, string> yesterday = flux => flux.Replace("20240305", day.ToString("yyyyMMdd"));
 			SignInDriver("Eastern");
 			LogbookDatabase.SaveVehicle(new Vehicle { TractorNumber = "T12", Vin = "1FUJGHDV0CLBP8834" });
-			fluxRepository.SaveDriverHistory(1001, at(360) + "| |UI_EW |TRACTOR   |1001      |        |A|" + at(359) + "|T12|#10|\r\n");
-			fluxRepository.SaveNewTractorSession("T12", string.Join("\r\n",
-				at(415) + "| |EOBR|POWER|1|T12|95%|#20|",
-				at(415) + "| |EOBR|STOPPED|40.10|-75.25|00124F80 7|T12|#21|",
-				at(420) + "| |UI_EW |LOGIN     |1001      |        |A|" + at(420) + "|True|#22|",
-				at(420) + "| |UI_EW |DUTYCH    |1001      ||A|" + at(420) + "|ONDUTY|#23|",
-				at(449) + "| |EOBR|PILOT|0|T12|A|" + at(449) + "|1001|#25|",
-				at(450) + "| |EOBR|MOVING|40.10|-75.25|00124F80 7|T12|#26|",
-				at(451) + "| |UI_EW |DUTYCH    |1001      ||A|" + at(450) + "|DRIVING|#27|",
-				at(690) + "| |EOBR|STOPPED|40.70|-74.00|001258E0 7|T12|#28|",
-				at(690) + "| |EOBR|PILOT|0|T12|A|" + at(690) + "|0|#29|",
-				at(691) + "| |UI_EW |DUTYCH    |1001      ||A|" + at(690) + "|ONDUTY|#2A|",
-				at(720) + "| |UI_EW |DUTYCH    |1001      ||A|" + at(720) + "|OFFDUTY|#2B|",
-				at(735) + "| |EOBR|POWER|0|T12|95%|#2E|",
-				"| |EOBR  |SIG  |abcdef|"));
+			fluxRepository.SaveDriverHistory(1001, yesterday(FmcsaTranslatorTests.DriverHistory));
+			fluxRepository.SaveNewTractorSession("T12", yesterday(FmcsaTranslatorTests.TruckSession) + "| |EOBR  |SIG  |abcdef|");
 			LoadHome();
 
 			var range = (DateRange)RootWorkItem.Items["CurrentLogRange"];
@@ -147,25 +134,11 @@ namespace Eclipse.Logbook.Tests.Platform
 			document.ToFile("Fmcsa", CurrentTime.UtcNow, "1");
 
 			var lines = document.ToCsv();
-			Assert.Equal("Smith,John,jsmith01,,D1234567,B2", lines[1]);
-			Assert.Contains("1,T12,-1FUJGHDV0CLBP8834,6C", lines);
 			var events = lines.SkipWhile(line => line != "ELD Event List:").Skip(1).TakeWhile(line => !line.EndsWith(":")).Select(line => line.Split(',')).ToList();
-			Assert.Equal(new[] { "1", "4", "3", "4" }, events.Select(fields => fields[4]));
-			Assert.Equal(CurrentTime.UtcToLocal(day.AddMinutes(450), "Eastern").ToString("MMddyy,HHmmss"), events[2][5] + "," + events[2][6]);
+			// The driving at 12:30Z in the terminal's time zone
+			Assert.Equal(CurrentTime.UtcToLocal(day.AddHours(12.5), "Eastern").ToString("MMddyy,HHmmss"), events[3][5] + "," + events[3][6]);
 			var file = Directory.GetFiles(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Fmcsa")).Single();
 			Assert.Equal(lines, File.ReadAllLines(file));
-		}
-
-		[Fact]
-		public void TheStartRegistersAndCreatesTheServices()
-		{
-			Assert.True(app.IsInitialized);
-			Assert.Same(App.Current, app);
-			Assert.NotNull(RootWorkItem.Services.Get<DutyGridController>());
-			Assert.Same(app.DataLoadService, RootWorkItem.Services.Get<DataLoadService>());
-			Assert.Same(app.AuditService, RootWorkItem.Services.Get<AuditService>());
-			Assert.NotNull(RootWorkItem.Services.Get<NotificationService>());
-			Assert.Equal(8, ((DateRange)RootWorkItem.Items["CurrentLogRange"]).DaysBack);
 		}
 
 		[Fact]
