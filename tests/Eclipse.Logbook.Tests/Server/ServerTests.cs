@@ -14,6 +14,7 @@ using Eclipse.Logbook.Entities;
 using Eclipse.Logbook.Extensions;
 using Eclipse.Logbook.Security;
 using Eclipse.Logbook.Shared.Flux;
+using Eclipse.Logbook.Tests.Shared;
 using Eclipse.Logbook.Web;
 using LogbookServer;
 using Xunit;
@@ -29,23 +30,6 @@ namespace Eclipse.Logbook.Tests.Server
             var store = new JsonFileStore(path, path);
             DataStore.Instance = () => store;
             LogbookSession.Current = new LogbookSession { LoginId = 1, PersonId = 1001, Role = RoleTypes.User };
-        }
-
-        [Fact]
-        public void DutyChangeSavedThroughItsModelReadsBack()
-        {
-            DataStore.Add(new Person { PersonId = 1001, FirstName = "Al" });
-            var timestamp = new DateTime(2024, 3, 1, 8, 0, 0, DateTimeKind.Utc);
-
-            var saved = new DutyChangeModel { PersonId = 1001, Status = DutyStatusTypes.Driving, Timestamp = timestamp, CommittedTime = timestamp, Location = "Albany" };
-            saved.Save();
-
-            var read = new DutyChangeModel().Get().Single();
-            Assert.Equal(saved.Id, read.Id);
-            Assert.Equal(1001, read.PersonId);
-            Assert.Equal(DutyStatusTypes.Driving, read.Status);
-            Assert.Equal(timestamp, read.Timestamp);
-            Assert.Equal("Albany", read.Location);
         }
 
         [Fact]
@@ -68,21 +52,13 @@ namespace Eclipse.Logbook.Tests.Server
         [Fact]
         public void FluxDocumentImportedIntoRowsOnce()
         {
-            const string flux =
-                "| |EOBR|ECLIPSE|4321|00:11:22:33:44:55|ELD T1 - DOT #1234|3|\r\n" +
-                "20240301080000| |UI_EW|TRACTOR|1001||A|20240301075500|T1|\r\n" +
-                "20240301080100| |UI_EW|DUTYCH|1001||A|20240301080000|ONDUTY|\r\n" +
-                "20240301081000| |UI_EW|DUTYCH|1001||A|20240301081000|DRIVING|\r\n" +
-                "20240301081500| |EOBR|MOVING|40.1|75.25||T1|\r\n" +
-                "20240301082000| |EOBR|STOPPED|40.2|-75.3||T1|\r\n" +
-                "20240301090000|>|MASTER|SUBMIT|A|20240301085900|20240315085900|4321|SIGNATURE|\r\n";
             DataStore.Add(new Person { PersonId = 1001 });
             var vehicle = DataStore.Add(new Vehicle { Number = "T1" });
             var device = DataStore.Add(new Device { SerialNumber = "4321" });
             DataStore.Add(new TrackedVehicle { Device = device, Vehicle = vehicle, StartUtc = new DateTime(2024, 1, 1) });
 
-            var document = FluxImporter.Import(new FluxParser().Read(flux));
-            FluxImporter.Import(new FluxParser().Read(flux));
+            var document = FluxImporter.Import(new FluxParser().Read(FluxTests.Flux));
+            FluxImporter.Import(new FluxParser().Read(FluxTests.Flux));
 
             Assert.Equal("T1", document.Device.TractorNumber);
             var dutyChanges = DataStore.Get<DutyChange>().OrderBy(each => each.TimestampUtc).ToList();

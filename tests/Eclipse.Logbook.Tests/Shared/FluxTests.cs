@@ -12,7 +12,7 @@ namespace Eclipse.Logbook.Tests.Shared
 {
     public class FluxTests
     {
-        const string Flux =
+        internal const string Flux =
             "| |EOBR|ECLIPSE|4321|00:11:22:33:44:55|ELD T1 - DOT #1234|3|\r\n" +
             "20240301080000| |UI_EW|TRACTOR|1001||A|20240301075500|T1|\r\n" +
             "20240301080100| |UI_EW|DUTYCH|1001||A|20240301080000|ONDUTY|\r\n" +
