@@ -5,6 +5,7 @@ using System.Threading;
 using Eclipse.Logbook.Core;
 using Eclipse.Logbook.Core.Flux;
 using Eclipse.Logbook.Shared.Flux;
+using Eclipse.Logbook.Shared.Validation.Types;
 using Eclipse.Logbook.Types;
 using Xunit;
 
@@ -20,6 +21,7 @@ namespace Eclipse.Logbook.Tests.Shared
             "20240301081500| |EOBR|MOVING|40.1|75.25||T1|\r\n" +
             "20240301082000| |EOBR|STOPPED|40.2|-75.3||T1|\r\n" +
             "20240301082100|*|UI_EW|DEFECT|abc|A|20240301082000|1001|T1|0|Brake light out|\r\n" +
+            "20240301082100|*|UI_EW |AUTODUTYS |          |T1        |A|20240301080000|1001\r\n" +
             "20240301083000| |EOBR|REBOOT|1|T1|50|\r\n" +
             "20240301090000|>|MASTER|SUBMIT|A|20240301085900|20240315085900|4321|SIGNATURE|\r\n";
 
@@ -42,6 +44,7 @@ namespace Eclipse.Logbook.Tests.Shared
                 Assert.Equal(new[] { 4, 3 }, moments.Select(m => m.DutyStatus));
                 Assert.Equal(new DateTime(2024, 3, 1, 8, 10, 0), moments.LatestGridTimeThatsCommitted);
                 Assert.Equal("T1", ((Timeline<TimelineTractor>)flux.Locate<TimelineTractor>(1001, "T1")).LastSetting().Value);
+                Assert.Equal("1001", ((Timeline<TimelineAutoDutyChangeMarker>)flux.Locate<TimelineAutoDutyChangeMarker>(0, "T1")).LastSetting().Value);
 
                 var waypoints = ((Trail)flux.Locate<Breadcrumb>(0, "T1")).ToList();
                 Assert.Equal(2, waypoints.Count);
