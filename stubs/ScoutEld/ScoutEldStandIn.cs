@@ -259,10 +259,12 @@ namespace ScoutEld
 			switch (SimpleEldCommandFactory.KeywordForCommand(line))
 			{
 				case "bye":
-				case "keys":
-				case "integrity":
 				case "server":
 					return Ok;
+				case "keys":
+					return args.Length < 4 || args.Skip(1).Take(3).Any(arg => arg == "") ? BadData : Ok;
+				case "integrity":
+					return args.Length < 2 || (args[1] != "0" && args[1] != "1") ? BadData : Ok;
 				case "truck":
 					if (args.Length < 2 || args[1] == "")
 						return BadData;
