@@ -1,6 +1,6 @@
 // Stand-in for the Android/Java libraries (Mono.Android): Android.Net, Android.Net.Wifi and Android.Telephony.
 // A Wi-Fi scan lists this machine's network and StandIn.WifiNetworks, and joining one of them succeeds; this machine's network
-// counts as connected Wi-Fi while no other is joined.
+// counts as connected Wi-Fi while Wi-Fi is on and no other is joined; ConnectivityManager reports Wi-Fi connected while it is on.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,22 +35,31 @@ namespace Android.Net
 
 	public class ConnectivityManager : Java.Lang.Object
 	{
-		static readonly NetworkInfo wifi = new NetworkInfo { TypeName = "WIFI", IsAvailable = true, IsConnected = true };
 		static readonly NetworkInfo mobile = new NetworkInfo { TypeName = "MOBILE" };
+
+		/// <summary>Wi-Fi as the WifiManager has it: while it is on, this machine's network or the joined one is connected.</summary>
+		static NetworkInfo Wifi
+		{
+			get
+			{
+				var enabled = new Wifi.WifiManager().IsWifiEnabled;
+				return new NetworkInfo { TypeName = "WIFI", IsAvailable = enabled, IsConnected = enabled };
+			}
+		}
 
 		public NetworkInfo ActiveNetworkInfo
 		{
-			get { return wifi; }
+			get { return Wifi.IsConnected ? Wifi : null; }
 		}
 
 		public NetworkInfo[] GetAllNetworkInfo()
 		{
-			return new[] { mobile, wifi };
+			return new[] { mobile, Wifi };
 		}
 
 		public NetworkInfo GetNetworkInfo(ConnectivityType networkType)
 		{
-			return networkType == ConnectivityType.Wifi ? wifi : mobile;
+			return networkType == ConnectivityType.Wifi ? Wifi : mobile;
 		}
 	}
 }
