@@ -1,5 +1,5 @@
 // Stands in for an Android device: starts the app as Android does (its [Application] class, then its MainLauncher
-// activity) and takes the commands of PLAN.md one a line from standard input, printing the screen after each.
+// activity) and takes the commands of the README's Start one a line from standard input, printing the screen after each.
 using System;
 using System.Collections.Generic;
 using System.IO;
