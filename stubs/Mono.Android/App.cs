@@ -13,7 +13,7 @@ using Android.Support.V4.App;
 
 namespace Android.App
 {
-	public enum Result { Canceled = 0, Ok = -1, FirstUser = 1 }
+	public enum Result { Canceled = 0, Ok = -1 }
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ActivityAttribute : Attribute
@@ -22,19 +22,11 @@ namespace Android.App
 		public bool MainLauncher { get; set; }
 		public string Theme { get; set; }
 		public bool HardwareAccelerated { get; set; }
-		public string Icon { get; set; }
-		public string Name { get; set; }
-		public bool NoHistory { get; set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ApplicationAttribute : Attribute
 	{
-		public string Label { get; set; }
-		public string Icon { get; set; }
-		public string Theme { get; set; }
-		public string Name { get; set; }
-		public bool Debuggable { get; set; }
 	}
 
 	public class Application : Context
@@ -66,10 +58,6 @@ namespace Android.App
 		public virtual void OnCreate()
 		{
 		}
-
-		public virtual void OnTerminate()
-		{
-		}
 	}
 
 	public class ActionBar : Java.Lang.Object
@@ -88,11 +76,6 @@ namespace Android.App
 		public void Show()
 		{
 			IsShowing = true;
-		}
-
-		public void Hide()
-		{
-			IsShowing = false;
 		}
 	}
 
@@ -158,12 +141,6 @@ namespace Android.App
 			LayoutInflater.Inflate(layoutResID, content, true);
 		}
 
-		public void SetContentView(View view)
-		{
-			content.RemoveAllViews();
-			content.AddView(view, new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent));
-		}
-
 		public T FindViewById<T>(int id) where T : View
 		{
 			return (T)FindViewById(id);
@@ -188,11 +165,6 @@ namespace Android.App
 		public override void StartActivity(Intent intent)
 		{
 			Start(this, intent, -1, null);
-		}
-
-		public void StartActivityForResult(Intent intent, int requestCode)
-		{
-			Start(this, intent, requestCode, null);
 		}
 
 		public void SetResult(Result resultCode)
@@ -440,17 +412,6 @@ namespace Android.App
 			root.AddView(view, view.LayoutParameters ?? new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent));
 		}
 
-		public void SetContentView(int layoutResID)
-		{
-			root.RemoveAllViews();
-			new LayoutInflater(Context).Inflate(layoutResID, root, true);
-		}
-
-		public T FindViewById<T>(int id) where T : View
-		{
-			return (T)root.FindViewById(id);
-		}
-
 		public virtual void Show()
 		{
 			if (IsShowing)
@@ -485,15 +446,7 @@ namespace Android.App
 
 		public string Message { get; private set; }
 
-		public void SetMessage(string message)
-		{
-			Message = message;
-			var text = ContentView.FindViewById<TextView>(ResourceTable.Number("id", "message", true));
-			if (text != null)
-				text.Text = message;
-		}
-
-		/// <summary>Title, message and the buttons (ids button1 positive, button2 negative, button3 neutral) as views a host can tap.</summary>
+		/// <summary>Title, message and the buttons (ids button1 positive, button2 negative) as views a host can tap.</summary>
 		internal void Build(string title, string message, List<Tuple<int, string, EventHandler<DialogClickEventArgs>>> buttons)
 		{
 			SetTitle(title);
@@ -506,7 +459,7 @@ namespace Android.App
 			{
 				var which = b.Item1;
 				var handler = b.Item3;
-				var button = new Button(Context) { Text = b.Item2, Id = ResourceTable.Number("id", "button" + (which == -1 ? 1 : which == -2 ? 2 : 3), true) };
+				var button = new Button(Context) { Text = b.Item2, Id = ResourceTable.Number("id", "button" + (which == -1 ? 1 : 2), true) };
 				button.Click += (sender, e) =>
 				{
 					handler?.Invoke(this, new DialogClickEventArgs(which));
@@ -522,7 +475,6 @@ namespace Android.App
 			readonly Context context;
 			readonly List<Tuple<int, string, EventHandler<DialogClickEventArgs>>> buttons = new List<Tuple<int, string, EventHandler<DialogClickEventArgs>>>();
 			string title, message;
-			bool cancelable = true;
 
 			public Builder(Context context)
 			{
@@ -531,16 +483,13 @@ namespace Android.App
 
 			public Builder SetTitle(string title) { this.title = title; return this; }
 			public Builder SetMessage(string message) { this.message = message; return this; }
-			public Builder SetCancelable(bool cancelable) { this.cancelable = cancelable; return this; }
 			public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { buttons.Add(Tuple.Create(-1, text, handler)); return this; }
 			public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { buttons.Add(Tuple.Create(-2, text, handler)); return this; }
-			public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { buttons.Add(Tuple.Create(-3, text, handler)); return this; }
 
 			public AlertDialog Create()
 			{
 				var dialog = new AlertDialog(context);
 				dialog.Build(title, message, buttons);
-				dialog.SetCancelable(cancelable);
 				return dialog;
 			}
 
