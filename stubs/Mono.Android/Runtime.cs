@@ -1,4 +1,4 @@
-// Stand-in for the Android/Java libraries (Mono.Android): Android.Runtime, Java.Lang, Java.IO, Java.Util and Java.Interop,
+// Stand-in for the Android/Java libraries (Mono.Android): Android.Runtime, Java.Lang, Java.IO and Java.Util,
 // with only the members the app calls, plus StandIn, the settings and the UI-thread queue that a host drives.
 using System;
 using System.Collections.Concurrent;
@@ -7,28 +7,11 @@ using System.Threading;
 
 namespace Android.Runtime
 {
-	public enum JniHandleOwnership { DoNotTransfer = 0, TransferLocalRef = 1, TransferGlobalRef = 2 }
+	public enum JniHandleOwnership { }
 
 	[AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue | AttributeTargets.Property)]
 	public sealed class GeneratedEnumAttribute : Attribute
 	{
-	}
-
-	[AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface | AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Constructor | AttributeTargets.Field)]
-	public sealed class RegisterAttribute : Attribute
-	{
-		public RegisterAttribute(string name)
-		{
-			Name = name;
-		}
-
-		public RegisterAttribute(string name, string signature, string connector)
-			: this(name)
-		{
-		}
-
-		public string Name { get; private set; }
-		public bool DoNotGenerateAcw { get; set; }
 	}
 
 	public static class ResourceIdManager
@@ -188,24 +171,6 @@ namespace Android.Runtime
 	}
 }
 
-namespace Java.Interop
-{
-	[AttributeUsage(AttributeTargets.Method)]
-	public sealed class ExportAttribute : Attribute
-	{
-		public ExportAttribute()
-		{
-		}
-
-		public ExportAttribute(string name)
-		{
-			Name = name;
-		}
-
-		public string Name { get; private set; }
-	}
-}
-
 namespace Java.Lang
 {
 	public class Object : IDisposable
@@ -243,12 +208,6 @@ namespace Java.Lang
 			return value as Object ?? (value == null ? null : new Holder(value));
 		}
 
-		internal static object Unwrap(Object value)
-		{
-			var holder = value as Holder;
-			return holder != null ? holder.Value : value;
-		}
-
 		class Holder : Object
 		{
 			public Holder(object value)
@@ -283,11 +242,6 @@ namespace Java.Lang
 		{
 			return value.ToString();
 		}
-
-		public static implicit operator int(Integer i)
-		{
-			return i.value;
-		}
 	}
 
 	public class Thread : Object
@@ -314,8 +268,6 @@ namespace Java.IO
 		}
 
 		public string AbsolutePath { get; private set; }
-		public string Path { get { return AbsolutePath; } }
-		public string Name { get { return System.IO.Path.GetFileName(AbsolutePath); } }
 
 		public bool Exists()
 		{
@@ -364,11 +316,6 @@ namespace Java.Util
 		public void Set(int index)
 		{
 			bits.Add(index);
-		}
-
-		public bool Get(int index)
-		{
-			return bits.Contains(index);
 		}
 	}
 }
