@@ -84,19 +84,9 @@ namespace Android.Content
 			return null;
 		}
 
-		public string GetString(int resId)
-		{
-			return Resources.GetString(resId);
-		}
-
 		public TypedArray ObtainStyledAttributes(IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes)
 		{
 			return new TypedArray(set, attrs, Resources);
-		}
-
-		public TypedArray ObtainStyledAttributes(IAttributeSet set, int[] attrs)
-		{
-			return ObtainStyledAttributes(set, attrs, 0, 0);
 		}
 
 		public virtual void StartActivity(Intent intent)
@@ -146,24 +136,12 @@ namespace Android.Content
 		public Intent PutExtra(string name, string value) { Extras[name] = value; return this; }
 		public Intent PutExtra(string name, string[] value) { Extras[name] = value; return this; }
 		public Intent PutExtra(string name, bool value) { Extras[name] = value; return this; }
-		public Intent PutExtra(string name, int value) { Extras[name] = value; return this; }
 		public Intent PutExtra(string name, Android.OS.IParcelable value) { Extras[name] = value; return this; }
 
 		public string GetStringExtra(string name)
 		{
 			object value;
 			return Extras.TryGetValue(name, out value) ? value as string : null;
-		}
-
-		public bool GetBooleanExtra(string name, bool defaultValue)
-		{
-			object value;
-			return Extras.TryGetValue(name, out value) && value is bool ? (bool)value : defaultValue;
-		}
-
-		public bool HasExtra(string name)
-		{
-			return Extras.ContainsKey(name);
 		}
 
 		public static Intent CreateChooser(Intent target, string title)
@@ -177,15 +155,6 @@ namespace Android.Content
 
 	public class ActivityNotFoundException : Exception
 	{
-		public ActivityNotFoundException()
-		{
-		}
-
-		public ActivityNotFoundException(string message)
-			: base(message)
-		{
-		}
-
 		public void PrintStackTrace()
 		{
 			Console.Error.WriteLine(this);
@@ -211,7 +180,7 @@ namespace Android.Content
 
 namespace Android.Content.PM
 {
-	public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1, User = 2, Behind = 3, Sensor = 4, Nosensor = 5 }
+	public enum ScreenOrientation { Landscape = 0, Portrait = 1, Sensor = 4 }
 
 	[Flags]
 	public enum PackageInfoFlags { MatchDefaultOnly = 65536 }
@@ -343,16 +312,6 @@ namespace Android.Content.Res
 					values[i] = xml.Find(names[i]);
 		}
 
-		public int Length()
-		{
-			return values.Length;
-		}
-
-		public bool HasValue(int index)
-		{
-			return Get(index) != null;
-		}
-
 		string Get(int index)
 		{
 			return index >= 0 && index < values.Length ? ResourceTable.Resolve(values[index]) : null;
@@ -396,12 +355,6 @@ namespace Android.Content.Res
 		public int GetInt(int index, int defValue)
 		{
 			return GetInteger(index, defValue);
-		}
-
-		public float GetFloat(int index, float defValue)
-		{
-			var value = Get(index);
-			return value == null ? defValue : float.Parse(value, CultureInfo.InvariantCulture);
 		}
 
 		public void Recycle()
