@@ -7,10 +7,10 @@ using System.Threading.Tasks;
 
 namespace Android.Graphics
 {
-	public enum Format { Unknown = 0, Rgba8888 = 1, Rgb565 = 4 }
+	public enum Format { }
 
 	[Flags]
-	public enum PaintFlags { AntiAlias = 1, FilterBitmap = 2, Dither = 4, UnderlineText = 8 }
+	public enum PaintFlags { UnderlineText = 8 }
 
 	public struct Color
 	{
@@ -21,20 +21,7 @@ namespace Android.Graphics
 			this.argb = argb;
 		}
 
-		public Color(int r, int g, int b)
-			: this(Argb(255, r, g, b))
-		{
-		}
-
-		public Color(int r, int g, int b, int a)
-			: this(Argb(a, r, g, b))
-		{
-		}
-
 		public byte A { get { return (byte)(argb >> 24); } }
-		public byte R { get { return (byte)(argb >> 16); } }
-		public byte G { get { return (byte)(argb >> 8); } }
-		public byte B { get { return (byte)argb; } }
 
 		public int ToArgb()
 		{
@@ -49,11 +36,6 @@ namespace Android.Graphics
 		public static int Rgb(int red, int green, int blue)
 		{
 			return Argb(255, red, green, blue);
-		}
-
-		public static Color ParseColor(string colorString)
-		{
-			return new Color(Android.Content.Res.ResourceTable.ParseColor(colorString));
 		}
 
 		public static implicit operator int(Color color)
@@ -109,11 +91,6 @@ namespace Android.Graphics
 			Right = right;
 			Bottom = bottom;
 		}
-
-		public bool Contains(int x, int y)
-		{
-			return Left < Right && Top < Bottom && x >= Left && x < Right && y >= Top && y < Bottom;
-		}
 	}
 
 	public class RectF : Java.Lang.Object
@@ -140,8 +117,6 @@ namespace Android.Graphics
 		public float Right;
 		public float Bottom;
 
-		public float Width() { return Right - Left; }
-		public float Height() { return Bottom - Top; }
 		public float CenterX() { return (Left + Right) * 0.5f; }
 		public float CenterY() { return (Top + Bottom) * 0.5f; }
 
@@ -153,16 +128,6 @@ namespace Android.Graphics
 
 	public class Point : Java.Lang.Object
 	{
-		public Point()
-		{
-		}
-
-		public Point(int x, int y)
-		{
-			X = x;
-			Y = y;
-		}
-
 		public int X;
 		public int Y;
 	}
@@ -187,18 +152,12 @@ namespace Android.Graphics
 		public sealed class TileMode : Java.Lang.Object
 		{
 			public static readonly TileMode Clamp = new TileMode();
-			public static readonly TileMode Repeat = new TileMode();
-			public static readonly TileMode Mirror = new TileMode();
 		}
 	}
 
 	public class LinearGradient : Shader
 	{
 		public LinearGradient(float x0, float y0, float x1, float y1, Color color0, Color color1, Shader.TileMode tile)
-		{
-		}
-
-		public LinearGradient(float x0, float y0, float x1, float y1, int color0, int color1, Shader.TileMode tile)
 		{
 		}
 	}
@@ -212,7 +171,6 @@ namespace Android.Graphics
 		public sealed class Mode : Java.Lang.Object
 		{
 			public static readonly Mode Multiply = new Mode();
-			public static readonly Mode SrcAtop = new Mode();
 		}
 	}
 
@@ -230,11 +188,6 @@ namespace Android.Graphics
 	{
 		public Paint()
 		{
-		}
-
-		public Paint(PaintFlags flags)
-		{
-			AntiAlias = (flags & PaintFlags.AntiAlias) != 0;
 		}
 
 		public bool AntiAlias { get; set; }
@@ -293,7 +246,6 @@ namespace Android.Graphics
 		{
 			public static readonly Align Left = new Align();
 			public static readonly Align Center = new Align();
-			public static readonly Align Right = new Align();
 		}
 	}
 
@@ -322,15 +274,6 @@ namespace Android.Graphics
 		{
 		}
 
-		public Canvas(Bitmap bitmap)
-		{
-			Width = bitmap.Width;
-			Height = bitmap.Height;
-		}
-
-		public int Width { get; private set; }
-		public int Height { get; private set; }
-
 		/// <summary>Every draw call so far, in order.</summary>
 		public readonly List<DrawOp> Ops = new List<DrawOp>();
 
@@ -341,7 +284,6 @@ namespace Android.Graphics
 		}
 
 		public int Save() { return ++saves; }
-		public void Restore() { saves--; }
 
 		public void DrawRect(RectF rect, Paint paint) { Add("rect", rect.Left, rect.Top, rect.Right, rect.Bottom, paint); }
 		public void DrawRect(Rect rect, Paint paint) { Add("rect", rect.Left, rect.Top, rect.Right, rect.Bottom, paint); }
@@ -352,7 +294,6 @@ namespace Android.Graphics
 		public void DrawPath(Path path, Paint paint) { Add("path", 0, 0, 0, 0, paint); }
 		public void DrawText(string text, float x, float y, Paint paint) { Add("text", x, y, x + paint.MeasureText(text), y, paint, text); }
 		public void DrawText(string text, int start, int end, float x, float y, Paint paint) { DrawText(text.Substring(start, end - start), x, y, paint); }
-		public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint) { Add("bitmap", left, top, left + bitmap.Width, top + bitmap.Height, paint); }
 
 		/// <summary>A drawable resource of the app drawn at its bounds, recorded by its name.</summary>
 		internal void DrawResource(string name, Rect bounds, int alpha) { Add("image", bounds.Left, bounds.Top, bounds.Right, bounds.Bottom, new Paint { Color = new Color(alpha << 24) }, name); }
@@ -363,10 +304,6 @@ namespace Android.Graphics
 		public int Width { get; internal set; }
 		public int Height { get; internal set; }
 		public string Path { get; internal set; }
-
-		public void Recycle()
-		{
-		}
 	}
 
 	public static class BitmapFactory
