@@ -66,7 +66,7 @@ namespace Android.Net
 
 namespace Android.Net.Wifi
 {
-	public enum KeyManagementType { None = 0, WpaPsk = 1, WpaEap = 2 }
+	public enum KeyManagementType { None = 0 }
 
 	public sealed class SupplicantState : Java.Lang.Object
 	{
@@ -217,7 +217,7 @@ namespace Android.Net.Wifi
 
 namespace Android.Telephony
 {
-	public enum PhoneType { None = 0, Gsm = 1, Cdma = 2, Sip = 3 }
+	public enum PhoneType { None = 0 }
 
 	/// <summary>The device has no phone.</summary>
 	public class TelephonyManager : Java.Lang.Object
