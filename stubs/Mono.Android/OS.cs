@@ -38,11 +38,6 @@ namespace Android.OS
 		{
 			return values.ContainsKey(key);
 		}
-
-		public ICollection<string> KeySet()
-		{
-			return values.Keys;
-		}
 	}
 
 	/// <summary>External storage is &lt;DataFolder&gt;/sdcard, the data directory &lt;DataFolder&gt;/data.</summary>
@@ -95,25 +90,10 @@ namespace Android.OS
 		}
 	}
 
-	public class Looper : Java.Lang.Object
-	{
-		public static Looper MainLooper { get; } = new Looper();
-	}
-
 	public class Handler : Java.Lang.Object
 	{
 		public Handler()
 		{
-		}
-
-		public Handler(Looper looper)
-		{
-		}
-
-		public bool Post(Action action)
-		{
-			StandIn.Post(action);
-			return true;
 		}
 
 		public bool PostDelayed(Action action, long delayMillis)
@@ -178,9 +158,9 @@ namespace Android.Media
 
 namespace Android.Locations
 {
-	public enum Accuracy { NoRequirement = 0, Fine = 1, Coarse = 2 }
+	public enum Accuracy { Fine = 1 }
 
-	public enum Availability { OutOfService = 0, TemporarilyUnavailable = 1, Available = 2 }
+	public enum Availability { }
 
 	public class Criteria : Java.Lang.Object
 	{
