@@ -26,11 +26,6 @@ namespace Android.Support.V4.App
 		{
 		}
 
-		protected Fragment(IntPtr javaReference, JniHandleOwnership transfer)
-			: base(javaReference, transfer)
-		{
-		}
-
 		public FragmentActivity Activity { get; internal set; }
 		public FragmentManager FragmentManager { get; internal set; }
 		public Bundle Arguments { get; set; }
@@ -39,12 +34,6 @@ namespace Android.Support.V4.App
 		public bool RetainInstance { get; set; }
 		public bool HasOptionsMenu { get; private set; }
 		public bool IsAdded { get { return Activity != null; } }
-		public bool IsResumed { get { return State == FragmentState.Resumed; } }
-
-		public Context Context
-		{
-			get { return Activity; }
-		}
 
 		public Resources Resources
 		{
@@ -55,18 +44,6 @@ namespace Android.Support.V4.App
 		public bool IsVisible
 		{
 			get { return IsAdded && View != null && View.Parent != null && View.IsShown; }
-		}
-
-		public void SetHasOptionsMenu(bool hasMenu)
-		{
-			HasOptionsMenu = hasMenu;
-			if (Activity != null)
-				Activity.InvalidateOptionsMenu();
-		}
-
-		public void StartActivity(Intent intent)
-		{
-			Android.App.Activity.Start(Activity, intent, -1, this);
 		}
 
 		public void StartActivityForResult(Intent intent, int requestCode)
@@ -89,7 +66,6 @@ namespace Android.Support.V4.App
 		public virtual void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater) { }
 		public virtual bool OnOptionsItemSelected(IMenuItem item) { return false; }
 		public virtual void OnActivityResult(int requestCode, [GeneratedEnum] Android.App.Result resultCode, Intent data) { }
-		public virtual void OnConfigurationChanged(Configuration newConfig) { }
 
 		/// <summary>Creates the view (OnCreateView) and puts it in its container (or, for a dialog fragment, its dialog).</summary>
 		internal virtual void CreateView()
@@ -109,17 +85,9 @@ namespace Android.Support.V4.App
 
 	public class DialogFragment : Fragment
 	{
-		public const int StyleNormal = 0;
-		public const int StyleNoTitle = 1;
 		public const int StyleNoFrame = 2;
-		public const int StyleNoInput = 3;
 
 		public DialogFragment()
-		{
-		}
-
-		protected DialogFragment(IntPtr javaReference, JniHandleOwnership transfer)
-			: base(javaReference, transfer)
 		{
 		}
 
@@ -147,11 +115,6 @@ namespace Android.Support.V4.App
 			var manager = FragmentManager;
 			if (manager != null)
 				manager.BeginTransaction().Remove(this).Commit();
-		}
-
-		public void DismissAllowingStateLoss()
-		{
-			Dismiss();
 		}
 
 		internal override void CreateView()
@@ -187,11 +150,6 @@ namespace Android.Support.V4.App
 	public class FragmentActivity : Android.App.Activity
 	{
 		public FragmentActivity()
-		{
-		}
-
-		protected FragmentActivity(IntPtr javaReference, JniHandleOwnership transfer)
-			: base(javaReference, transfer)
 		{
 		}
 
@@ -247,19 +205,6 @@ namespace Android.Support.V4.App
 		public FragmentTransaction BeginTransaction()
 		{
 			return new FragmentTransaction(this);
-		}
-
-		public bool ExecutePendingTransactions()
-		{
-			var any = false;
-			while (pending.Count > 0)
-			{
-				var transaction = pending[0];
-				pending.RemoveAt(0);
-				Run(transaction);
-				any = true;
-			}
-			return any;
 		}
 
 		public void PopBackStack()
@@ -432,20 +377,9 @@ namespace Android.Support.V4.App
 			return this;
 		}
 
-		public FragmentTransaction Replace(int containerViewId, Fragment fragment)
-		{
-			return Replace(containerViewId, fragment, null);
-		}
-
 		public FragmentTransaction Remove(Fragment fragment)
 		{
 			Ops.Add(new FragmentManager.Op { Fragment = fragment, ContainerId = fragment.ContainerId, Tag = fragment.Tag });
-			return this;
-		}
-
-		public FragmentTransaction AddToBackStack(string name)
-		{
-			AddedToBackStack = true;
 			return this;
 		}
 
@@ -460,11 +394,6 @@ namespace Android.Support.V4.App
 		{
 			manager.Enqueue(this);
 			return 0;
-		}
-
-		public int CommitAllowingStateLoss()
-		{
-			return Commit();
 		}
 	}
 
@@ -498,8 +427,6 @@ namespace Android.Support.V4.App
 
 		public virtual void OnDrawerOpened(View drawerView) { }
 		public virtual void OnDrawerClosed(View drawerView) { }
-		public virtual void OnDrawerSlide(View drawerView, float slideOffset) { }
-		public virtual void OnDrawerStateChanged(int newState) { }
 	}
 }
 
@@ -512,7 +439,6 @@ namespace Android.Support.V4.Widget
 	{
 		IDrawerListener listener;
 
-		public DrawerLayout(Context context) : base(context) { }
 		public DrawerLayout(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { }
 
 		public override void AddView(View child, int index, LayoutParams @params)
@@ -565,8 +491,6 @@ namespace Android.Support.V4.Widget
 		{
 			void OnDrawerClosed(View drawerView);
 			void OnDrawerOpened(View drawerView);
-			void OnDrawerSlide(View drawerView, float slideOffset);
-			void OnDrawerStateChanged(int newState);
 		}
 	}
 }
