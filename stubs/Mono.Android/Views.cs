@@ -21,14 +21,14 @@ namespace Android.Views
 	public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3 }
 
 	[Flags]
-	public enum GravityFlags { NoGravity = 0, Left = 3, Right = 5, Top = 48, Bottom = 80, Center = 17, Start = 8388611, End = 8388613 }
+	public enum GravityFlags { Start = 8388611 }
 
-	public enum WindowFeatures { NoTitle = 1, ActionBar = 8 }
+	public enum WindowFeatures { NoTitle = 1 }
 
 	[Flags]
 	public enum WindowManagerFlags { KeepScreenOn = 128 }
 
-	public enum SurfaceType { Normal = 0, PushBuffers = 3 }
+	public enum SurfaceType { PushBuffers = 3 }
 
 	public class View : Java.Lang.Object
 	{
@@ -67,10 +67,8 @@ namespace Android.Views
 		public ViewGroup Parent { get; internal set; }
 		public ViewGroup.LayoutParams LayoutParameters { get; set; }
 		public virtual bool Enabled { get; set; } = true;
-		public float Alpha { get; set; } = 1f;
 		public bool Focusable { get; set; } = true;
 		public bool IsFocused { get; private set; }
-		public bool HasFocus { get { return IsFocused; } }
 		public int Left { get; private set; }
 		public int Top { get; private set; }
 		public int Right { get; private set; }
@@ -119,24 +117,9 @@ namespace Android.Views
 		protected int SuggestedMinimumWidth { get { return MinimumWidth; } }
 		protected int SuggestedMinimumHeight { get { return MinimumHeight; } }
 
-		public int[] GetDrawableState()
-		{
-			return OnCreateDrawableState(0);
-		}
-
 		public void SetBackgroundColor(Color color)
 		{
 			Background = new ColorDrawable(color);
-		}
-
-		public void SetBackgroundDrawable(Drawable drawable)
-		{
-			Background = drawable;
-		}
-
-		public void SetBackgroundResource(int resid)
-		{
-			Background = Resources.GetDrawable(resid);
 		}
 
 		public void SetPadding(int left, int top, int right, int bottom)
@@ -159,11 +142,6 @@ namespace Android.Views
 				view.SetFocus(false);
 			SetFocus(true);
 			return true;
-		}
-
-		public void ClearFocus()
-		{
-			SetFocus(false);
 		}
 
 		void SetFocus(bool focused)
@@ -204,18 +182,7 @@ namespace Android.Views
 						yield return view;
 		}
 
-		public bool Post(Action action)
-		{
-			StandIn.Post(action);
-			return true;
-		}
-
 		public void Invalidate()
-		{
-			drawRequested = true;
-		}
-
-		public void PostInvalidate()
 		{
 			drawRequested = true;
 		}
@@ -418,11 +385,6 @@ namespace Android.Views
 		{
 		}
 
-		public ViewGroup(Context context, IAttributeSet attrs, int defStyle)
-			: base(context, attrs, defStyle)
-		{
-		}
-
 		protected ViewGroup(IntPtr javaReference, JniHandleOwnership transfer)
 			: base(javaReference, transfer)
 		{
@@ -438,19 +400,9 @@ namespace Android.Views
 			return index >= 0 && index < Children.Count ? Children[index] : null;
 		}
 
-		public int IndexOfChild(View child)
-		{
-			return Children.IndexOf(child);
-		}
-
 		public void AddView(View child)
 		{
 			AddView(child, -1, child.LayoutParameters);
-		}
-
-		public void AddView(View child, int index)
-		{
-			AddView(child, index, child.LayoutParameters);
 		}
 
 		public void AddView(View child, LayoutParams @params)
@@ -545,7 +497,6 @@ namespace Android.Views
 		public class LayoutParams : Java.Lang.Object
 		{
 			public const int MatchParent = -1;
-			public const int FillParent = -1;
 			public const int WrapContent = -2;
 
 			public LayoutParams(int width, int height)
@@ -593,11 +544,6 @@ namespace Android.Views
 		public static LayoutInflater From(Context context)
 		{
 			return new LayoutInflater(context);
-		}
-
-		public Context Context
-		{
-			get { return context; }
 		}
 
 		public View Inflate(int resource, ViewGroup root)
@@ -739,7 +685,6 @@ namespace Android.Views
 		bool IsVisible { get; }
 		bool IsEnabled { get; }
 		IMenuItem SetVisible(bool visible);
-		IMenuItem SetEnabled(bool enabled);
 	}
 
 	internal class Menu : Java.Lang.Object, IMenu
@@ -776,12 +721,6 @@ namespace Android.Views
 		public IMenuItem SetVisible(bool visible)
 		{
 			IsVisible = visible;
-			return this;
-		}
-
-		public IMenuItem SetEnabled(bool enabled)
-		{
-			IsEnabled = enabled;
 			return this;
 		}
 
@@ -874,11 +813,6 @@ namespace Android.Views
 		public GestureDetector(IOnGestureListener listener)
 		{
 			this.listener = listener;
-		}
-
-		public GestureDetector(Context context, IOnGestureListener listener)
-			: this(listener)
-		{
 		}
 
 		/// <summary>Down, then moves (scrolls), then up: a tap when nothing moved; a long press when the finger rests.</summary>
@@ -984,9 +918,9 @@ namespace Android.Views
 
 namespace Android.Views.InputMethods
 {
-	public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1, NotAlways = 2 }
+	public enum HideSoftInputFlags { None = 0 }
 
-	public enum ShowFlags { Implicit = 1, Forced = 2 }
+	public enum ShowFlags { Implicit = 1 }
 
 	public class InputMethodManager : Java.Lang.Object
 	{
@@ -1006,9 +940,6 @@ namespace Android.Util
 {
 	public interface IAttributeSet
 	{
-		int AttributeCount { get; }
-		string GetAttributeName(int index);
-		string GetAttributeValue(int index);
 		string GetAttributeValue(string namespaceUri, string attribute);
 	}
 
@@ -1021,21 +952,6 @@ namespace Android.Util
 		public XmlAttributeSet(XElement element)
 		{
 			attributes = element.Attributes().Where(a => !a.IsNamespaceDeclaration).ToList();
-		}
-
-		public int AttributeCount
-		{
-			get { return attributes.Count; }
-		}
-
-		public string GetAttributeName(int index)
-		{
-			return attributes[index].Name.LocalName;
-		}
-
-		public string GetAttributeValue(int index)
-		{
-			return attributes[index].Value;
 		}
 
 		public string GetAttributeValue(string namespaceUri, string attribute)
