@@ -17,7 +17,7 @@ namespace Android.Widget
 {
 	public enum Orientation { Horizontal = 0, Vertical = 1 }
 
-	public enum ChoiceMode { None = 0, Single = 1, Multiple = 2 }
+	public enum ChoiceMode { Single = 1 }
 
 	public enum ToastLength { Short = 0, Long = 1 }
 
@@ -44,10 +44,6 @@ namespace Android.Widget
 		public float TextSize { get; set; } = 14f * 2f;
 		public Color CurrentTextColor { get; private set; } = Color.Black;
 		public PaintFlags PaintFlags { get; set; }
-		public GravityFlags Gravity { get; set; }
-
-		/// <summary>An error shown on the field (null clears it).</summary>
-		public string Error { get; set; }
 
 		public void SetTextColor(Color color)
 		{
@@ -93,10 +89,7 @@ namespace Android.Widget
 
 	public class EditText : TextView
 	{
-		public EditText(Context context) : base(context) { }
 		public EditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		public EditText(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle) { }
-		protected EditText(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		public void SelectAll()
 		{
@@ -109,8 +102,6 @@ namespace Android.Widget
 
 		public CompoundButton(Context context) : base(context) { }
 		public CompoundButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		public CompoundButton(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle) { }
-		protected CompoundButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		public event EventHandler<CheckedChangeEventArgs> CheckedChange;
 
@@ -164,7 +155,6 @@ namespace Android.Widget
 
 	public class CheckBox : CompoundButton
 	{
-		public CheckBox(Context context) : base(context) { }
 		public CheckBox(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 
@@ -182,7 +172,6 @@ namespace Android.Widget
 
 	public class ToggleButton : CompoundButton
 	{
-		public ToggleButton(Context context) : base(context) { }
 		public ToggleButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 		public string TextOn { get; set; } = "ON";
@@ -204,9 +193,7 @@ namespace Android.Widget
 
 	public class ImageView : View
 	{
-		public ImageView(Context context) : base(context) { }
 		public ImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected ImageView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		public Drawable Drawable { get; private set; }
 		public Bitmap Bitmap { get; private set; }
@@ -222,13 +209,6 @@ namespace Android.Widget
 		{
 			Bitmap = bm;
 			Drawable = null;
-			Invalidate();
-		}
-
-		public void SetImageDrawable(Drawable drawable)
-		{
-			Drawable = drawable;
-			Bitmap = null;
 			Invalidate();
 		}
 	}
@@ -268,7 +248,6 @@ namespace Android.Widget
 
 	public class TimePicker : FrameLayout
 	{
-		public TimePicker(Context context) : base(context) { }
 		public TimePicker(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 		public Java.Lang.Integer CurrentHour { get; set; } = new Java.Lang.Integer(0);
@@ -279,12 +258,10 @@ namespace Android.Widget
 	{
 		public FrameLayout(Context context) : base(context) { }
 		public FrameLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected FrameLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 
 	public class ScrollView : FrameLayout
 	{
-		public ScrollView(Context context) : base(context) { }
 		public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 
@@ -292,7 +269,6 @@ namespace Android.Widget
 	{
 		public LinearLayout(Context context) : base(context) { }
 		public LinearLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		protected LinearLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
 		public virtual Orientation Orientation { get; set; } = Orientation.Horizontal;
 
@@ -370,36 +346,19 @@ namespace Android.Widget
 
 	public class TableLayout : LinearLayout
 	{
-		public TableLayout(Context context) : base(context) { Orientation = Orientation.Vertical; }
 		public TableLayout(Context context, IAttributeSet attrs) : base(context, attrs) { Orientation = Orientation.Vertical; }
 	}
 
 	public class TableRow : LinearLayout
 	{
-		public TableRow(Context context) : base(context) { }
 		public TableRow(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 
 	public class RadioGroup : LinearLayout
 	{
-		public RadioGroup(Context context) : base(context) { Orientation = Orientation.Vertical; }
 		public RadioGroup(Context context, IAttributeSet attrs) : base(context, attrs) { Orientation = Orientation.Vertical; }
 
 		public int CheckedRadioButtonId { get; private set; } = -1;
-
-		public void Check(int id)
-		{
-			var button = FindViewById(id) as CompoundButton;
-			if (button != null)
-				button.Checked = true;
-		}
-
-		public void ClearCheck()
-		{
-			foreach (var button in Children.OfType<CompoundButton>())
-				button.Checked = false;
-			CheckedRadioButtonId = -1;
-		}
 
 		internal void ChildChecked(CompoundButton button)
 		{
@@ -421,7 +380,6 @@ namespace Android.Widget
 	{
 		int displayed;
 
-		public ViewAnimator(Context context) : base(context) { }
 		public ViewAnimator(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 		/// <summary>Only the displayed child is visible; the others are gone.</summary>
@@ -441,21 +399,10 @@ namespace Android.Widget
 			base.AddView(child, index, @params);
 			child.Visibility = ChildCount == 1 ? ViewStates.Visible : ViewStates.Gone;
 		}
-
-		public void ShowNext()
-		{
-			DisplayedChild = displayed + 1;
-		}
-
-		public void ShowPrevious()
-		{
-			DisplayedChild = displayed - 1;
-		}
 	}
 
 	public class ViewFlipper : ViewAnimator
 	{
-		public ViewFlipper(Context context) : base(context) { }
 		public ViewFlipper(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 
@@ -463,7 +410,6 @@ namespace Android.Widget
 	{
 		int Count { get; }
 		Java.Lang.Object GetItem(int position);
-		long GetItemId(int position);
 		View GetView(int position, View convertView, ViewGroup parent);
 	}
 
@@ -478,11 +424,6 @@ namespace Android.Widget
 	public abstract class BaseAdapter : Java.Lang.Object, IListAdapter, ISpinnerAdapter
 	{
 		protected BaseAdapter()
-		{
-		}
-
-		protected BaseAdapter(IntPtr javaReference, JniHandleOwnership transfer)
-			: base(javaReference, transfer)
 		{
 		}
 
@@ -537,10 +478,6 @@ namespace Android.Widget
 			return position;
 		}
 
-		public void SetDropDownViewResource(int resource)
-		{
-		}
-
 		/// <summary>The row layout (or a plain TextView when it cannot be loaded) showing the item's ToString().</summary>
 		public override View GetView(int position, View convertView, ViewGroup parent)
 		{
@@ -566,11 +503,6 @@ namespace Android.Widget
 			: base(context, textViewResourceId, (IList)(objects as IList ?? objects.ToList()))
 		{
 		}
-
-		public ArrayAdapter(Context context, int textViewResourceId, T[] objects)
-			: base(context, textViewResourceId, objects)
-		{
-		}
 	}
 
 	/// <summary>A list or spinner: its rows come from the adapter at the next layout.</summary>
@@ -581,7 +513,6 @@ namespace Android.Widget
 		int firedPosition = -1;
 		int selected = -1;
 
-		protected AdapterView(Context context) : base(context) { }
 		protected AdapterView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 		public event EventHandler<ItemClickEventArgs> ItemClick;
@@ -720,7 +651,6 @@ namespace Android.Widget
 
 	public class ListView : AdapterView
 	{
-		public ListView(Context context) : base(context) { }
 		public ListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 		public IListAdapter Adapter
@@ -741,7 +671,6 @@ namespace Android.Widget
 
 	public class Spinner : AdapterView
 	{
-		public Spinner(Context context) : base(context) { }
 		public Spinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 		public ISpinnerAdapter Adapter
@@ -768,11 +697,6 @@ namespace Android.Widget
 		public static Toast MakeText(Context context, string text, ToastLength duration)
 		{
 			return new Toast { text = text };
-		}
-
-		public static Toast MakeText(Context context, int resId, ToastLength duration)
-		{
-			return MakeText(context, Resources.System.GetString(resId), duration);
 		}
 
 		public void Show()
@@ -834,7 +758,6 @@ namespace Android.Widget
 
 	public class VideoView : View
 	{
-		public VideoView(Context context) : base(context) { }
 		public VideoView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 		public ISurfaceHolder Holder { get; } = new SurfaceHolder();
@@ -856,7 +779,6 @@ namespace Android.Webkit
 {
 	public class WebView : Android.Widget.FrameLayout
 	{
-		public WebView(Context context) : base(context) { }
 		public WebView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 		/// <summary>The page loaded last, as the app handed it in.</summary>
