@@ -99,11 +99,6 @@ namespace Android.App
 			MenuInflater = new MenuInflater(this);
 		}
 
-		protected Activity(IntPtr javaReference, JniHandleOwnership transfer)
-			: this()
-		{
-		}
-
 		public Intent Intent { get; set; }
 		public ActionBar ActionBar { get; } = new ActionBar();
 		public Window Window { get; } = new Window();

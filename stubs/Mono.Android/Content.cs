@@ -270,11 +270,6 @@ namespace Android.Content.Res
 			return ResourceTable.ParseDimension(ResourceTable.Value(id));
 		}
 
-		public string GetString(int id)
-		{
-			return ResourceTable.Value(id);
-		}
-
 		public Android.Graphics.Drawables.Drawable GetDrawable(int id)
 		{
 			string value;

@@ -1,7 +1,6 @@
 // Stand-in for the Android support libraries (Xamarin.Android.Support.v4): Android.Support.V4.App (fragments, their
 // manager and transactions, dialog fragments, the drawer toggle), Android.Support.V4.Widget and Android.Support.V4.View.
 // Transactions, Show and Dismiss take effect when the UI thread next runs; fragments follow Android's lifecycle order.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using Android.Content;

@@ -385,11 +385,6 @@ namespace Android.Views
 		{
 		}
 
-		protected ViewGroup(IntPtr javaReference, JniHandleOwnership transfer)
-			: base(javaReference, transfer)
-		{
-		}
-
 		public int ChildCount
 		{
 			get { return Children.Count; }
