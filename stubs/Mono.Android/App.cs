@@ -222,16 +222,13 @@ namespace Android.App
 
 		public virtual bool OnOptionsItemSelected(IMenuItem item)
 		{
-			return Fragments.Added.Any(f => f.HasOptionsMenu && f.OnOptionsItemSelected(item));
+			return false;
 		}
 
-		/// <summary>Back pops the fragment back stack, else finishes the activity.</summary>
+		/// <summary>Back finishes the activity (nothing adds to the fragment back stack).</summary>
 		public virtual void OnBackPressed()
 		{
-			if (Fragments.BackStackEntryCount > 0)
-				Fragments.PopBackStack();
-			else
-				Finish();
+			Finish();
 		}
 
 		void CreateMenu()
@@ -239,8 +236,6 @@ namespace Android.App
 			var created = new Menu();
 			if (!OnCreateOptionsMenu(created))
 				created.Items.Clear();
-			foreach (var fragment in Fragments.Added.Where(f => f.HasOptionsMenu).ToList())
-				fragment.OnCreateOptionsMenu(created, MenuInflater);
 			OnPrepareOptionsMenu(created);
 			menu = created;
 		}

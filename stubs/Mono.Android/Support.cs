@@ -31,7 +31,6 @@ namespace Android.Support.V4.App
 		public View View { get; internal set; }
 		public string Tag { get; internal set; }
 		public bool RetainInstance { get; set; }
-		public bool HasOptionsMenu { get; private set; }
 		public bool IsAdded { get { return Activity != null; } }
 
 		public Resources Resources
@@ -172,7 +171,6 @@ namespace Android.Support.V4.App
 	{
 		readonly Android.App.Activity activity;
 		internal readonly List<Fragment> Added = new List<Fragment>();
-		readonly List<List<Op>> backStack = new List<List<Op>>();
 		readonly List<FragmentTransaction> pending = new List<FragmentTransaction>();
 
 		internal FragmentManager(Android.App.Activity activity)
@@ -180,9 +178,10 @@ namespace Android.Support.V4.App
 			this.activity = activity;
 		}
 
+		/// <summary>Nothing adds to the back stack.</summary>
 		public int BackStackEntryCount
 		{
-			get { return backStack.Count; }
+			get { return 0; }
 		}
 
 		/// <summary>The fragments added, in order (dialog fragments among them).</summary>
@@ -206,25 +205,6 @@ namespace Android.Support.V4.App
 			return new FragmentTransaction(this);
 		}
 
-		public void PopBackStack()
-		{
-			StandIn.Post(() => PopBackStackImmediate());
-		}
-
-		public bool PopBackStackImmediate()
-		{
-			if (backStack.Count == 0)
-				return false;
-			var ops = backStack[backStack.Count - 1];
-			backStack.RemoveAt(backStack.Count - 1);
-			foreach (var op in Enumerable.Reverse(ops))
-				if (op.Add)
-					Remove(op.Fragment);
-				else
-					Attach(op.Fragment, op.ContainerId, op.Fragment.Tag);
-			return true;
-		}
-
 		internal void Enqueue(FragmentTransaction transaction)
 		{
 			pending.Add(transaction);
@@ -239,16 +219,12 @@ namespace Android.Support.V4.App
 		{
 			if (activity.IsDestroyed)
 				return;
-			var done = new List<Op>();
 			foreach (var op in transaction.Ops)
 			{
 				if (op.Replace)
 				{
 					foreach (var old in Added.Where(f => f.ContainerId == op.ContainerId && f != op.Fragment && !(f is DialogFragment)).ToList())
-					{
 						Remove(old);
-						done.Add(new Op { Fragment = old, ContainerId = old.ContainerId });
-					}
 				}
 				if (op.Add)
 				{
@@ -257,10 +233,7 @@ namespace Android.Support.V4.App
 				}
 				else if (Added.Contains(op.Fragment))
 					Remove(op.Fragment);
-				done.Add(op);
 			}
-			if (transaction.AddedToBackStack)
-				backStack.Add(done);
 		}
 
 		/// <summary>OnAttach, OnCreate, OnCreateView, OnActivityCreated, OnViewStateRestored, then as far as the activity is.</summary>
@@ -278,8 +251,6 @@ namespace Android.Support.V4.App
 			fragment.OnActivityCreated(null);
 			fragment.OnViewStateRestored(null);
 			MoveTo(fragment, activity.IsResumed ? FragmentState.Resumed : FragmentState.Started);
-			if (fragment.HasOptionsMenu)
-				activity.InvalidateOptionsMenu();
 		}
 
 		/// <summary>OnPause, OnStop, OnDestroyView, OnDestroy, OnDetach; then Activity is null.</summary>
@@ -295,8 +266,6 @@ namespace Android.Support.V4.App
 			fragment.State = FragmentState.None;
 			fragment.Activity = null;
 			fragment.FragmentManager = null;
-			if (fragment.HasOptionsMenu)
-				activity.InvalidateOptionsMenu();
 		}
 
 		internal void MoveAllTo(FragmentState state)
@@ -352,7 +321,6 @@ namespace Android.Support.V4.App
 	{
 		readonly FragmentManager manager;
 		internal readonly List<FragmentManager.Op> Ops = new List<FragmentManager.Op>();
-		internal bool AddedToBackStack;
 
 		internal FragmentTransaction(FragmentManager manager)
 		{
@@ -384,7 +352,6 @@ namespace Android.Support.V4.App
 
 		public FragmentTransaction DisallowAddToBackStack()
 		{
-			AddedToBackStack = false;
 			return this;
 		}
 
