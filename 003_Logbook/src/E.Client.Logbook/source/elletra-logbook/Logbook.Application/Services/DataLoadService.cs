@@ -644,7 +644,7 @@ namespace Eclipse.Logbook.Application.Services
 
 					if (moment.TimestampUtc < till && moment.WasAddedLive == false)
 					{
-						DutyGridController.Set(new DutyMoment() { DriverId = moment.DriverId, DutyStatus = -1, TimestampUtc = (moment.TimestampUtc), IsDeleted = true });
+						DutyGridController.Set(new DutyMoment() { DriverId = moment.DriverId, DutyStatus = -1, TimestampUtc = (moment.TimestampUtc) });
 					}
 				}
 
