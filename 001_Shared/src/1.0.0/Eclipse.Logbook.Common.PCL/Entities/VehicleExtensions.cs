@@ -15,7 +15,8 @@ namespace Eclipse.Logbook.Entities
 
         public static IQueryable<Vehicle> ByCompany(this IQueryable<Vehicle> query, int companyId)
         {
-            return DataStore.Get<Company>().Where(each => each.CompanyId == companyId).SelectMany(each => each.VehicleOwner.Vehicles);
+            var companyVehicles = DataStore.Get<Company>().Where(each => each.CompanyId == companyId).SelectMany(each => each.VehicleOwner.Vehicles);
+            return query.Where(vehicle => companyVehicles.Any(each => each == vehicle));
         }
     }
 }
