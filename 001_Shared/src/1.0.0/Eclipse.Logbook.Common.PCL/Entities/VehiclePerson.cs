@@ -65,11 +65,11 @@ namespace Eclipse.Logbook.Entities
             if (includePrior)
             {
                 return (from each in query where each.StartUtc < @from orderby each.StartUtc descending select each).Take(1).Union(
-                    from each in query where each.StartUtc >= @from && (each.FinishUtc == null || each.FinishUtc <= to) select each);
+                    from each in query where each.StartUtc >= @from && each.StartUtc <= to select each);
             }
             else
             {
-                return from each in query where each.StartUtc >= @from && (each.FinishUtc == null || each.FinishUtc <= to) select each;
+                return from each in query where each.StartUtc >= @from && each.StartUtc <= to select each;
             }
         }
 
