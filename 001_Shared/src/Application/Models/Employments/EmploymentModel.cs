@@ -18,7 +18,7 @@ namespace Eclipse.Logbook.Application.Models.Employments
         {
             if (this.EmployeeNumber.IsNull()) { throw new Exception("Employee number is required."); }
 
-            var employments = Employment.Get().ByPerson(this.PersonId).WithSecurity(AccessTypes.Read).ToList();
+            var employments = Employment.Get().ByPerson(this.PersonId <= 0 ? LogbookSession.Current.PersonId : this.PersonId).WithSecurity(AccessTypes.Read).ToList();
             var current = employments.FirstOrDefault(each => each.EmploymentId == this.EmploymentId);
 
             var office = DataModel<Office, OfficeModel>.Get(this.OfficeId);
