@@ -50,6 +50,7 @@ namespace Eclipse.Logbook.Application.Models.Devices
                 if (prevSegment != null)
                 {
                     prevSegment.Waypoints.Add(trailsegment);
+                    prevSegment = null;
                    
                 }
 
