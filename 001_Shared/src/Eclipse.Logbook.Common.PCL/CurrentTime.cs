@@ -54,7 +54,7 @@ namespace Eclipse.Logbook.Types
 				else if (TodayOverride != DateTime.MinValue)
 				{
 					TimeSpan difference = TodayOverride - DateTime.Today;
-					return DateTime.Now - difference;
+					return DateTime.Now + difference;
 				}
 				return DateTime.Now;
 			}
@@ -103,8 +103,9 @@ namespace Eclipse.Logbook.Types
 			{
 				if (Speed != 0)
 				{
-					TimeSpan elapsed = DateTime.UtcNow - start;
-					return start.AddMinutes(elapsed.TotalMinutes * speed);
+					DateTime utcStart = start.ToUniversalTime();
+					TimeSpan elapsed = DateTime.UtcNow - utcStart;
+					return utcStart.AddMinutes(elapsed.TotalMinutes * speed);
 				}
 				return DateTime.UtcNow;
 			}
