@@ -41,8 +41,9 @@ namespace Eclipse.Logbook.Types
             set
             {
                 mainDate = value;
-                From = mainDate.AddDays(-DaysBack + 1); // a log starts when the log previous log stopped
+                from = mainDate.AddDays(-DaysBack + 1); // a log starts when the log previous log stopped
                 To = mainDate.AddDays(DaysForward);
+                OnPropertyChanged("From");
                 calcLogDatesAndTimes();
             }
         }
@@ -113,7 +114,10 @@ namespace Eclipse.Logbook.Types
             {
                 daysBack = value;
                 if (mainDate != DateTime.MinValue) // main gets calc'd by From
-                    From = MainDate.AddDays(-daysBack);
+                {
+                    From = MainDate.AddDays(-daysBack + 1);
+                    calcLogDatesAndTimes();
+                }
             }
         }
 
