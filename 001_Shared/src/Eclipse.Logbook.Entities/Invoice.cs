@@ -76,8 +76,8 @@ namespace Eclipse.Logbook.Entities
         public decimal Subtotal => Lines.Where(each => each.SalesTaxRate == null).Sum(each => each.CurrentPriceTotal);
         public decimal Total => Lines.Sum(each => each.CurrentPriceTotal);
         public decimal Balance => Lines.Sum(each => each.Balance);
-        public decimal TaxableAmount => Total;
-        public decimal TaxTotal => Total + Lines.Where(each => each.SalesTaxRate != null).Sum(each => each.TaxAmount);
+        public decimal TaxableAmount => Subtotal;
+        public decimal TaxTotal => Lines.Where(each => each.SalesTaxRate != null).Sum(each => each.TaxAmount);
 
         public List<InvoiceLine> Lines { get; set; } 
     }
