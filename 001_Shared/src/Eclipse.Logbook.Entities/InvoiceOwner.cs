@@ -93,7 +93,7 @@ namespace Eclipse.Logbook.Entities
 
         public Invoice CreateInvoice()
         {
-            var invoice = DataStore.Add(new Invoice { Date = DateTime.UtcNow });
+            var invoice = DataStore.Add(new Invoice { Date = DateTime.UtcNow, InvoiceOwnerId = InvoiceOwnerId });
 
             Invoices.Add(invoice);
 
