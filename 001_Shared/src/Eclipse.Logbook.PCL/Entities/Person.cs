@@ -31,7 +31,7 @@ namespace Eclipse.Logbook.Entities
 
         public static IQueryable<Person> GetManagersByOffice(int? officeId)
         {
-            return DataStore.Get<Employment>().Where(each => each.Employees.Count > 0)
+            return DataStore.Get<Employment>().Where(each => each.Employees.Count > 0 && (officeId == null || each.Office.OfficeId == officeId))
                                    .DistinctBy(each => each.Employee)
                                    .Select(each => each.Employee)
                                    .AsQueryable();
