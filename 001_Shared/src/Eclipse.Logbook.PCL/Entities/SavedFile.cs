@@ -13,6 +13,7 @@ namespace Eclipse.Logbook.Entities
         {
             StorageId = Guid.NewGuid().ToString();
             UploadDate = DateTime.UtcNow;
+            Analytics = new List<DocumentAnalytic>();
         }
 
         public static SavedFile Delete(int id)
