@@ -209,18 +209,26 @@ namespace Eclipse.Logbook.Shared.WebRequests
                 result.AsyncState as LogbookWebRequest<R>.AsyncRequestState;
             if (state != null)
             {
-                using (WebResponse response = state.Request.EndGetResponse(result))
+                R entity = default(R);
+                try
                 {
-                    using (var readStream = new StreamReader(response.GetResponseStream()))
+                    using (WebResponse response = state.Request.EndGetResponse(result))
                     {
-                        var entity = JsonConvert.DeserializeObject<R>(readStream.ReadToEnd(), new JsonSerializerSettings() { ReferenceLoopHandling = ReferenceLoopHandling.Ignore });
-
-                        // Callback with our message.
-                        if (state.Callback != null)
+                        using (var readStream = new StreamReader(response.GetResponseStream()))
                         {
-                            state.Callback(entity);
+                            entity = JsonConvert.DeserializeObject<R>(readStream.ReadToEnd(), new JsonSerializerSettings() { ReferenceLoopHandling = ReferenceLoopHandling.Ignore });
                         }
                     }
+                }
+                catch (Exception)
+                {
+                    entity = default(R);
+                }
+
+                // Callback with our message.
+                if (state.Callback != null)
+                {
+                    state.Callback(entity);
                 }
             }
         }
