@@ -114,6 +114,9 @@ namespace Eclipse.Logbook.Scout
 
         public void Commit(List<string> scoutPacket)
         {
+            const int maxBadDataRetries = 3;
+            var retries = 0;
+
             try
             {
                 for (int i = 0; i < scoutPacket.Count; i++)
@@ -128,8 +131,16 @@ namespace Eclipse.Logbook.Scout
 
                     if(result.ToLower().Contains("bad data"))
                     {
+                        if (++retries > maxBadDataRetries)
+                            throw new Exception("Scout rejected packet item " + i + " as bad data.");
+
                         // retry..
+                        Eclipse.Plugin.ServiceLocator.ThreadHelper.Sleep(retries * 100);
                         i--;
+                    }
+                    else
+                    {
+                        retries = 0;
                     }
                 }
             }
