@@ -68,7 +68,7 @@ namespace Eclipse.Plugin.Network
                     SsidLength = (uint)_simulatedSsid.Length
                 });
             }
-            else
+            else if (_simulatedTruckNumber == "")
             {
                 createInternetHotspot();
             }
@@ -99,6 +99,10 @@ namespace Eclipse.Plugin.Network
         {
             get
             {
+                if (connectedTo < 0)
+                {
+                    return false;
+                }
                 if (connectedTo > AvailableHotspots.Count - 1)
                 {
                     connectedTo = 0;
