@@ -122,9 +122,9 @@ namespace Eclipse.Logbook.Core
 				}
 				current = GetNextBreadcrumb ();
 			}
-			if (current != null && inMovement)
+			if (inMovement)
 			{
-				if (current.TimestampUtc > finish)
+				if (current == null || current.TimestampUtc > finish)
 				{
 					current = GetBreadcrumb (finish);
 				}
@@ -143,13 +143,14 @@ namespace Eclipse.Logbook.Core
 				returnValue.TruckOdometer = priorBreadcrumbAndChildren [0].TruckOdometer;
 				returnValue.IsMoving = false;
 				returnValue.GpsOdometer = priorBreadcrumbAndChildren [0].GpsOdometer;
+				returnValue.VehicleHours = priorBreadcrumbAndChildren [0].VehicleHours;
 				return returnValue;
 			}
 			TimeSpan totalTime = nextBreadcrumb.TimestampUtc.Value.Subtract (priorBreadcrumbAndChildren [0].TimestampUtc.Value);
 			TimeSpan elapsedTime = midpointTimestamp.Subtract (priorBreadcrumbAndChildren [0].TimestampUtc.Value);
 			var percentTime = elapsedTime.TotalSeconds / totalTime.TotalSeconds;
 			returnValue.TruckOdometer = priorBreadcrumbAndChildren [0].TruckOdometer + (nextBreadcrumb.TruckOdometer - priorBreadcrumbAndChildren [0].TruckOdometer) * percentTime;
-			if (returnValue.IsMoving) {
+			if (priorBreadcrumbAndChildren [0].IsMoving) {
 				returnValue.VehicleHours = priorBreadcrumbAndChildren [0].VehicleHours + elapsedTime;
 			} else {
 				returnValue.VehicleHours = priorBreadcrumbAndChildren [0].VehicleHours;
