@@ -70,7 +70,7 @@ namespace Eclipse.Logbook.Entities
 
         public string GetSellerName()
         {
-            return GetCompanyAuthority().Authority.Value + " - " + Name;    
+            return GetAuthority() + " - " + Name;    
         }
         
         public Office GetPrimaryOffice()
