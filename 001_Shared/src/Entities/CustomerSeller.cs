@@ -21,6 +21,7 @@ namespace Eclipse.Logbook.Entities
             var instance = new CustomerSeller();
 
             instance.Seller = seller.Seller;
+            instance.Customer = (customer as IsCustomer)?.Customer;
             instance.StartDate = DateTime.Now;
             seller.Seller.Customers.Add(instance);
 
