@@ -13,7 +13,14 @@ namespace Eclipse.Logbook.Types.Utility
 
 		public static bool IsSqlTimestamp(string sqlTimestamp)
 		{
-			return ToDateTime (sqlTimestamp) > DateTime.MinValue;
+			try
+			{
+				return ToDateTime (sqlTimestamp) > DateTime.MinValue;
+			}
+			catch
+			{
+				return false;
+			}
 		}
 
 		public static string ToString(DateTime timestamp)
