@@ -45,7 +45,7 @@ namespace Eclipse.Logbook.Entities
 		public void SetPilot(Person pilot)
 		{
 			var currentPilot = Crew.FirstOrDefault(each => each.IsPilot);
-			var newPilot = Crew.FirstOrDefault(each => each.Person.PersonId == pilot.PersonId);
+			var newPilot = Crew.FirstOrDefault(each => each.PersonId == pilot.PersonId);
 
 			if (currentPilot != null)
 			{
@@ -54,7 +54,7 @@ namespace Eclipse.Logbook.Entities
 
 			if (newPilot == null)
 			{
-				DeviceCrewMember.Create(pilot.PersonId, this, isPilot: true);
+				DeviceCrewMember.Create(pilot.PersonId, this, isPilot: true).Person = pilot;
 			}
 			else
 			{
@@ -77,12 +77,14 @@ namespace Eclipse.Logbook.Entities
 
 		public static DeviceCrewMember Create(int personId, DeviceCrew crew, bool isPilot = false)
 		{
-			return DataStore.Add(new DeviceCrewMember
+			var member = DataStore.Add(new DeviceCrewMember
 			{
 				Device = crew.Device,
 				IsPilot = isPilot,
 				PersonId = personId
 			});
+			crew.Crew.Add(member);
+			return member;
 		}
 	}
 }
