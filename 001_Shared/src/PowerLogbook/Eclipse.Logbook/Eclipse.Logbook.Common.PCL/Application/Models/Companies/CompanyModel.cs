@@ -80,14 +80,17 @@ namespace Eclipse.Logbook.Application.Models.Companies
 		    }
 		    Company companyById = Company.Get(CompanyId).FirstOrDefault();
 		    Company companyByAuthority = Company.Get().ByAuthority(Authority, PublicNumber).FirstOrDefault();
-		    if (companyById != null && companyByAuthority != null && companyById.CompanyId != companyByAuthority.CompanyId)
+		    if (companyByAuthority != null && (companyById == null || companyById.CompanyId != companyByAuthority.CompanyId))
 		    {
 		        throw new Exception("Company already exists with that authority and public number.");
 		    }
 
 		    if (LogbookSession.Current.IsAuthenticated && companyById != null)
 		    {
-		        LogbookSession.Current.Role.IsSiteAdmin();
+		        if (!LogbookSession.Current.Role.IsSiteAdmin())
+		        {
+		            throw new Exception("You do not have rights to modify this company.");
+		        }
 		    }
 
 		    if (companyById == null)
@@ -98,6 +101,7 @@ namespace Eclipse.Logbook.Application.Models.Companies
 		    companyById.Name = CompanyName;
 		    if (companyById.CompanyId == 0)
 		    {
+		        DataStore.Save();
 		        DataStore.Add(new CompanyAuthority
 		        {
 		            AuthorityId = authority.AuthorityId,
