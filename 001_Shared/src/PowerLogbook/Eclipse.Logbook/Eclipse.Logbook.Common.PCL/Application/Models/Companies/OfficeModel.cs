@@ -121,7 +121,7 @@ namespace Eclipse.Logbook.Application.Models.Companies
 		    office.Address.PostalCode = PostalCode;
 		    office.Address.Timezone = Timezone;
 		    office.IsPrimary = IsPrimary;
-		    office.Region = companyRegion.Regions.FirstOrDefault();
+		    office.Region = companyRegion.Regions.FirstOrDefault(each => each.RegionId == RegionId) ?? companyRegion.Regions.FirstOrDefault();
 		    DataStore.Save();
 		    OfficeId = office.OfficeId;
 		}
