@@ -81,7 +81,7 @@ namespace Eclipse.Logbook.Data
             var url = BaseUrl + "data/" + EntityType.Name + visitor.GetQueryString();
 			var result = this.Client.Get<T>(url);
 
-			if (result == null)
+			if (result == null && typeof (IEnumerable).IsAssignableFrom (typeof (T)))
 			{
 				var itemType = typeof (T).GetGenericType ();
 				result = (T)Activator.CreateInstance (typeof (List<>).MakeGenericType (itemType));
