@@ -32,7 +32,7 @@ namespace Eclipse.Logbook.Types.Utility
                 {
                     timezonesWithLocal.Add(kvpair.Key, kvpair.Value);
                 }
-                timezonesWithLocal.Add("", new TimezoneInfo(TimeZoneInfo.Local.GetUtcOffset(DateTime.Now), TimeZoneInfo.Local.IsDaylightSavingTime(DateTime.Now)));
+                timezonesWithLocal.Add("", new TimezoneInfo(TimeZoneInfo.Local.BaseUtcOffset, TimeZoneInfo.Local.SupportsDaylightSavingTime));
             }
             if (allowLocal)
                 return timezonesWithLocal;
