@@ -38,6 +38,17 @@ namespace Android.OS
 		{
 			return values.ContainsKey(key);
 		}
+
+		public void PutLong(string key, long value)
+		{
+			values[key] = value;
+		}
+
+		public long GetLong(string key)
+		{
+			object value;
+			return values.TryGetValue(key, out value) && value is long ? (long)value : 0;
+		}
 	}
 
 	/// <summary>External storage is &lt;DataFolder&gt;/sdcard, the data directory &lt;DataFolder&gt;/data.</summary>

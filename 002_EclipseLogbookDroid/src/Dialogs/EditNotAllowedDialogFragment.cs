@@ -28,6 +28,9 @@ namespace Eclipse.Logbook.Views.DialogFragments
 			closeButton		= view.FindViewById<Button> (Resource.Id.btnClose);
 			closeButton.Click += CloseButton_Click;
 
+			if (Arguments != null && Arguments.ContainsKey ("earliestTimestamp"))
+				EarliestTimestamp = DateTime.FromBinary (Arguments.GetLong ("earliestTimestamp"));
+
 			reasonView		= view.FindViewById<TextView> (Resource.Id.tvReason);
 			originalReason	= reasonView.Text;
 			reasonView.Text = originalReason.Replace("%TIMESTAMP%", BriefTimeFormats.ToDateTimeInLast12Months(EarliestTimestamp));
@@ -63,6 +66,10 @@ namespace Eclipse.Logbook.Views.DialogFragments
 		public void ShowDialog(FragmentManager	manager, DateTime earliestTimestamp)
 		{	
 			this.EarliestTimestamp = earliestTimestamp;
+			var args = this.Arguments ?? new Bundle ();
+			args.PutLong ("earliestTimestamp", earliestTimestamp.ToBinary ());
+			if (this.Arguments == null)
+				this.Arguments = args;
 			
 			this.Show(manager, "editnotallowed");
 		}
