@@ -37,7 +37,16 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
         public DateTime Start
         {
             get { return start; }
-            set { start = value; }
+            set
+            {
+                start = value;
+
+                if (columnConverter != null)
+                {
+                    columnConverter.TimeStart = start;
+                    columnConverter.Columns = CalculateFullTimebarWidth();
+                }
+            }
         }
 
         public DateTime Finish
@@ -766,7 +775,7 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
 
         internal int GetMomentBarTop()
         {
-            return Height - (GetMomentBarHeight()) + GetMargin();
+            return Height - (GetMomentBarHeight() + GetMargin());
         }
 
         internal int GetMomentBarBottom()
@@ -819,7 +828,7 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
 
         internal int ScaleToDpi(int x)
         {
-            return x * Density;
+            return (int)(x * Android.Content.Res.Resources.System.DisplayMetrics.Density + 0.5f);
         }
         #endregion
     }
