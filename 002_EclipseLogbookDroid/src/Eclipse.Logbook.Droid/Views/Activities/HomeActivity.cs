@@ -1170,7 +1170,7 @@ namespace Eclipse.Logbook.Views.Activities
 
 				var jurisdiction = Model.JurisdictionsTimeline.DisplayableSettingAt(
 					utcTimestamp,
-					Model.Driver.TerminalDefaultJurisdiction);
+					Model.Driver != null ? Model.Driver.TerminalDefaultJurisdiction : "None");
 
 				var shipdoc = Model.ShippingDocumentTimeline.DisplayableSettingAt(
 					utcTimestamp,
@@ -1186,7 +1186,7 @@ namespace Eclipse.Logbook.Views.Activities
 
 				if (SettingsDriverValue != null)
 				{
-					SettingsDriverValue.Text = Model.Driver.FirstName;
+					SettingsDriverValue.Text = Model.Driver != null ? Model.Driver.FirstName : driver;
 					if(codriver == "None")
 					{
 						SettingsCoDriverValue.Text = "No";
