@@ -133,7 +133,11 @@ namespace Eclipse.Logbook.Views.DialogFragments
         {
             var id = jurisdictionRadioGroup.CheckedRadioButtonId;
             var v = TheView.FindViewById<RadioButton>(id);
-            OkAction.Invoke(CurrentSelectedUtc, v.Text);
+            if (v == null)
+            {
+                return;
+            }
+            OkAction.Invoke(Timestamp, v.Text);
             Dismiss();
         }
 
