@@ -115,6 +115,11 @@ namespace Android.Support.V4.App
 				manager.BeginTransaction().Remove(this).Commit();
 		}
 
+		public void DismissAllowingStateLoss()
+		{
+			Dismiss();
+		}
+
 		internal override void CreateView()
 		{
 			Dialog = OnCreateDialog(null);

@@ -31,6 +31,11 @@ namespace Eclipse.Logbook.Views.DialogFragments
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
+            if (Timeline == null || SaveSetting == null)
+            {
+                DismissAllowingStateLoss();
+                return null;
+            }
             Dialog.Window.RequestFeature(WindowFeatures.NoTitle);
             var view = inflater.Inflate(Resource.Layout.popup_codriver, container, true);
             coDriverLastNameLabel = view.FindViewById<TextView>(Resource.Id.txtCoDriverLastNameLabel);

@@ -19,6 +19,11 @@ namespace Eclipse.Logbook.Views.DialogFragments
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
+            if (Timeline == null || SaveSetting == null)
+            {
+                DismissAllowingStateLoss();
+                return null;
+            }
             Dialog.Window.RequestFeature(WindowFeatures.NoTitle);
             var view = inflater.Inflate(Resource.Layout.popup_timelinesettings, container, true);
             view.FindViewById<TextView>(Resource.Id.TimelineSettingValueLabel).Text = Timeline.PrettyName + ":";
