@@ -162,10 +162,12 @@ namespace Eclipse.Logbook.Views.Fragments
 
 		void RefreshScreen()
 		{
+			System.Threading.Tasks.Task.Run(() =>
+			{
+			var iFoundConnectRemote = Reach.IsReachable("reachability-check.example", 80, 3000, true);
 			Activity.RunOnUiThread(
 				() =>
 				{
-					var iFoundConnectRemote = Reach.IsReachable("reachability-check.example", 80, 3000, true);
 					SubmitButton.Enabled = iFoundConnectRemote;
 					if (iFoundConnectRemote)
 						InternetRequired.SetTextColor(Resources.GetColor(Resource.Color.scout_green));
@@ -206,6 +208,7 @@ namespace Eclipse.Logbook.Views.Fragments
 					} // visible
 					Instructions.Text = "It has been " + customStr + "since you synched with your truck's ELD.";
 				});
+			});
 		}
 
 
