@@ -218,7 +218,8 @@ namespace Eclipse.Logbook.Views.Fragments
                 var supportingDoc = supportingDocController.GetSupportingDocById(Id);
                 if (supportingDoc == null)
                 {
-                    locationManager.RequestLocationUpdates(locationProvider, 0, 0, this);
+                    if (!string.IsNullOrEmpty(locationProvider))
+                        locationManager.RequestLocationUpdates(locationProvider, 0, 0, this);
 
                     ImageFilename = $"supDoc_{Id}.jpg";
                     mImageCaptureUri = global::Android.Net.Uri.FromFile(new File(createDirectoryForPictures(), $"supDoc_{Id}.jpg"));
@@ -427,7 +428,8 @@ namespace Eclipse.Logbook.Views.Fragments
             {
                 var address = await ReverseGeocodeCurrentLocation();
 
-                LocationEditText.Text = address.Locality + ", " + address.AdminArea;
+                if (address != null)
+                    LocationEditText.Text = address.Locality + ", " + address.AdminArea;
 
                 locationManager.RemoveUpdates(this);
             }
