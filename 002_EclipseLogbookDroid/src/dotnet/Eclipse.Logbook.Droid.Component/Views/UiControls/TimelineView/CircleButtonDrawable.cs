@@ -96,11 +96,13 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
 
         public void Show()
         {
+            visible = true;
             SetAlpha(255);
         }
 
         public void Hide()
         {
+            visible = false;
             SetAlpha(0);
         }
 
