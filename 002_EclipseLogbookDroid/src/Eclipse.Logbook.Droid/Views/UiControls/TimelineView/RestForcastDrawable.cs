@@ -61,7 +61,7 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
 			TextPaint.Color = new Color(Style.GetColor("Standard"));
 			LinePaint.Color = BoxPaint.Color;
 			LinePaint.SetColorFilter(new PorterDuffColorFilter(new Color(Style.GetColor("LightenFilter")), PorterDuff.Mode.Multiply));
-			Show();
+			Visible = visible;
 			RectF rectF = new RectF(BoxBounds);
 			rectF.Left -= (int)LeftEdge;
 			rectF.Right -= (int)LeftEdge;
@@ -73,11 +73,13 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
 
 		public void Show()
 		{
+			visible = true;
 			SetAlpha(127);
 		}
 
 		public void Hide()
 		{
+			visible = false;
 			SetAlpha(0);
 		}
 
