@@ -83,7 +83,9 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
 
 		public override void Draw(Canvas canvas)
 		{
+			int alpha = LinePaint.Alpha;
 			LinePaint.Color = Color.White;
+			LinePaint.Alpha = alpha;
 			Rect rect = new Rect();
 			LinePaint.GetTextBounds(Text, 0, Text.Length, rect);
 			float num = (float)LayoutManager.TimestampToColumn(StartTime, LeftEdge);
