@@ -118,11 +118,13 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
 
 		public void Show()
 		{
-			SetAlpha(Alpha);
+			visible = true;
+			SetAlpha(Alpha == 0 ? 255 : Alpha);
 		}
 
 		public void Hide()
 		{
+			visible = false;
 			SetAlpha(0);
 		}
 
