@@ -138,6 +138,8 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
         {
           _currentLogRange.PropertyChanged -=
               CurrentLogRangeOnPropertyChanged;
+          _currentLogRange.PropertyChanged +=
+              CurrentLogRangeOnPropertyChanged;
         }
         if( _currentLogRange == null )
         {
@@ -1278,6 +1280,10 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
                 Buttons.Remove(button);
             }
         }
+        if (unassignedAutoMovementDutyMoments == null)
+        {
+            return;
+        }
         for (int i = 0; i < unassignedAutoMovementDutyMoments.Count; i++)
         {
             DutyMoment moment = unassignedAutoMovementDutyMoments[i];
@@ -1479,6 +1485,9 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
         {
           SelectedTimeMarker.LeftEdge = LeftEdge;
           SelectedTimeMarker.Location = locationSetting;
+          SelectedTimeMarker.DutyRow =
+              GridController.SelectedMoment.DutyStatus;
+          SelectedTimeMarker.Visible = GridController.HasSelection;
           SelectedTimeMarker.Draw( canvas );
           return;
         }
@@ -1897,7 +1906,11 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
       handled = OnTimebarTouch( e ) || handled;
       handled = OnGridTouch( e ) || handled;
       if( handled )
+      {
+        if( e.Action == MotionEventActions.Up || e.Action == MotionEventActions.Cancel )
+          GridController.EndGesture("OnTouchEvent");
         return true;
+      }
       if( !handled && touchMode == VerticalTouchMode.touchModeAdding)
       {
         touchMode = VerticalTouchMode.touchModeAdding;
@@ -1913,6 +1926,8 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
           Refresh();
           touchMode = VerticalTouchMode.touchModeScrolling;
         }
+        if( e.Action == MotionEventActions.Up || e.Action == MotionEventActions.Cancel )
+          GridController.EndGesture("OnTouchEvent");
         return true;
       }
       if( e.Action == MotionEventActions.Up || e.Action == MotionEventActions.Cancel  )
