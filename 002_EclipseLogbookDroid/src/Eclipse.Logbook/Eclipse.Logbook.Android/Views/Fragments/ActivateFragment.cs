@@ -858,6 +858,7 @@ namespace Eclipse.Logbook.Views.Fragments
                 if (!string.IsNullOrEmpty(errorMessage))
                 {
                     DownloadFileError.Text = errorMessage;
+                    DownloadFileError.Visibility = ViewStates.Visible;
                     progress.Dismiss();
                     return;
                 }
@@ -986,6 +987,7 @@ namespace Eclipse.Logbook.Views.Fragments
                     Activity.RunOnUiThread(() =>
                     {
                         LogbookDatabase.Set("Install", "TruckNumber", "");
+                        Navigate(ActivatePages.CompleteOrFailed, false, e);
                         ErrorMessage = e;
                         ErrorExists = true;
                     });
