@@ -252,6 +252,7 @@ namespace Eclipse.Logbook.Views.Fragments {
       AuditService auditService = RootWorkItem.Services.Get<AuditService>();
       DriverAndDay driverAndDay = new DriverAndDay( HomeScreenModel.DriverId.ToString(), dayReviewModel.LogDate );
 
+      this.RecapLayout.RemoveAllViews();
       if ( auditService.Recaps.ContainsKey( driverAndDay ) ) {
         foreach ( KeyValuePair<string, Logbook.Application.Services.RecapDay> Recap in auditService.Recaps[driverAndDay] ) {
           displayRecaps( Recap.Value, this.RecapLayout );
