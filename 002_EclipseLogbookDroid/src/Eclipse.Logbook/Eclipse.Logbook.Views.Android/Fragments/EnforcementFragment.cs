@@ -102,7 +102,7 @@ namespace Eclipse.Logbook.Views.Fragments
         if ( viewUdpButton.Text == "View Unidentified Driver Profile" ) {
           this.HomeScreenController.LoadData( true, false, "Enforcement view UDP", true);
 
-          viewUdpButton.Text = "View " + this.HomeScreenModel.Driver.FullName;
+          viewUdpButton.Text = "View " + ( this.HomeScreenModel != null && this.HomeScreenModel.Driver != null ? this.HomeScreenModel.Driver.FullName : string.Empty );
         } else {
 
           this.HomeScreenController.LoadData( true, false, "Enforcement view driver", false);
