@@ -279,6 +279,7 @@ namespace Eclipse.Logbook.Views.DialogFragments
                 if (!isJoinedToTruck)
                 {
                     VehicleModel joinedVehicle = await JoinReleaseTruckController.FindTruck(TruckNumberEdit.Text).GetAsync();
+                    if (okButton == null) return;
 
                     if (joinedVehicle == null)
                     {
@@ -290,6 +291,7 @@ namespace Eclipse.Logbook.Views.DialogFragments
                     var vehicleId = joinedVehicle.Id.ToString();
 
                     VehiclePersonModel joinTruckResult = await JoinReleaseTruckController.JoinTruck(personId, vehicleId, TruckNumberEdit.Text).GetAsync();
+                    if (okButton == null) return;
 
                     if (joinTruckResult != null && joinedVehicle.Number == TruckNumberEdit.Text)
                     {
@@ -305,6 +307,7 @@ namespace Eclipse.Logbook.Views.DialogFragments
 
                         string truckHistory = await JoinReleaseTruckController.DownloadPersonalHistory(homeScreenModel.Driver.DriverGlobalId, personId, TruckNumberEdit.Text).GetAsync();
                         JoinReleaseTruckController.SavePersonalHistory(truckHistory, homeScreenModel.Driver.DriverGlobalId);
+                        if (okButton == null) return;
 
                         DialogResult = true;
 
@@ -359,25 +362,28 @@ namespace Eclipse.Logbook.Views.DialogFragments
                     if (releaseResult)
                     {
                         JoinReleaseTruckController.SaveTruckNumber("");
-                        var truckHistory = await JoinReleaseTruckController.DownloadPersonalHistory(homeScreenModel.Driver.DriverGlobalId, personId, TruckNumberEdit.Text).GetAsync();
+                        var truckHistory = await JoinReleaseTruckController.DownloadPersonalHistory(homeScreenModel.Driver.DriverGlobalId, personId, TruckNumber).GetAsync();
                         JoinReleaseTruckController.SavePersonalHistory(truckHistory, homeScreenModel.Driver.DriverGlobalId);
+                        if (okButton == null) return;
 
                         DialogResult = true;
 
                         Dismiss();
 
-                        JoinReleaseAction(isJoinedToTruck, TruckNumberEdit.Text);
+                        JoinReleaseAction(isJoinedToTruck, TruckNumber);
                     }
                     else
                     {
+                        if (okButton == null) return;
                         JoinTruckErrorMessage.Visibility = ViewStates.Visible;
-                        JoinTruckErrorMessage.Text = "Unable to release from truck [" + TruckNumberEdit.Text + "]. Check you password.";
+                        JoinTruckErrorMessage.Text = "Unable to release from truck [" + TruckNumber + "]. Check you password.";
                     }
                 }
             }
             finally
             {
-                okButton.Enabled = true;
+                if (okButton != null)
+                    okButton.Enabled = true;
             }
         }
 
