@@ -148,6 +148,11 @@ namespace Android.Media
 		{
 		}
 
+		public void Release()
+		{
+			completion = null;
+		}
+
 		public void Start()
 		{
 			var listener = completion;

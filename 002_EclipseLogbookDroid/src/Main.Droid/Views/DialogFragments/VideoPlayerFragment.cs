@@ -68,6 +68,12 @@ namespace Eclipse.Logbook.Views.DialogFragments
             }
             Activity.Window.ClearFlags(WindowManagerFlags.KeepScreenOn);
 
+            if (player != null)
+            {
+                player.Release();
+                player = null;
+            }
+
             base.OnDestroyView();
         }
 
