@@ -50,7 +50,7 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
 
         public override void Draw(Canvas canvas)
         {
-            DrawArrow(BoxBounds, Forward, canvas, TextPaint);
+            DrawArrow(BoxBounds, Forward, canvas, BoxPaint);
             canvas.DrawText(Text, BoxBounds.Left + BoxBounds.Width() / 2, BoxBounds.Top + BoxBounds.Height() / 2 + (TextBounds.Bottom - TextBounds.Top) / 2, TextPaint);
         }
 
