@@ -78,7 +78,7 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
                 LinePaint.Color = InViolationColor;
             }
 
-            Show();
+            Visible = visible;
             var box = new RectF(BoxBounds);
             box.Left -= (int)LeftEdge;
             box.Right -= (int)LeftEdge;
@@ -90,11 +90,13 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
 
         public void Show()
         {
+            visible = true;
             SetAlpha(127);
         }
 
         public void Hide()
         {
+            visible = false;
             SetAlpha(0);
         }
 
