@@ -746,7 +746,7 @@ namespace Eclipse.Logbook.Application.Controller
                     if (EditedSinceCertified(curDay, signed))
                         signed = null;
                 }
-                else
+                if (signed == null)
                 {
                     if (model.FirstCertifiableDate == DateTime.MinValue)
                     {
@@ -978,12 +978,12 @@ namespace Eclipse.Logbook.Application.Controller
             foreach (var entry in entries)
             {
                 // If there are personal use, then we will also expect to find a visible Personal Use Request entry. 
-                var age = Model.PersonalUseRequestsTimeline.FirstOnOrBefore(startUtc);
+                var age = Model.PersonalUseRequestsTimeline.FirstOnOrBefore(entry.TimestampUtc);
                 if (age == null)
                 {
                     return false;
                 }
-                if (age.TimestampUtc >= startUtc.AddMinutes(-5) && age.TimestampUtc <= startUtc)
+                if (age.TimestampUtc >= entry.TimestampUtc.AddMinutes(-5) && age.TimestampUtc <= entry.TimestampUtc)
                 {
                     return true;
                 }
