@@ -958,7 +958,7 @@ namespace Eclipse.Logbook.Data
             AppHelperBase.Logger.Debug("comm", "To commit:\r\n" + retVal);
 
             IEnumerable<ELogbook.TimelineValueBase> timeline = LogbookDatabase.TimelineLoadAll(driverGlobalId);
-            retVal.AddRange(timeline.Where(timelineValue => timelineValue.TractorNumber == null || timelineValue.TractorNumber == tractor || timelineValue.TractorNumber == string.Empty).Select(timelineValue => timelineValue.ToScoutRecord()));
+            retVal.AddRange(timeline.Where(timelineValue => timelineValue.DriverGlobalId != 0 && (timelineValue.TractorNumber == null || timelineValue.TractorNumber == tractor || timelineValue.TractorNumber == string.Empty)).Select(timelineValue => timelineValue.ToScoutRecord()));
 
             timeline = LogbookDatabase.TimelineLoadAll(0);
             retVal.AddRange(timeline.Where(timelineValue => timelineValue.TractorNumber == null || timelineValue.TractorNumber == tractor || timelineValue.TractorNumber == string.Empty).Select(timelineValue => timelineValue.ToScoutRecord()));
