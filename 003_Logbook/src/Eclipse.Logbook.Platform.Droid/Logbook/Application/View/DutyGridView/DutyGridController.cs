@@ -514,7 +514,12 @@ namespace Eclipse.Logbook.Application.View.DutyGridView
         {
             while (usersUndoStack.Count > undoItemStackSize)
             {
+                int countBeforeUndo = usersUndoStack.Count;
                 Undo();
+                if (usersUndoStack.Count == countBeforeUndo)
+                {
+                    break;
+                }
             }
         }
 
@@ -1213,6 +1218,11 @@ namespace Eclipse.Logbook.Application.View.DutyGridView
             }
             if (HasSelection)
             {
+                if (EditingRestricted(SelectedMoment))
+                {
+                    NotifyBeforeEarliestEditTime(SelectedMoment.TimestampUtc, EarliestEditableTime);
+                    return;
+                }
                 PreviewMoveStart (new DateTime());
                 RepositionMovingItems(-1);
                 PreviewMoveFinish();
