@@ -28,7 +28,8 @@ namespace Eclipse.Logbook.Data.Adapters
         {
             lock (Tables)
             {
-                Tables.Add(typeof(T), new List<object>());
+                if (!Tables.ContainsKey(typeof(T)))
+                    Tables.Add(typeof(T), new List<object>());
             }
             return 1;
         }
