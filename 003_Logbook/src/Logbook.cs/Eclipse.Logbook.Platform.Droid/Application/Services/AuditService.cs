@@ -371,7 +371,7 @@ namespace Eclipse.Logbook.Application.Services
 					if (levelOfService == 0) {
 						logger.StartTask ("Audit - Add points to Auditor");
 						foreach (var dutyMoment in options.DutyMoments) {
-							if (dutyMoment.DutyStatus >= 1 && dutyMoment.DutyStatus <= 4 && dutyMoment.TimestampUtc < DateTime.Parse ("1/19/2048")) {
+							if (dutyMoment.DutyStatus >= 1 && dutyMoment.DutyStatus <= 4 && dutyMoment.TimestampUtc < new DateTime (2048, 1, 19)) {
 								logger.Debug ("AUDITDATA", dutyMoment.TimestampUtc.ToString ("MM/dd/yy h:mm:ss tt") + " - " + dutyMoment.DutyStatus);
 								this.auditor.AddDutyMoment (dutyMoment.TimestampUtc, dutyMoment.DutyStatus);
 							}
