@@ -188,7 +188,8 @@ namespace Eclipse.Logbook.Data
 
         public string CurrentPilot(string rawFlux, string tractorNumber)
         {
-            tractorNumber = LogbookDatabase.Get<string>("Current", "TruckNumber", "");
+            if (string.IsNullOrEmpty(tractorNumber))
+                tractorNumber = LogbookDatabase.Get<string>("Current", "TruckNumber", "");
             EobrFlux eobrFlux = null;
             using (var parser = new FluxParser())
             {
