@@ -19,7 +19,7 @@ namespace Eclipse.Logbook.Data.Converters
             {
                 var typeName = ((object)jObject[typeof(TimelineValueBase).GetProperty("SettingType").Name]).ToString();
             }
-            var instance = serializer.Deserialize(reader);
+            var instance = serializer.Deserialize(jObject.CreateReader());
             return instance;
         }
         public override bool CanConvert(Type objectType)
