@@ -448,7 +448,7 @@ namespace Eclipse.Logbook.Platform.Data
             // bearing
             var roundTo16th = result / degreeSector / 2;
 
-            return points[(UInt16)(result / degreeSector / 2)].ToString();
+            return points[(UInt16)((result + degreeSector) / degreeSector / 2) % 16].ToString();
         }
     }
 }
