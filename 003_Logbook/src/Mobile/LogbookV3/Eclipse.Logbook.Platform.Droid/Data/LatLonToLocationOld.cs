@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using Eclipse.Logbook.Core;
@@ -62,8 +63,8 @@ namespace Eclipse.Logbook.Platform.Data
                 var cityParts = cityFileLine.Split(',');
                 Name = cityParts[0];
                 StateAbbreviation = cityParts[1];
-                Latitude = Convert.ToDouble(cityParts[2]);
-                Longitude = Convert.ToDouble(cityParts[3]);
+                Latitude = Convert.ToDouble(cityParts[2], CultureInfo.InvariantCulture);
+                Longitude = Convert.ToDouble(cityParts[3], CultureInfo.InvariantCulture);
                 FipsCode = cityParts[4];
             }
         }
