@@ -261,7 +261,7 @@ namespace Eclipse.Plugin.Network
 			var status = "";
 			if (wifiInfo.IsConnected)
 				status = "WIFI";
-			else if (mobileInfo.IsConnected)
+			else if (mobileInfo != null && mobileInfo.IsConnected)
 				status = "MOBILE";
 			else if (connectivityManager.ActiveNetworkInfo == null)
 				status = "NONE";
