@@ -317,6 +317,13 @@ namespace Eclipse.Logbook.Application.Controller
                                 if (!eldWokeUp)
                                 {
                                     OnCancelled("Flash completed but unable to verify ELD after reboot.", null, null);
+                                    if (Model.MoreCommands.Count > 0)
+                                    {
+                                        result.Successful = false;
+                                        result.Error = "Flash completed but unable to verify ELD after reboot.";
+                                        signal.Set(result);
+                                        return;
+                                    }
                                 }
                                 Thread.Sleep(1500);
                             }
