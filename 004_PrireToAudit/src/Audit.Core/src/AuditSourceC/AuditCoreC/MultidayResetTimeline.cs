@@ -292,7 +292,6 @@ namespace PrireTo.Audit {
 					(FMomentList[i] as TMultidayResetMoment).StartOfReset = aStartOfReset;
 					(FMomentList[i] as TMultidayResetMoment).EndOfReset = aEndOfReset;
 					(FMomentList[i] as TMultidayResetMoment).StartOfTotalRest = aStartOfTotalRest;
-					(FMomentList[i] as TMultidayResetMoment).EndOfTotalRest = aEndOfTotalRest;
 					(FMomentList[i] as TMultidayResetMoment).HoursWorked = aHoursWorked;
 					(FMomentList[i] as TMultidayResetMoment).MissingRestHours = aMissingRestHours;
 					if ((FMomentList[i] as TMultidayResetMoment).EndOfTotalRest != aEndOfTotalRest) {
@@ -302,6 +301,7 @@ namespace PrireTo.Audit {
 						(FMomentList[i] as TMultidayResetMoment).DisqualifiedNotSpanningOneToFiveTwice = aDisqualifiedNotSpanningOneToFiveTwice;
 						(FMomentList[i] as TMultidayResetMoment).DisqualificationReason = aDisqualificationReason;
 					}
+					(FMomentList[i] as TMultidayResetMoment).EndOfTotalRest = aEndOfTotalRest;
 				}
 				i++;
 			}
@@ -411,7 +411,7 @@ namespace PrireTo.Audit {
 			TMultidayResetTimeline s = this;
 			do {
 				s.Prior();
-			} while (!((s.CurMomentSlot <= 0) || (s.Qualifies)));
+			} while (!((s.CurMomentSlot < 0) || (s.Qualifies)));
 			if (s.CurMomentSlot < 0)
 				return Int32.MinValue;
 			else
@@ -485,13 +485,13 @@ namespace PrireTo.Audit {
 		public void NotifyOfDataChanges(int start, int finish) {
 			if (FOnMultidayResetAdded != null) {
 				int curSlot = FCurMomentSlot;
-				if (FMomentList.Count == 0)
-					return;
 				if (FOnMultidayResetClearRange != null) {
 					DateTime dtStart = __Global.TimestampEsToSys(start);
 					DateTime dtFinish = __Global.TimestampEsToSys(finish);
 					FOnMultidayResetClearRange(dtStart, dtFinish);
 				}
+				if (FMomentList.Count == 0)
+					return;
 				for (int i = 0; i < FMomentList.Count; i++) {
 					if (((FMomentList[i] as TMultidayResetMoment).Timestamp >= start) && 
 							((FMomentList[i] as TMultidayResetMoment).Timestamp <= finish))
