@@ -21,11 +21,11 @@ namespace PrireTo.Audit
 		
 		private int GetEarliestSpinupDate(int aStart)
 		{
-			int result = int.MinValue;
+			int result = int.MaxValue;
 
 			for (int i = 0, _e = this.Count - 1; i <= _e; ++i)
 			{
-				if (this[i].GetFirstSpinupDate(aStart) > result)
+				if (this[i].GetFirstSpinupDate(aStart) < result)
 					result = this[i].GetFirstSpinupDate(aStart);
 			}
 			return result;
