@@ -76,18 +76,21 @@ namespace PrireTo.Audit
 		{
 			int result = -1;
 			int last = this.Count - 1;
-			for (int i = 0; i <= last; i++)
+			for (int i = last; i >= 0; i--)
 			{
-				if (((int) newItem.Rule == (int) this[i].Rule) && (newItem.Timestamp > this[i].Timestamp))
+				if (((int) newItem.Rule == (int) this[i].Rule) && (newItem.Timestamp <= this[i].Timestamp))
 				{
-					this.Remove(this[i]);
-					result = this.Add(newItem);
+					return result;
 				}
 			}
-			if (result == -1)
+			for (int i = last; i >= 0; i--)
 			{
-				result = this.Add(newItem);
+				if ((int) newItem.Rule == (int) this[i].Rule)
+				{
+					this.Remove(this[i]);
+				}
 			}
+			result = this.Add(newItem);
 			return result;
 		}
 
