@@ -126,6 +126,8 @@ namespace PrireTo.Audit
 		public override TObjectList FindAll()
 		{
             bool GetNewTS = __Global.Now() > __Global.EncodeDate(2013, 7, 1);
+			JurisdictionList = new TObjectList();
+			JurisdictionList.OwnsObjects = false;
 
 			XmlDocument jurisdictionDoc = new XmlDocument();
 			jurisdictionDoc.XmlResolver = null;
