@@ -76,7 +76,7 @@ namespace PrireTo.Audit
 			Clear();
 			if (Value != null)
 			{
-				string[] parts = Value.Split(new char[] { ',' });
+				string[] parts = SplitCommaText(Value);
 				int partCount = (parts != null ? parts.Length : 0);
 				int last = partCount - 1;
 				for (int i = 0; i <= last; i++)
@@ -84,6 +84,27 @@ namespace PrireTo.Audit
 					Add(__Global.DequotedStr(parts[i], '"'));
 				}
 			}
+		}
+
+		private static string[] SplitCommaText(string value)
+		{
+			ArrayList result = new ArrayList();
+			bool quoted = false;
+			int start = 0;
+			for (int i = 0; i < value.Length; i++)
+			{
+				if (value[i] == '"')
+				{
+					quoted = !quoted;
+				}
+				else if (value[i] == ',' && !quoted)
+				{
+					result.Add(value.Substring(start, i - start));
+					start = i + 1;
+				}
+			}
+			result.Add(value.Substring(start));
+			return (string[]) result.ToArray(typeof(string));
 		}
 
 		public TStringList()
