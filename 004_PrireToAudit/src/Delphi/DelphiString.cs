@@ -57,7 +57,7 @@ namespace PrireTo.Audit
         public static DelphiString operator +(DelphiString Left, DelphiString Right)
         {
             DelphiString aResult = new DelphiString();
-            aResult.SetLength((Left?.Count ?? 0) + (Right?.Count ?? 0));
+            aResult.CharData = new char[(Left?.Count ?? 0) + (Right?.Count ?? 0)];
             if (!object.ReferenceEquals(Left, null) && Left.CharData != null)
                 System.Array.Copy(Left.CharData, 0, aResult.CharData, 0, Left.CharData.Length);
             if (!object.ReferenceEquals(Right, null) && Right.CharData != null)
@@ -349,7 +349,10 @@ namespace PrireTo.Audit
             //This XML protocol does not handle NiL strings; NiL strings are represented as empty strings
             string xsinil = reader.GetAttribute("nil", "http://www.w3.org/2001/XMLSchema-instance");
             if (!string.IsNullOrEmpty(xsinil) && XmlConvert.ToBoolean(xsinil))
+            {
                 this.fChars = new char[0];
+                reader.Skip();
+            }
             else
             {
                 char[] aValue = reader.ReadElementString()?.ToCharArray();
