@@ -315,6 +315,7 @@ namespace PrireTo.Audit
 			currentSplitSize = 0;
 			int prevSplitLength = int.MinValue;
 			int prevSplitStart = int.MinValue;
+			int splitRunStart = int.MinValue;
 			splitSegmentStart = int.MinValue;
 			restTotal = 0;
 			splitRestTotal = 0;
@@ -334,6 +335,7 @@ namespace PrireTo.Audit
 					if (IsSplittableRest(false))
 					{
 						if (currentSplitSize == 0) splitSegmentStart = FLogData.Finish;
+						splitRunStart = FLogData.Start;
 						splitRestTotal += FLogData.Length;
 						currentSplitSize += FLogData.Length;
 					}
@@ -366,7 +368,7 @@ namespace PrireTo.Audit
 			{
 				max = currentSplitSize;
 				prevSplitLength = splitSegmentStart;
-				prevSplitStart = FLogData.Finish;
+				prevSplitStart = splitRunStart;
 			}
 
 			FInitialSplitSize = max;
