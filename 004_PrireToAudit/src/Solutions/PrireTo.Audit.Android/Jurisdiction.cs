@@ -792,7 +792,7 @@ namespace PrireTo.Audit
 			{
 				int h = FLogData.FindEndOfPriorMinRest (10);
 				int i = FLogData.FindBeginningOfNextMinRest (10);
-				d = (i - h)/(double)86400 > FJur.LocalLogMaxShiftHours;
+				d = (i - h) > FJur.LocalLogMaxShiftHours;
 				if ( !d) d = FLocalLogUsed > FJur.LocalLogMaxShiftHours;
 			}
 
