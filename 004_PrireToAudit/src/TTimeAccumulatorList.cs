@@ -27,13 +27,17 @@ namespace PrireTo.Audit {
         }
         public void GatherViolationStats(ref Boolean found, ref Int32 start, ref Int32 finish) {
             start = Int32.MaxValue;
+            Boolean finishSet = false;
             for (Int32 iSeq = 0;iSeq <= this.Count - 1;iSeq++) {
                 if(this[iSeq].ViolationFound){
                     found = true;
                     if(this[iSeq].ViolationStart < start){
                         start = this[iSeq].ViolationStart;
                     }
-                    finish = this[iSeq].ViolationFinish;
+                    if(!finishSet || this[iSeq].ViolationFinish > finish){
+                        finish = this[iSeq].ViolationFinish;
+                        finishSet = true;
+                    }
                 }
             }
         }
