@@ -99,6 +99,8 @@ namespace PrireTo.Audit
                             juris.RevisionName = "Custom";
                             juris.Jurisdictions = this;
                             Add(juris);
+                            if (juris.MinFullRestSize > FLargestMinFullRestSize)
+                                FLargestMinFullRestSize = juris.MinFullRestSize;
                         }
                     }
                 }
