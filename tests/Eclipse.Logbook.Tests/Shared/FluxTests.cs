@@ -78,5 +78,19 @@ namespace Eclipse.Logbook.Tests.Shared
             Assert.Equal("Less than seven columns in duty change line.", document.RecordsWithErrors[0].ErrorDescription);
             Assert.Equal("Unknown record type.", document.RecordsWithErrors[1].ErrorDescription);
         }
+
+        [Fact]
+        public void ATruckStillMovingAtItsLastWaypointCountsItsMilesToThere()
+        {
+            // Stopped the evening before, moving from 12:30Z and still moving at 14:30Z, 120 miles on (J1708 tenths: 124F80 = 120000.0, 125430 = 120120.0)
+            var document = new FluxParser().Read(
+                "20240304200000| |EOBR|STOPPED|40.10|-75.25|00124F80 7|T12|\r\n" +
+                "20240305123000| |EOBR|MOVING|40.10|-75.25|00124F80 7|T12|\r\n" +
+                "20240305143000| |EOBR|MOVING|40.70|-74.00|00125430 7|T12|\r\n");
+            var trail = (Trail)FluxDocumentToEobrFluxConverter.Execute(document, "T12").Locate<Breadcrumb>(0, "T12");
+
+            // The day's miles as the day review takes them (HomeScreenController: the day's start to now)
+            Assert.Equal(120, trail.DistanceBetween(new DateTime(2024, 3, 5, 5, 0, 0), new DateTime(2024, 3, 5, 15, 0, 0)).OdometerMiles, 1);
+        }
     }
 }
