@@ -72,6 +72,19 @@ namespace Eclipse.Logbook.Tests.Server
         }
 
         [Fact]
+        public void HistoryHoldsTheTruckJoinsThatStartWithinItsDays()
+        {
+            var vehicle = DataStore.Add(new Vehicle { Number = "T1" });
+            var start = DateTime.UtcNow.AddDays(-2);
+            var joined = start.ToString("yyyyMMddHHmmss");
+            // Joined two days ago and still joined (open till 1/1/2100); a join that starts tomorrow is not yet history
+            DataStore.Add(new VehiclePerson { PersonId = 1001, Vehicle = vehicle, StartUtc = start, FinishUtc = new DateTime(2100, 1, 1) });
+            DataStore.Add(new VehiclePerson { PersonId = 1001, Vehicle = vehicle, StartUtc = start.AddDays(3) });
+
+            Assert.Equal(joined + "| |MASTER|TRACTOR|1001||A|" + joined + "|T1", Person.GetHistory(1001));
+        }
+
+        [Fact]
         public void ODataQueryBecomesItsDataRequest()
         {
             var listener = new HttpListener();
