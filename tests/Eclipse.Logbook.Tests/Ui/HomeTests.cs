@@ -42,6 +42,19 @@ namespace Eclipse.Logbook.Tests.Ui
 		}
 
 		[Fact]
+		public void OkOnAnEarlierJurisdictionLeavesTheCurrentOne()
+		{
+			using (var server = new LogbookServerProcess())
+			{
+				var screens = Run(server, "jurisdiction", "pick rbtnJurisdiction 1", "tap BtnJurisdictionOK", "wait 2",
+					"jurisdiction", "pick rbtnJurisdiction 0", "tap BtnJurisdictionOK", "wait 2",
+					"jurisdiction", "tap btnPriorEventJurisdiction", "tap BtnJurisdictionOK");
+				Assert.Contains("RadioButton \"US 60:7\" checked", HostProcess.After(screens, "tap btnPriorEventJurisdiction"));
+				Assert.Matches(new Regex("\"Cycle\" \\d+/4200"), HostProcess.After(screens, "tap BtnJurisdictionOK"));
+			}
+		}
+
+		[Fact]
 		public void ASupportingDocumentWithAPhotoIsSavedAndUploadedWithItsTimeZone()
 		{
 			using (var server = new LogbookServerProcess())
