@@ -34,6 +34,22 @@ namespace Eclipse.Logbook.Tests.Ui
 		}
 
 		[Fact]
+		public void APressOnADotWithALocationShowsTheMarkerWithThatLocation()
+		{
+			using (var server = new LogbookServerProcess())
+			{
+				// On duty 5 minutes ago at Minot: the first selection of that dot, after none, shows its marker and location
+				var at = DateTime.UtcNow.AddMinutes(-5).ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture);
+				LogbookWebSession.BaseUrl = server.BaseUrl;
+				LogbookWebSession.ParseFlux("| |EOBR|ECLIPSE|654321|00:11:22:33:44:55|ELD T12 - US DOT #123456|3|\r\n" + at + "| |UI_EW|DUTYCH|1||A|" + at + "|ONDUTY|\r\n" + at + "| |UI_EW|LOCATION|1||A|" + at + "|Minot, ND|\r\n").Execute();
+
+				var screens = new HostProcess(server.BaseUrl).Run(HostProcess.SignIn.Concat(OpenTimeline).Concat(new[] { "press layout 540 1880" }).ToArray());
+
+				Assert.Contains("\"Minot, ND\" ", HostProcess.After(screens, "press"));
+			}
+		}
+
+		[Fact]
 		public void AViolationShowsOnTheTimelineOfADeviceOffUtc()
 		{
 			using (var server = new LogbookServerProcess())
