@@ -172,6 +172,18 @@ namespace Eclipse.Logbook.Tests.Eld
 		}
 
 		[Fact]
+		public void ACommitSessionSendsARecordOfNoDriverOnce()
+		{
+			StartEld(Truck);
+			LogbookDatabase.TimelineUpsert(new TimelineTrailer { DriverGlobalId = 0, TimestampUtc = Now.AddHours(-1), Value = "TR77" });
+
+			var result = Communicate(CommunicateWithScoutController.BuildCommitSessionModel(Driver, CurrentTime.UtcNow, true), "");
+
+			Assert.True(result.Successful, result.Error);
+			Assert.Single(Repository.GetSubmitPacket().Split('\n'), line => line.Contains("TR77"));
+		}
+
+		[Fact]
 		public void ARetrieveSessionBringsBackATruckSessionThatLoadsWithTheTripsDriving()
 		{
 			var trip = string.Join("\n", Enumerable.Range(0, 13).Select(i => Now.AddHours(-4).AddMinutes(5 * i).ToString("yyyyMMddHHmmss")
