@@ -243,6 +243,16 @@ namespace Eclipse.Logbook.Tests.Eld
 		}
 
 		[Fact]
+		public void AFirmwareInstallFailsWhenTheEldIsNotSeenAfterItsReboot()
+		{
+			StartEld(null);
+			// The ELD stays off the air after the flash reboots it
+			eld.SsidChanged -= Announce;
+
+			Assert.Equal("Error: Flash completed but unable to verify ELD after reboot.", Communicate(InstallFirmware(null), Serial).Error);
+		}
+
+		[Fact]
 		public void WithNoEldARefusedLineOrACancelTheSessionFails()
 		{
 			// No ELD on the air: the dialog waits for it until the driver cancels
