@@ -172,6 +172,18 @@ namespace Eclipse.Logbook.Tests.Eld
 		}
 
 		[Fact]
+		public void ACommitSessionSendsARecordOfNoDriverOnce()
+		{
+			StartEld(Truck);
+			LogbookDatabase.TimelineUpsert(new TimelineTrailer { DriverGlobalId = 0, TimestampUtc = Now.AddHours(-1), Value = "TR77" });
+
+			var result = Communicate(CommunicateWithScoutController.BuildCommitSessionModel(Driver, CurrentTime.UtcNow, true), "");
+
+			Assert.True(result.Successful, result.Error);
+			Assert.Single(Repository.GetSubmitPacket().Split('\n'), line => line.Contains("TR77"));
+		}
+
+		[Fact]
 		public void ARetrieveSessionBringsBackATruckSessionThatLoadsWithTheTripsDriving()
 		{
 			var trip = string.Join("\n", Enumerable.Range(0, 13).Select(i => Now.AddHours(-4).AddMinutes(5 * i).ToString("yyyyMMddHHmmss")
@@ -228,6 +240,16 @@ namespace Eclipse.Logbook.Tests.Eld
 			Assert.Equal("ELD T1 - US DOT #1234567", eld.Ssid);
 			Assert.True(LogbookDatabase.Get<bool>("Activate", "TruckNumberSet", false));
 			Assert.Equal("Error: Already up to date.", Communicate(InstallFirmware(null), Serial).Error);
+		}
+
+		[Fact]
+		public void AFirmwareInstallFailsWhenTheEldIsNotSeenAfterItsReboot()
+		{
+			StartEld(null);
+			// The ELD stays off the air after the flash reboots it
+			eld.SsidChanged -= Announce;
+
+			Assert.Equal("Error: Flash completed but unable to verify ELD after reboot.", Communicate(InstallFirmware(null), Serial).Error);
 		}
 
 		[Fact]
