@@ -15,7 +15,7 @@
 //   personal|<minutes to start>|<unmoving minutes to end>|<max minutes or 0>   records PERSONAL 1, and PERSONAL 0 once
 //     personal use ends: the truck did not move within the minutes to start, or stood still for the unmoving minutes
 //     after it moved (from its first STOPPED waypoint), or the max minutes (0: no limit) have passed
-// or one of the certified lines the logbook server issues (RequestEld*Command; issue 8's server stand-in):
+// or one of the certified lines the logbook server issues (RequestEld*Command; the server stand-in, stubs/LogbookServer):
 //   verify|<serial>|<crc>   crc: CRC-32 (as zip) of the uploaded firmware file, 8 hex digits, any case
 //   config|<ssid>|<bus>     the Wi-Fi name (and engine bus) it takes when it next starts
 //   flash|<serial>          installs the verified upload and restarts: its version and Wi-Fi name change
