@@ -41,7 +41,7 @@ namespace PrireTo.Audit {
             throw new Exception( "Don\'t use this constructor (TPerDayOnDutyAccumulator)");
         }
         public override Boolean AccumulatableTime() {
-            return FLogData.DutyStatus == (int)TStatus.DRIVING || FLogData.DutyStatus == (int)TStatus.ONDUTY;
+            return FLogData.DutyStatus == TStatus.DRIVING || FLogData.DutyStatus == TStatus.ONDUTY;
         }
         public override void ReportAnyViolations() {
             Object freed;

@@ -343,11 +343,11 @@ namespace Eclipse.Logbook.Application.Controller
 
             Model.ButtonStates[buttonNames.OffDutyOil].IsVisible = AllowOffDutyOil;
 
-            Model.ButtonStates[buttonNames.OffDuty].IsSelected = !isPilot && ((dutyStatus == (int)DutyStatus.OffDuty) || (dutyStatus == (int)DutyStatus.Status5));
-            Model.ButtonStates[buttonNames.Sleeper].IsSelected = !isPilot && (dutyStatus == (int)DutyStatus.Sleeper);
+            Model.ButtonStates[buttonNames.OffDuty].IsSelected = !isPilot && ((dutyStatus == DutyStatus.OffDuty) || (dutyStatus == DutyStatus.Status5));
+            Model.ButtonStates[buttonNames.Sleeper].IsSelected = !isPilot && (dutyStatus == DutyStatus.Sleeper);
             Model.ButtonStates[buttonNames.Driving].IsSelected = isPilot;
-            Model.ButtonStates[buttonNames.OnDuty].IsSelected = !isPilot && ((dutyStatus == (int)DutyStatus.OnDuty) || (dutyStatus == (int)DutyStatus.Status3));
-            Model.ButtonStates[buttonNames.OffDutyOil].IsSelected = !isPilot && (dutyStatus == (int)DutyStatus.Status6);
+            Model.ButtonStates[buttonNames.OnDuty].IsSelected = !isPilot && ((dutyStatus == DutyStatus.OnDuty) || (dutyStatus == DutyStatus.Status3));
+            Model.ButtonStates[buttonNames.OffDutyOil].IsSelected = !isPilot && (dutyStatus == DutyStatus.Status6);
             Model.ButtonStates[buttonNames.PersonalUse].IsSelected = PersonalUseIsActive();
 
             Model.ButtonStates[buttonNames.OffDuty].IsDimmed = false;
@@ -355,10 +355,10 @@ namespace Eclipse.Logbook.Application.Controller
             Model.ButtonStates[buttonNames.Driving].IsDimmed = (!trucknumberExists) || (!currentPreTripComplete) || (PriorLogsNeedCertified);
             Model.ButtonStates[buttonNames.OnDuty].IsDimmed = false;
             Model.ButtonStates[buttonNames.OffDutyOil].IsDimmed = false;
-            Model.ButtonStates[buttonNames.PersonalUse].IsDimmed = ( !trucknumberExists) || (currentStatus != ((int)DutyStatus.OffDuty)) || (hasTrailer);
-            Model.ButtonStates[buttonNames.PreTrip].IsDimmed = (dutyStatus != (int)DutyStatus.OnDuty) || (currentPreTripComplete) || (PriorLogsNeedCertified);
-            Model.ButtonStates[buttonNames.PostTrip].IsDimmed = (!((dutyStatus == (int)DutyStatus.OnDuty) & currentPreTripComplete & (!currentPostTripComplete)) || (!trucknumberExists));
-            Model.ButtonStates[buttonNames.Certify].IsDimmed = (isPilot) || ((dutyStatus != (int)DutyStatus.OnDuty) || (!PriorLogsNeedCertified));
+            Model.ButtonStates[buttonNames.PersonalUse].IsDimmed = ( !trucknumberExists) || (currentStatus != DutyStatus.OffDuty) || (hasTrailer);
+            Model.ButtonStates[buttonNames.PreTrip].IsDimmed = (dutyStatus != DutyStatus.OnDuty) || (currentPreTripComplete) || (PriorLogsNeedCertified);
+            Model.ButtonStates[buttonNames.PostTrip].IsDimmed = (!((dutyStatus == DutyStatus.OnDuty) & currentPreTripComplete & (!currentPostTripComplete)) || (!trucknumberExists));
+            Model.ButtonStates[buttonNames.Certify].IsDimmed = (isPilot) || ((dutyStatus != DutyStatus.OnDuty) || (!PriorLogsNeedCertified));
             Model.ButtonStates[buttonNames.Timeline].IsDimmed = (isPilot);
             Model.ButtonStates[buttonNames.Enforcement].IsDimmed = (isPilot);
         }

@@ -44,11 +44,11 @@ namespace PrireTo.Audit
 			this.fFile = fs;
 			if ((Mode == System.IO.FileAccess.ReadWrite) || (Mode == System.IO.FileAccess.Write))
 			{
-				this.fWriter = new System.IO.StreamWriter((System.IO.Stream) this.fFile, System.Text.Encoding.Default);
+				this.fWriter = new System.IO.StreamWriter(this.fFile, System.Text.Encoding.Default);
 			}
 			if (Mode == System.IO.FileAccess.Read)
 			{
-				this.fReader = new System.IO.StreamReader((System.IO.Stream) this.fFile, System.Text.Encoding.Default, true);
+				this.fReader = new System.IO.StreamReader(this.fFile, System.Text.Encoding.Default, true);
 			}
 		}
 

@@ -42,7 +42,7 @@ namespace PrireTo.Audit
 
     public override bool AccumulatableTime()
     {
-      return FLogData.DutyStatus == (int)TDutyStatus.dsDriving;
+      return FLogData.DutyStatus == TDutyStatus.dsDriving;
     }
 
     public override void ProcessSegment()

@@ -204,7 +204,7 @@ namespace PrireTo.Audit {
 		// Override this if special tracking beyond the basic variables is needed
 		protected virtual void TrackViolation() {
 			TTimeAccumulator s = this;
-			if (FLogData.DutyStatus == (int)TDutyStatus.dsDriving) {
+			if (FLogData.DutyStatus == TDutyStatus.dsDriving) {
 				if (!FViolationFound) {
 					FViolationFound = true;
 					FViolationStart = s.CalculateViolationStart();

@@ -91,7 +91,7 @@ namespace PrireTo.Audit
 
       public override object @new()
       {
-        return (object) new TBooleanTimeline();
+        return new TBooleanTimeline();
       }
     }
   }

@@ -102,7 +102,7 @@ namespace PrireTo.Audit
 
           public override object @new()
           {
-            return (object) new TDeferralTimeline();
+            return new TDeferralTimeline();
           }
         }
     }

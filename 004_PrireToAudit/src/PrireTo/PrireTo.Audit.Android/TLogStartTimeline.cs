@@ -218,12 +218,12 @@ namespace PrireTo.Audit
 
       public override object @new()
       {
-        return (object) new TLogStartTimeline();
+        return new TLogStartTimeline();
       }
 
       public object @new(TDutyTimeline aDutyTimelineSubject, TAnchorTimeline aAnchorTimelineSubject)
       {
-        return (object) new TLogStartTimeline(aDutyTimelineSubject, aAnchorTimelineSubject);
+        return new TLogStartTimeline(aDutyTimelineSubject, aAnchorTimelineSubject);
       }
     }
   }

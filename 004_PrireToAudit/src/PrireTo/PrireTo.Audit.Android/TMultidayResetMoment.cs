@@ -179,7 +179,7 @@ namespace PrireTo.Audit
 
           public override object @new()
           {
-            return (object) new TMultidayResetMoment();
+            return new TMultidayResetMoment();
           }
         }
     }

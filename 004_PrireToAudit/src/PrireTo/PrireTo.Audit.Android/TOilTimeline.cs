@@ -54,7 +54,7 @@ namespace PrireTo.Audit
 
       public override object @new()
       {
-        return (object) new TOilTimeline();
+        return new TOilTimeline();
       }
     }
   }

@@ -101,7 +101,7 @@ namespace PrireTo.Audit
 
           public override object @new()
           {
-            return (object) new TStopTimeline();
+            return new TStopTimeline();
           }
         }
     }

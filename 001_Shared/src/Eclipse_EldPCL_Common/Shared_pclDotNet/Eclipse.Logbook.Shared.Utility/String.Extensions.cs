@@ -56,7 +56,7 @@ namespace Eclipse.Logbook.Shared.Utility
         {
             uint result;
             var success = uint.TryParse(value, System.Globalization.NumberStyles.HexNumber, CultureInfo.InvariantCulture, out result);
-            return success ? result : (uint?)null;
+            return success ? result : null;
         }
 
         public static double ToDouble(this string value)

@@ -24,7 +24,7 @@ namespace Eclipse.Logbook.Views.Fragments
 	{
         private RodsOutputController RodsOutputController => (RodsOutputController) Eclipse.Mvc.MvcManager.Instance.GetController<RodsOutputModel>();
 		public Eclipse.Logbook.Application.Controller.HomeScreenController HomeScreenController => (Eclipse.Logbook.Application.Controller.HomeScreenController) Eclipse.Mvc.MvcManager.Instance.GetController<HomeScreenModel>();
-		public HomeScreenModel HomeScreenModel => (Eclipse.Logbook.Mvc.Model.HomeScreenModel)HomeScreenController.Model;
+		public HomeScreenModel HomeScreenModel => HomeScreenController.Model;
 
         private const string logTag = "logbook.rodsoutput";
 

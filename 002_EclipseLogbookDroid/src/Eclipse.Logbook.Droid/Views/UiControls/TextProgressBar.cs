@@ -184,8 +184,8 @@ namespace Eclipse.Logbook.Views.UiControls
             var measureHeight = MeasureSpec.GetSize(heightMeasureSpec);
 
             var textBounds = GetTextBounds();
-            var dw = PaddingLeft + PaddingRight + SuggestedMinimumWidth + (int) MeasureSpec.GetSize(BorderThicknessDip * 2);
-            var dh = textBounds.Height() + PaddingBottom + PaddingTop + (int) MeasureSpec.GetSize(BorderThicknessDip * 2);
+            var dw = PaddingLeft + PaddingRight + SuggestedMinimumWidth + MeasureSpec.GetSize(BorderThicknessDip * 2);
+            var dh = textBounds.Height() + PaddingBottom + PaddingTop + MeasureSpec.GetSize(BorderThicknessDip * 2);
 
             int width;
             switch (measureWidthMode)

@@ -54,7 +54,7 @@ namespace Eclipse.Logbook.Shared.Validation.Types
             {
                 if (list[i] <= timestamp)
                 {
-                    TimeSpan span2 = (TimeSpan)(timestamp - breadcrumbDict[list[i]].TimestampUtc.Value);
+                    TimeSpan span2 = timestamp - breadcrumbDict[list[i]].TimestampUtc.Value;
                     if (span2 < span)
                     {
                         index = i;

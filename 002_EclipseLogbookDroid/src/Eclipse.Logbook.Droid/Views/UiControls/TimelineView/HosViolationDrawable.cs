@@ -33,7 +33,7 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
             LinePaint.AntiAlias = true;
             LinePaint.SetStyle(Paint.Style.FillAndStroke);
 
-            Bounds = new Rect((int)LayoutManager.TimestampToColumn(hosViolation.StartTime), LayoutManager.GetTimebarSectionHeight(), (int)LayoutManager.TimestampToColumn(hosViolation.EndTime), (int)LayoutManager.GetTimebarSectionHeight() + (int)LayoutManager.GetMargin() * 3);
+            Bounds = new Rect((int)LayoutManager.TimestampToColumn(hosViolation.StartTime), LayoutManager.GetTimebarSectionHeight(), (int)LayoutManager.TimestampToColumn(hosViolation.EndTime), LayoutManager.GetTimebarSectionHeight() + LayoutManager.GetMargin() * 3);
 
             var boxWidth = (int)Math.Round(TextPaint.MeasureText(Text)) + 4;
             var boxLeft = (int)Math.Round(LayoutManager.TimestampToColumn(hosViolation.StartTime));

@@ -164,8 +164,8 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
 			}
 			float num6 = (float)LayoutManager.TimestampToColumn(SelectedRangeStart, LeftEdge);
 			float num7 = (float)LayoutManager.TimestampToColumn(SelectedRangeEnd, LeftEdge);
-			float num8 = num3 - (float)radius / 2f;
-			float num9 = num3 + (float)radius / 2f;
+			float num8 = num3 - radius / 2f;
+			float num9 = num3 + radius / 2f;
 			canvas.DrawLine(num6, num8, num7, num8, LinePaint);
 			canvas.DrawLine(num6, num9, num7, num9, LinePaint);
 			canvas.DrawCircle(x, num3, num4, CirclePaint);

@@ -305,7 +305,7 @@ namespace PrireTo.Audit
 						FJurisdictionSlot = FMultidayCalculators.Add (new TMultiTierMultidayCalculator (FLogData, FJurs [i], FViolationGateway));
 						if (jurFullName == "Null")
 							k = FSpanningCalculators.Add (new TNullSpanningCalculator (FLogData, FJurs [i], FViolationGateway));
-						else if (FJurs [i].RestType == (int)TRestType.Short)
+						else if (FJurs [i].RestType == TRestType.Short)
 							k = FSpanningCalculators.Add (new TShortRestSpanningCalculator (FLogData, FJurs [i], FViolationGateway));
 						else if (FJurs [i].ShiftExtensionSize > 0)
 							k = FSpanningCalculators.Add (new TShiftExtensionSpanningCalculator (FLogData, FJurs [i], FViolationGateway));
@@ -679,7 +679,7 @@ namespace PrireTo.Audit
 			builder.BuildRestTimelines (nextRestStart);
 			FLogData.JumpTo = AdjustedAuditTimestamp (auditTimestamp, startOfSplittableRest);
 			
-			var bResult = (FLogData.SplitRestType >= (int)TLogRestType.Paired);
+			var bResult = (FLogData.SplitRestType >= TLogRestType.Paired);
 			builder = null;
 			return bResult;
 		}
@@ -1008,7 +1008,7 @@ namespace PrireTo.Audit
 					CurMultidayAudit.OnMultidayDetails = FOnMultidayDetails;
 					CurMultidayAudit.Timestamp = tempLogStart;
 					if (FOnMultidayTotals != null)
-						FOnMultidayTotals (__Global.TimestampEsToSys (tempLogStart), (float)(((float)(CurMultidayAudit.Available) / (3600))), (float)(((float)(CurMultidayAudit.Used) / (3600))), (float)(((float)(CurMultidayAudit.Jurisdiction.MultidayHours) / (3600))), (int)(CurMultidayAudit.Jurisdiction.MultidayDaysSize / 86400), __Global.TimestampEsToSys ((int)CurMultidayAudit.LastResetAt));
+						FOnMultidayTotals (__Global.TimestampEsToSys (tempLogStart), (float)(((float)(CurMultidayAudit.Available) / (3600))), (float)(((float)(CurMultidayAudit.Used) / (3600))), (float)(((float)(CurMultidayAudit.Jurisdiction.MultidayHours) / (3600))), CurMultidayAudit.Jurisdiction.MultidayDaysSize / 86400, __Global.TimestampEsToSys (CurMultidayAudit.LastResetAt));
 				}
 				if (FLogData.Start != tempJurData)
 					FLogData.JumpTo = tempJurData;
@@ -1052,7 +1052,7 @@ namespace PrireTo.Audit
 			days = jurisdiction.MultidayDaysSize / 86400;
 			lastResetAt = CurMultidayAudit.LastResetAt;
 			if (FOnMultidayTotals != null)
-				FOnMultidayTotals (__Global.TimestampEsToSys (aAuditPoint), (float)(((float)(CurMultidayAudit.Available) / (3600))), (float)(((float)(CurMultidayAudit.Used) / (3600))), (float)(((float)(jurisdiction.MultidayHours) / (3600))), (int)(jurisdiction.MultidayDaysSize / 86400), __Global.TimestampEsToSys ((int)CurMultidayAudit.LastResetAt));
+				FOnMultidayTotals (__Global.TimestampEsToSys (aAuditPoint), (float)(((float)(CurMultidayAudit.Available) / (3600))), (float)(((float)(CurMultidayAudit.Used) / (3600))), (float)(((float)(jurisdiction.MultidayHours) / (3600))), jurisdiction.MultidayDaysSize / 86400, __Global.TimestampEsToSys (CurMultidayAudit.LastResetAt));
 			FLogData.AnchorTimeline.Shared = true;
 			FLogData.DutyTimeline.Shared = true;
 			FLogData.JurisdictionTimeline.Shared = true;
@@ -1120,8 +1120,8 @@ namespace PrireTo.Audit
 			haveWalkthrough = false;
 			logStart = FLogData.Start;
 			FLogData.JumpTo = AdjustedAuditTimestamp (auditTimestamp, auditStartTime);
-			onQualified = (FLogData.SplitRestType == (int)TLogRestType.Shorter) || (FLogData.SplitRestType == (int)TLogRestType.Qualified);
-			onWalkthrough = (FLogData.SplitRestType >= (int)TLogRestType.Paired);
+			onQualified = (FLogData.SplitRestType == TLogRestType.Shorter) || (FLogData.SplitRestType == TLogRestType.Qualified);
+			onWalkthrough = (FLogData.SplitRestType >= TLogRestType.Paired);
 
 			currentSplitRest = 0;
 			if (FLogData.IsSplittableRest (doesSplittableRestOnlyIncludeOffDuty))
@@ -1131,14 +1131,14 @@ namespace PrireTo.Audit
 			walkthroughStart = 0;
 			FLogData.MoveOffRest (-1);
 			while (FLogData.Start > logStart) {
-				if ((FLogData.SplitRestType == (int)TLogRestType.Shorter) || (FLogData.SplitRestType == (int)TLogRestType.Qualified)) {
+				if ((FLogData.SplitRestType == TLogRestType.Shorter) || (FLogData.SplitRestType == TLogRestType.Qualified)) {
 					haveQualified = true;
 					if (walkthroughStart < FLogData.Length)
 						walkthroughStart = FLogData.Length;
 					if (mostRecent == 0)
 						mostRecent = FLogData.Length;
 				}
-				if (FLogData.SplitRestType >= (int)TLogRestType.Paired) {
+				if (FLogData.SplitRestType >= TLogRestType.Paired) {
 					haveWalkthrough = true;
 					if (walkthroughStart < FLogData.Length)
 						walkthroughStart = FLogData.Length;
