@@ -9,8 +9,7 @@ namespace Eclipse.Logbook.Shared.Flux
         {
             try
             {
-                var result = DateTime.ParseExact(value.Trim(), "yyyyMMddHHmmss", CultureInfo.InvariantCulture);
-                return result;
+                return DateTime.ParseExact(value.Trim(), "yyyyMMddHHmmss", CultureInfo.InvariantCulture);
             }
             catch
             {

@@ -17,8 +17,7 @@ namespace Eclipse.Logbook.Shared.Validation.Types
 
         public override ValidationResponse Validate()
         {
-            var response = base.Validate();
-            return response;
+            return base.Validate();
         }
     }
 }

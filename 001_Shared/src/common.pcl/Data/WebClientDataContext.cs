@@ -56,8 +56,7 @@ namespace Eclipse.Logbook.Data
 			var method =
 				GetType ().GetRuntimeMethods ().
 					First (each => each.IsGenericMethod && each.Name == "Query");
-			var result = (IQueryable)method.MakeGenericMethod (type).Invoke (this, null);
-			return result;
+			return (IQueryable)method.MakeGenericMethod (type).Invoke (this, null);
 		}
 
 		public IQueryable<T> Query<T> () where T : class

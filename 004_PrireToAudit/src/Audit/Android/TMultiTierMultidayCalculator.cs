@@ -105,20 +105,17 @@ namespace PrireTo.Audit
 			
 			public override object @new( TLogData aLogData, TJurisdiction aJur, TViolationIndicator curRuleType, TViolationGateway aViolationGateway )
 			{
-				TMultiTierMultidayCalculator newInstance = new TMultiTierMultidayCalculator( aLogData, aJur, curRuleType, aViolationGateway );
-				return newInstance;
+				return new TMultiTierMultidayCalculator( aLogData, aJur, curRuleType, aViolationGateway );
 			}
 
 			public override object @new( TLogData aLogData, TJurisdiction aJur, TViolationGateway aViolationGateway )
 			{
-				TMultiTierMultidayCalculator newInstance = new TMultiTierMultidayCalculator( aLogData, aJur, aViolationGateway );
-				return newInstance;
+				return new TMultiTierMultidayCalculator( aLogData, aJur, aViolationGateway );
 			}
 
 			public override object @new( TLogData aLogData, TJurisdictions aJuris, TViolationGateway aViolationGateway )
 			{
-				TMultiTierMultidayCalculator newInstance = new TMultiTierMultidayCalculator( aLogData, aJuris, aViolationGateway );
-				return newInstance;
+				return new TMultiTierMultidayCalculator( aLogData, aJuris, aViolationGateway );
 			}
 		}
 	}

@@ -48,8 +48,7 @@ namespace PrireTo.Audit
 
 		private int GetForcast()
 		{
-			int result = Accumulator.Limit - Accumulator.Used + DayArray[0].RelevantWorkTime;
-			return result;
+			return Accumulator.Limit - Accumulator.Used + DayArray[0].RelevantWorkTime;
 		}
 
 		private bool ShouldAuditDay()
@@ -215,20 +214,17 @@ namespace PrireTo.Audit
 			
 			public override object @new( TLogData aLogData, TJurisdiction aJur, TViolationIndicator curRuleType, TViolationGateway aViolationGateway )
 			{
-				TMultidayCalculator newInstance = new TMultidayCalculator( aLogData, aJur, curRuleType, aViolationGateway );
-				return newInstance;
+				return new TMultidayCalculator( aLogData, aJur, curRuleType, aViolationGateway );
 			}
 
 			public override object @new( TLogData aLogData, TJurisdiction aJur, TViolationGateway aViolationGateway )
 			{
-				TMultidayCalculator newInstance = new TMultidayCalculator( aLogData, aJur, aViolationGateway );
-				return newInstance;
+				return new TMultidayCalculator( aLogData, aJur, aViolationGateway );
 			}
 
 			public override object @new( TLogData aLogData, TJurisdictions aJuris, TViolationGateway aViolationGateway )
 			{
-				TMultidayCalculator newInstance = new TMultidayCalculator( aLogData, aJuris, aViolationGateway );
-				return newInstance;
+				return new TMultidayCalculator( aLogData, aJuris, aViolationGateway );
 			}
 		}
 	}

@@ -108,9 +108,7 @@ namespace Eclipse.Logbook.Entities
 
 			var number = Convert.ToUInt32(hours / scale);
 			var hex = number.ToString("X");
-			var final = string.Format("{0:D8} {1}", hex.PadLeft(8, '0'), "A");
-
-			return final;
+			return string.Format("{0:D8} {1}", hex.PadLeft(8, '0'), "A");
 		}
 	}
 

@@ -50,9 +50,7 @@ namespace Eclipse.Logbook.Entities
 
 		public override string ToString()
 		{
-			var result = "driver: " + PersonId + " c: " + CommittedUtc + " t: " + TimestampUtc + " ds: " + DutyStatus;
-
-			return result;
+			return "driver: " + PersonId + " c: " + CommittedUtc + " t: " + TimestampUtc + " ds: " + DutyStatus;
 		}
 	}
 }

@@ -179,11 +179,8 @@ namespace Eclipse.Logbook.Data
 			nvc.Add("password", password);
 			nvc.Add("date", DateTime.UtcNow.ToString());
 			var responseData = WebFiles.Upload(MasterServer.GetCrewUrl, new List<UploadFile>(), nvc, false);
-			var jsonResults = Encoding.UTF8.GetString(responseData, 0, responseData.Length);
 
-			var results = JsonConvert.DeserializeObject<List<CrewmateModel>>(Encoding.UTF8.GetString(responseData, 0, responseData.Length));
-
-			return results;
+			return JsonConvert.DeserializeObject<List<CrewmateModel>>(Encoding.UTF8.GetString(responseData, 0, responseData.Length));
 		}
 
 		public ValidationResponse SendFluxToServerAsStringWithNoArchivingOfFluxFile(string flux)

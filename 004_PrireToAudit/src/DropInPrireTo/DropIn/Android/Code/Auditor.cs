@@ -1333,9 +1333,8 @@ namespace PrireTo.Audit
 			OnViolationFound = OnViolationFoundBackup;
 			OnMultidayDetails = OnMultidayDetailsBackup;
 			createSnap.DebugMessage = "Normal audit";
-			var returnThis = createSnap;
 			RestoreDutyTimeline (DutyTimelineBackup);
-			return returnThis;
+			return createSnap;
 		}
 
 		internal TForcast DoGetForcast (string auditDefaultJurisdiction, int auditTimestamp)
@@ -1401,7 +1400,6 @@ namespace PrireTo.Audit
 				thirtyFour = AuditAndTakeSnapshot (restartStart - 1, (int)__Global.TAuditModeRec.Start);
 				AddForcastFromSnapshots (startOfRestSnap, thirtyFour, "MultidayReset", "12", cycleSize, cycleSize - shortestSplitableRest, forcastList.RestForcasts);
 			}
-			var returnThis = forcastList;
 			object freeThis;
 			if (thirtyFour != null) {
 				freeThis = thirtyFour;
@@ -1434,7 +1432,7 @@ namespace PrireTo.Audit
 			}
 
 			RestoreDutyTimeline (startDutyTimeline);
-			return returnThis;
+			return forcastList;
 		}
 
 		internal TViolationList DoGetViolations (string auditDefaultJurisdiction, float auditDefaultSpeedLimit, int EndOfTime)
