@@ -73,10 +73,10 @@ namespace PrireTo.Audit
 
 		private void AddHistoryToRecap (TDateTimeList history, Recap aRecap, DateTime lastReset)
 		{
-			var lastResetPlusOne = TheEndOfTime.AddDays (1);
-			var FoundTheMonotantRoot = (lastReset > lastResetPlusOne);
+			var dayAfterEndOfTime = TheEndOfTime.AddDays (1);
+			var lastResetAfterEndOfTime = (lastReset > dayAfterEndOfTime);
 			for (var j = 0; j < (history.Count - 1); j++) {
-				if (FoundTheMonotantRoot)
+				if (lastResetAfterEndOfTime)
 					aRecap.AddHistoryItem (history [j].DateTime, Convert.ToDouble (history [j].Data));
 				else if (history [j].DateTime >= lastReset.AddDays (-1))
 					aRecap.AddHistoryItem (history [j].DateTime, Convert.ToDouble (history [j].Data));
@@ -1343,16 +1343,16 @@ namespace PrireTo.Audit
 			TForcast forcastList;
 			int daySize, shiftSize, cycleSize, oneSize, endOfTheDay;
 			int shortestSplitableRest, longestSplitableRest;
-			TAuditSnapshot startOfRestSnap, eeight, sixteen, fiftyTwo, twentyFour, thirtyFour;
+			TAuditSnapshot startOfRestSnap, splitRestSnap, primarySplitRestSnap, fullRestSnap, endOfDaySnap, multidayResetSnap;
 			TSplitRestForcast splitRestForcastDetails;
 			startDutyTimeline = new TDutyTimeline ();
 			BackupDutyTimeline (startDutyTimeline);
 			forcastList = new TForcast ();
-			sixteen = null;
-			eeight = null;
-			fiftyTwo = null;
-			twentyFour = null;
-			thirtyFour = null;
+			primarySplitRestSnap = null;
+			splitRestSnap = null;
+			fullRestSnap = null;
+			endOfDaySnap = null;
+			multidayResetSnap = null;
 			splitRestForcastDetails = null;
 			FLogData.DefaultJurisdiction = auditDefaultJurisdiction;
 			ActivateJurisdiction (FLogData.JurisdictionTimeline.JurisCode, auditTimestamp);
@@ -1374,55 +1374,55 @@ namespace PrireTo.Audit
 				int nextRestStart;
 				if ((splitRestForcastDetails.RestNeeded > 0) && (splitRestForcastDetails.RestNeeded < shiftSize)) {
 					nextRestStart = AddRestToTimeline (auditTimestamp, splitRestForcastDetails.RestNeeded);
-					eeight = AuditAndTakeSnapshot (nextRestStart - 1, (int)__Global.TAuditModeRec.Start);
-					AddForcastFromSnapshots (startOfRestSnap, eeight, "SplitRest", "2", oneSize, splitRestForcastDetails.RestNeeded, forcastList.RestForcasts);
+					splitRestSnap = AuditAndTakeSnapshot (nextRestStart - 1, (int)__Global.TAuditModeRec.Start);
+					AddForcastFromSnapshots (startOfRestSnap, splitRestSnap, "SplitRest", "2", oneSize, splitRestForcastDetails.RestNeeded, forcastList.RestForcasts);
 				}
 				else {
 					nextRestStart = AddRestToTimeline (auditTimestamp, oneSize - longestSplitableRest);
-					eeight = AuditAndTakeSnapshot (nextRestStart - 1, (int)__Global.TAuditModeRec.Start);
-					AddForcastFromSnapshots (startOfRestSnap, eeight, "SplitRest", "2", oneSize, oneSize - longestSplitableRest, forcastList.RestForcasts);
+					splitRestSnap = AuditAndTakeSnapshot (nextRestStart - 1, (int)__Global.TAuditModeRec.Start);
+					AddForcastFromSnapshots (startOfRestSnap, splitRestSnap, "SplitRest", "2", oneSize, oneSize - longestSplitableRest, forcastList.RestForcasts);
 				}
 			}
 			if (daySize > 0) {
 				var nextRestStart = AddRestToTimeline (auditTimestamp, daySize - shortestSplitableRest);
-				sixteen = AuditAndTakeSnapshot (nextRestStart - 1, (int)__Global.TAuditModeRec.Start);
-				AddForcastFromSnapshots (startOfRestSnap, sixteen, "PrimarySplitRest", "2", daySize, daySize - shortestSplitableRest, forcastList.RestForcasts);
+				primarySplitRestSnap = AuditAndTakeSnapshot (nextRestStart - 1, (int)__Global.TAuditModeRec.Start);
+				AddForcastFromSnapshots (startOfRestSnap, primarySplitRestSnap, "PrimarySplitRest", "2", daySize, daySize - shortestSplitableRest, forcastList.RestForcasts);
 			}
 			int fullRestStart = AddRestToTimeline (auditTimestamp, shiftSize - shortestSplitableRest);
-			fiftyTwo = AuditAndTakeSnapshot (fullRestStart - 1, (int)__Global.TAuditModeRec.Start);
-			AddForcastFromSnapshots (startOfRestSnap, fiftyTwo, "FullRest", "12", shiftSize, shiftSize - shortestSplitableRest, forcastList.RestForcasts);
+			fullRestSnap = AuditAndTakeSnapshot (fullRestStart - 1, (int)__Global.TAuditModeRec.Start);
+			AddForcastFromSnapshots (startOfRestSnap, fullRestSnap, "FullRest", "12", shiftSize, shiftSize - shortestSplitableRest, forcastList.RestForcasts);
 
 			var endOfDayRestStart = AddRestToTimeline (auditTimestamp, endOfTheDay - auditTimestamp + 1);
-			twentyFour = AuditAndTakeSnapshot (endOfDayRestStart - 1, (int)__Global.TAuditModeRec.Start);
-			AddForcastFromSnapshots (startOfRestSnap, twentyFour, "EndOfDay", "12", 0, endOfTheDay - auditTimestamp, forcastList.RestForcasts);
+			endOfDaySnap = AuditAndTakeSnapshot (endOfDayRestStart - 1, (int)__Global.TAuditModeRec.Start);
+			AddForcastFromSnapshots (startOfRestSnap, endOfDaySnap, "EndOfDay", "12", 0, endOfTheDay - auditTimestamp, forcastList.RestForcasts);
 			if (cycleSize > 0) {
 				var restartStart = AddRestToTimeline (auditTimestamp, cycleSize - shortestSplitableRest);
-				thirtyFour = AuditAndTakeSnapshot (restartStart - 1, (int)__Global.TAuditModeRec.Start);
-				AddForcastFromSnapshots (startOfRestSnap, thirtyFour, "MultidayReset", "12", cycleSize, cycleSize - shortestSplitableRest, forcastList.RestForcasts);
+				multidayResetSnap = AuditAndTakeSnapshot (restartStart - 1, (int)__Global.TAuditModeRec.Start);
+				AddForcastFromSnapshots (startOfRestSnap, multidayResetSnap, "MultidayReset", "12", cycleSize, cycleSize - shortestSplitableRest, forcastList.RestForcasts);
 			}
 			object freeThis;
-			if (thirtyFour != null) {
-				freeThis = thirtyFour;
+			if (multidayResetSnap != null) {
+				freeThis = multidayResetSnap;
 				__Global.FreeAndNil (ref freeThis);
 			}
 
-			if (twentyFour != null) {
-				freeThis = twentyFour;
+			if (endOfDaySnap != null) {
+				freeThis = endOfDaySnap;
 				__Global.FreeAndNil (ref freeThis);
 			}
 
-			if (fiftyTwo != null) {
-				freeThis = fiftyTwo;
+			if (fullRestSnap != null) {
+				freeThis = fullRestSnap;
 				__Global.FreeAndNil (ref freeThis);
 			}
 
-			if (sixteen != null) {
-				freeThis = sixteen;
+			if (primarySplitRestSnap != null) {
+				freeThis = primarySplitRestSnap;
 				__Global.FreeAndNil (ref freeThis);
 			}
 
-			if (eeight != null) {
-				freeThis = eeight;
+			if (splitRestSnap != null) {
+				freeThis = splitRestSnap;
 				__Global.FreeAndNil (ref freeThis);
 			}
 

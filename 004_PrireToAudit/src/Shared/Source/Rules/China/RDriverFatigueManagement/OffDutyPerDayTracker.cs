@@ -122,45 +122,45 @@ namespace PrireTo.Audit
         protected int FindSecondaryRest()
 		{
 			int totalRestSizeForSingleSegment;
-			int sizeOfSegmentRestJusticiat = 0;
+			int sizeOfSecondaryRest = 0;
 
             totalRestSizeForSingleSegment = GetTotalRestSize();
 
             if (totalRestSizeForSingleSegment < Jurisdiction.OffDutyPerDayPrimaryRestSize)
             {
-                sizeOfSegmentRestJusticiat = LogData.Length;
+                sizeOfSecondaryRest = LogData.Length;
             }
             else if (totalRestSizeForSingleSegment == Jurisdiction.OffDutyPerDayPrimaryRestSize)
             {
                 if (!RestIsRequiredPrimary())
-                    sizeOfSegmentRestJusticiat = totalRestSizeForSingleSegment;
+                    sizeOfSecondaryRest = totalRestSizeForSingleSegment;
             }
             else if (totalRestSizeForSingleSegment > Jurisdiction.OffDutyPerDayPrimaryRestSize)
             {
                 if (RestIsRequiredPrimary())
                     if ((!LogData.AtStartOfLog) && (TodaysRest == Jurisdiction.OffDutyPerDayPrimaryRestSize))
-                        sizeOfSegmentRestJusticiat = 0;
+                        sizeOfSecondaryRest = 0;
                     else
-                        sizeOfSegmentRestJusticiat = totalRestSizeForSingleSegment - Jurisdiction.OffDutyPerDayPrimaryRestSize;
+                        sizeOfSecondaryRest = totalRestSizeForSingleSegment - Jurisdiction.OffDutyPerDayPrimaryRestSize;
                 else
-                    sizeOfSegmentRestJusticiat = totalRestSizeForSingleSegment;
+                    sizeOfSecondaryRest = totalRestSizeForSingleSegment;
 
                 if (!IsSegmentFullyContainedOnDay())
                 {
-                    sizeOfSegmentRestJusticiat -= SecondaryRestRemainderUsed;
+                    sizeOfSecondaryRest -= SecondaryRestRemainderUsed;
 
-                    if (sizeOfSegmentRestJusticiat < 0)
-                        sizeOfSegmentRestJusticiat = 0;
+                    if (sizeOfSecondaryRest < 0)
+                        sizeOfSecondaryRest = 0;
                 }
 
-                if (sizeOfSegmentRestJusticiat > LogData.Length)
-                    sizeOfSegmentRestJusticiat = LogData.Length;
+                if (sizeOfSecondaryRest > LogData.Length)
+                    sizeOfSecondaryRest = LogData.Length;
 
                 SecondaryRestRemainderUsed = CalculateSecondaryRestRemainderUsed(TodaysSecondaryRest, 0);
                 DeferringSecondaryRestRemainderUsed = CalculateSecondaryRestRemainderUsed(TodaysSecondaryRest, YesterdaysDeferredAmount);
             }
 
-            return sizeOfSegmentRestJusticiat;
+            return sizeOfSecondaryRest;
            
 		}
 
@@ -196,12 +196,12 @@ namespace PrireTo.Audit
                 currentSegmentEndTime = timestampOfEndOfDay;
 
             // Get size of this REST bounded by DAY
-            int sizeOfSegmentRestJusticiat = __Global.EsTimestampDiff(currentSegmentEndTime, currentSegmentStartTime);
+            int sizeOfSecondaryRest = __Global.EsTimestampDiff(currentSegmentEndTime, currentSegmentStartTime);
 
             // Note: Refresh
             LogData.JumpTo = oldPosition;
 
-            return sizeOfSegmentRestJusticiat;
+            return sizeOfSecondaryRest;
             
         }
 
