@@ -156,7 +156,7 @@ namespace PrireTo.Audit
 		
 		protected virtual bool TooFrequentlyUsed()
 		{
-			int cycleStart = __Global.GetLogStartForTimestamp(this.FLogData.Start, this.FLogData.LogStartTime) - (this.FJur.ShortRestLookbackLogCount - 1) * 86400;
+			int cycleStart = __Global.GetLogStartForTimestamp(this.FLogData.Start, this.FLogData.LogStartTime) - (this.FJur.ShortRestLookbackLogCount - 1) * TAuditGlobal.cDate;
 			this.FLogData.ShortRestTimeline.MoveOnOrBefore(this.FLogData.Start);
 			int failureCount = 0;
 			while (this.FLogData.ShortRestTimeline.Timestamp >= cycleStart)

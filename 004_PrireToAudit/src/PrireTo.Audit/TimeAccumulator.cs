@@ -66,7 +66,7 @@ namespace PrireTo.Audit {
 					case TViolationIndicator.indMultidayAverage:
 						limitSize = jurisdiction.MultidayHours;
 						restReqSize = jurisdiction.MultidayResetSize;
-						multidayNumDays = jurisdiction.MultidayDaysSize/86400;
+						multidayNumDays = jurisdiction.MultidayDaysSize/TAuditGlobal.cDate;
 						break;
 					case TViolationIndicator.indMaxDrivingPerDay:
 						limitSize = jurisdiction.DrivingPerDay;

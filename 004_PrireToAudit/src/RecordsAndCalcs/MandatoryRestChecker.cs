@@ -48,7 +48,7 @@ namespace PrireTo.Audit
             tmpPos = FLogData.Start;
             FLogData.JumpTo = endOfDay;
             FLogData.Prior();          // Driving at <= is not considered part of the day instance.
-            while (!(FLogData.Start < endOfDay - 86400))
+            while (!(FLogData.Start < endOfDay - TAuditGlobal.cDate))
             {
                 if (FLogData.DutyTimeline.DutyStatus == 3) result = true;
                 FLogData.Prior();
@@ -151,7 +151,7 @@ namespace PrireTo.Audit
             alreadyShared = LogData.LogStartTimeline.Shared;
             LogData.LogStartTimeline.Shared = true;
             violationDate = __Global.GetLogStartForTimestamp(cur_at, FLogData.LogStartTime);
-            curDate = violationDate - 86400;
+            curDate = violationDate - TAuditGlobal.cDate;
             // Set our anchors.
             lookback_at = violationDate - Jurisdiction.MandatoryRestLookback;
             FLogData.AnchorTimeline.QuickInsert(lookback_at);
@@ -179,7 +179,7 @@ namespace PrireTo.Audit
                 FLogData.MoveOffRest(1);
                 priorMin_at = FLogData.Start;
                 priorMinLength = priorMin_at - rest_at;
-                found_in_days += priorMinLength / 86400;
+                found_in_days += priorMinLength / TAuditGlobal.cDate;
 
                 // Jump back
                 FLogData.JumpTo = rest_at;
@@ -198,7 +198,7 @@ namespace PrireTo.Audit
             {
                 __Global.DecodeEsTimestamp(curDate, ref y1, ref m1, ref d1, ref y2, ref m2, ref d2);
                 anchorDate = __Global.EncodeEsTimestamp(y1, m1, d1, 0, 0, 0);       // put it at midnight
-                violationFinish = anchorDate + 86400;
+                violationFinish = anchorDate + TAuditGlobal.cDate;
                 FViolationGateway.NoteViolation(FLogData.DriverCode, FJurisdiction.Name,
                                                 TViolationIndicator.MandatoryRest,
                                                 anchorDate,
@@ -207,7 +207,7 @@ namespace PrireTo.Audit
                                                 Jurisdiction.MandatoryRestSize *
                                                 Jurisdiction.NumberOfMandatoryRestPeriods,
                                                 Jurisdiction.MandatoryRestSize,
-                                                Jurisdiction.MandatoryRestLookback / 86400 );
+                                                Jurisdiction.MandatoryRestLookback / TAuditGlobal.cDate );
             }
             #endregion
         }
@@ -228,7 +228,7 @@ namespace PrireTo.Audit
             // save current position
             cur_at = FLogData.Start;
             jurisOk = false;
-            while (FLogData.Start > cur_at - 86400)
+            while (FLogData.Start > cur_at - TAuditGlobal.cDate)
             {
                 try
                 {

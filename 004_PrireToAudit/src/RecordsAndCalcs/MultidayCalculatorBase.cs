@@ -51,7 +51,7 @@ namespace PrireTo.Audit
         ///summary>Creates a multiday tier calculator that's linked to log data and a specific jurisdiction, for a specific violation ID.</summary>
         public TMultidayCalculatorBase (TLogData aLogData, TJurisdiction aJur, TViolationIndicator curRuleType, TViolationGateway aViolationGateway) : base(aLogData, aJur, curRuleType, aViolationGateway) => throw new Exception("Don't use this constructor (TMultidayCalculator).");
         ///summary>Creates a multiday tier calculator that's linked to log data and a specific jurisdiction, for the 'Multiday' violation ID.</summary>
-        public TMultidayCalculatorBase (TLogData aLogData, TJurisdiction aJur, TViolationGateway aViolationGateway) : base(aLogData, aJur, aViolationGateway) => FNumDays = aJur .MultidayDaysSize / 86400;
+        public TMultidayCalculatorBase (TLogData aLogData, TJurisdiction aJur, TViolationGateway aViolationGateway) : base(aLogData, aJur, aViolationGateway) => FNumDays = aJur .MultidayDaysSize / TAuditGlobal.cDate;
         ///summary>Creates a multiday tier calculator that's linked to log data and a jurisdiction container, for the 'Multiday' violation ID.</summary>
         public TMultidayCalculatorBase (TLogData aLogData, TJurisdictions aJuris, TViolationGateway aViolationGateway) : base(aLogData, aJuris, aViolationGateway) => throw new Exception("Don't use this constructor (TMultidayCalculator).");
 
@@ -64,7 +64,7 @@ namespace PrireTo.Audit
         public virtual Int32 GetFirstSpinupDate(Int32 aStart)
         {
             TMultidayCalculatorBase self = this;
-            return aStart - (self.NumDays + 1) * 86400;
+            return aStart - (self.NumDays + 1) * TAuditGlobal.cDate;
         }
 
         public virtual void AddSegment(Int32 aStart, Int32 aFinish, Int32 aCurrentDay, Int32 dutyStatus)

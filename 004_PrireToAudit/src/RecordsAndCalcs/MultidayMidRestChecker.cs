@@ -77,7 +77,7 @@ namespace PrireTo.Audit
             // save current position
             position_on_entry = FLogData.Start;
 
-            endOfDutyPeriod = startOfCurrentDay + 86400;
+            endOfDutyPeriod = startOfCurrentDay + TAuditGlobal.cDate;
             driveTime = 0;
             FLogData.JumpTo = endOfDutyPeriod - FJur.MultidayDaysSize;   // jump back
             done = FLogData.Start >= endOfDutyPeriod;
@@ -97,7 +97,7 @@ namespace PrireTo.Audit
             }
             retVal = FLogData.FindEndOfPriorMinRest(FJur.MidRestSize);
             FMidRestAt = retVal;
-            Result = retVal >= endOfDutyPeriod - FJur.MultidayDaysSize + 86400;
+            Result = retVal >= endOfDutyPeriod - FJur.MultidayDaysSize + TAuditGlobal.cDate;
 
             // restore position
             FLogData.JumpTo = position_on_entry;

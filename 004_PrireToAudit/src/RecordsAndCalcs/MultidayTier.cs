@@ -115,7 +115,7 @@ namespace PrireTo.Audit
                         FMidRestSize = FMidRestSize + FLogData.Length;
                     break;
                 default:
-                    if (FLogData.Start >= Timestamp - 86400)
+                    if (FLogData.Start >= Timestamp - TAuditGlobal.cDate)
                         FBigTimeOverTheLimit = FMultidayAccumulator.Used > FMultidayAccumulator.Limit;
                     FMidRestSize = 0;
                     FConsecutiveRest = 0;
@@ -139,7 +139,7 @@ namespace PrireTo.Audit
             self.SetupAnchors();
             FLogData.JumpTo = FStart;
 
-            FMultidayAccumulator.MinViolationStart = self.Timestamp - 86400;  // insure that MinViolationStart is set to a multiday that includes the prior one
+            FMultidayAccumulator.MinViolationStart = self.Timestamp - TAuditGlobal.cDate;  // insure that MinViolationStart is set to a multiday that includes the prior one
 
             lastDayUsage = 0;
             rest_balance = Int32.MinValue;   //  rest required after reset
@@ -155,10 +155,10 @@ namespace PrireTo.Audit
                 for (int X = 0; X <= randVar; X++)
                 {
                     if(rest_balance == Int32.MinValue && FDateTimeList[X].EsTimestamp == self.Timestamp - self.Jurisdiction.MultidayDaysSize)
-                        rest_balance = __Global.Round(__Global.StrToFloat(FDateTimeList[X].Data) * 3600);
+                        rest_balance = __Global.Round(__Global.StrToFloat(FDateTimeList[X].Data) * TAuditGlobal.c1hr);
                 }
 
-                if (FLastResetAt >= self.Timestamp - (self.Jurisdiction.MultidayDaysSize - 86400))
+                if (FLastResetAt >= self.Timestamp - (self.Jurisdiction.MultidayDaysSize - TAuditGlobal.cDate))
                     rest_balance = 0;  //  sufficient rest in progress (so, far) so no consequence from it!
 
                 //  reset, clear inherited usage, FOR NEXT DAY
@@ -167,11 +167,11 @@ namespace PrireTo.Audit
 
                 if (FLogData.AtStartOfLog && FLogData.Start != FStart)
                 {  //  we always create 'yesterday's value even if a reset occurs at midnight
-                    if(FLastResetAt > FLogData.Start - 86400) 
+                    if(FLastResetAt > FLogData.Start - TAuditGlobal.cDate) 
                         prevDayUsage = curDayUsage;
                     else
                         prevDayUsage = FMultidayAccumulator.Used - lastDayUsage;
-                    FDateTimeList.Insert(__Global.TimestampEsToSys(FLogData.Start - 86400), __Global.FloatToStr((float)(prevDayUsage / 3600.0)));
+                    FDateTimeList.Insert(__Global.TimestampEsToSys(FLogData.Start - TAuditGlobal.cDate), __Global.FloatToStr((float)(prevDayUsage / 3600.0)));
                     lastDayUsage = FMultidayAccumulator.Used;
                 }
                 FMultidayAccumulator.ProcessSegment();
@@ -180,7 +180,7 @@ namespace PrireTo.Audit
                 FLogData.Next();
             }
             dayUsageDisp = (float)((FMultidayAccumulator.Used - lastDayUsage) / 3600.0);
-            FDateTimeList.Insert(__Global.TimestampEsToSys(FLogData.Start - 86400), __Global.Format("%4.2f", dayUsageDisp)); //  last 24 hours before log end: dayUsageDisp
+            FDateTimeList.Insert(__Global.TimestampEsToSys(FLogData.Start - TAuditGlobal.cDate), __Global.Format("%4.2f", dayUsageDisp)); //  last 24 hours before log end: dayUsageDisp
             
             if (FDisqualified)
                 FUsed = FMultidayAccumulator.Limit;
@@ -195,7 +195,7 @@ namespace PrireTo.Audit
                     __Global.TimestampEsToSys(self.Timestamp),
                     FJur.Name, FTierSlot,
                     (float)(FMultidayAccumulator.Available / 3600.0), (float)(FMultidayAccumulator.Used / 3600.0), dayUsageDisp, (float)((FMultidayAccumulator.Available + rest_balance) / 3600.0),
-                    (float)(FMultidayAccumulator.Limit / 3600.0), FJur.MultidayDaysSize / 86400, FDateTimeList, __Global.TimestampEsToSys(FTimeOfLastReset));
+                    (float)(FMultidayAccumulator.Limit / 3600.0), FJur.MultidayDaysSize / TAuditGlobal.cDate, FDateTimeList, __Global.TimestampEsToSys(FTimeOfLastReset));
         }
 
         protected void CheckForMidrest()
@@ -253,9 +253,9 @@ namespace PrireTo.Audit
             FConsecutiveRest = 0;
             FMidRestFound = false;
             FMidRestSize = 0;
-            FStart = __Global.GetLogStartForTimestamp(self.Timestamp - (FJur.MultidayDaysSize - 86400), FLogData.LogStartTime);
+            FStart = __Global.GetLogStartForTimestamp(self.Timestamp - (FJur.MultidayDaysSize - TAuditGlobal.cDate), FLogData.LogStartTime);
             if (__Global.GetLogStartForTimestamp(self.Timestamp, FLogData.LogStartTime) == self.Timestamp)
-                FStart = FStart - 86400;  //  asking with timestamp of log end, for 7 day multiday, we should return the previous 6! days!, so we're looking in == yesterday
+                FStart = FStart - TAuditGlobal.cDate;  //  asking with timestamp of log end, for 7 day multiday, we should return the previous 6! days!, so we're looking in == yesterday
 
             FMultidayAccumulator.Initialize();
 

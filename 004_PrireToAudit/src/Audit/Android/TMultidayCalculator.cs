@@ -63,7 +63,7 @@ namespace PrireTo.Audit
 			int offset;
 			for (int i = 0, _e = NumDays - 1; i <= _e; ++i)
 			{
-				offset = aStart - (NumDays - (i + 1)) * 86400;
+				offset = aStart - (NumDays - (i + 1)) * TAuditGlobal.cDate;
 				DayArray[i] = new TDayRecord(offset);
 			}
 		}
@@ -73,7 +73,7 @@ namespace PrireTo.Audit
 			int checkTime;
 			for (int i = 0, _e = NumDays - 1; i <= _e; ++i)
 			{
-				checkTime = DayArray[i].Date + 86400;
+				checkTime = DayArray[i].Date + TAuditGlobal.cDate;
 				if (checkTime < endOfPriorReset)
 				{
 					DayArray[i].RelevantDrivingTime = 0;
@@ -86,7 +86,7 @@ namespace PrireTo.Audit
 		public void RollDatesTo(int aCurrentDay, int endOfPriorReset)
 		{
 			int add_date;
-			int rollDiff = (aCurrentDay - DayArray[NumDays - 1].Date) / 86400;
+			int rollDiff = (aCurrentDay - DayArray[NumDays - 1].Date) / TAuditGlobal.cDate;
 
 			for (int i = 0, _e = NumDays - 1; i <= _e; ++i)
 			{
@@ -97,7 +97,7 @@ namespace PrireTo.Audit
 				else
 				{
 					add_date = DayArray[i].Date;
-					DayArray[i] = new TDayRecord(add_date + rollDiff * 86400);
+					DayArray[i] = new TDayRecord(add_date + rollDiff * TAuditGlobal.cDate);
 				}
 			}
 			this.CurrentDayIndex = FindIndexOfCurrentDay(aCurrentDay);
@@ -121,7 +121,7 @@ namespace PrireTo.Audit
 			int segDay1 = __Global.GetLogStartForTimestamp(aStart, FLogData.LogStartTime);
 			int segDay2 = __Global.GetLogStartForTimestamp(aFinish, FLogData.LogStartTime);
 
-			if ((segDay2 != segDay1) && (aFinish != segDay1 + 86400))
+			if ((segDay2 != segDay1) && (aFinish != segDay1 + TAuditGlobal.cDate))
 				throw new System.Exception("MultidayCalculator assertion failed. Segment spans multiple days. Segment: " + __Global.EsTimestampToStr(aStart) + " - " + __Global.EsTimestampToStr(aFinish));
 			if (aStart < DayArray[CurrentDayIndex].Date)
 				throw new System.Exception("MultidayCalculator assertion failed. Next segment is OLDER than prior segment. (start: " + __Global.EsTimestampToStr(aStart) + " CurrentDay: " + __Global.EsTimestampToStr(DayArray[CurrentDayIndex].Date));
@@ -164,7 +164,7 @@ namespace PrireTo.Audit
 				new_reset_day = FMultidayResetChecker.FindEndOfNearestResetForDay(add_date);
 				if (this.ShouldAuditDay())
 				{
-					FViolationGateway.Recap(FLogData.DriverCode, __Global.TimestampEsToSys(add_date), Jurisdiction.Name, Accumulator.Available, Accumulator.Used, DayArray[DayArray.Length - 1].WorkTime, this.GetForcast(), Accumulator.Limit, Jurisdiction.MultidayDaysSize / 86400, __Global.TimestampEsToSys(new_reset_day), __Global.TimestampEsToSys(EndOfNearestMidRestForDay), DayArray);
+					FViolationGateway.Recap(FLogData.DriverCode, __Global.TimestampEsToSys(add_date), Jurisdiction.Name, Accumulator.Available, Accumulator.Used, DayArray[DayArray.Length - 1].WorkTime, this.GetForcast(), Accumulator.Limit, Jurisdiction.MultidayDaysSize / TAuditGlobal.cDate, __Global.TimestampEsToSys(new_reset_day), __Global.TimestampEsToSys(EndOfNearestMidRestForDay), DayArray);
 					Accumulator.ReportAnyViolations();
 				}
 

@@ -113,7 +113,7 @@ namespace PrireTo.Audit
 
 			// Remove legacy entries for this period
 			timestamp = logDate;
-			endOfSecDay = logDate + 86400;
+			endOfSecDay = logDate + TAuditGlobal.cDate;
 			if (TimestampInCache(timestamp) || TimestampInCache(endOfSecDay - 1))
 			{
 				DeleteRange(timestamp, endOfSecDay - 1);

@@ -92,11 +92,11 @@ namespace PrireTo.Audit
             if (searchTs < __Global.GetLogStartForTimestamp(EarliestLogStartBoundary, LogStartTime))
                 Timestamp = __Global.GetLogStartForTimestamp(EarliestLogStartBoundary, LogStartTime);
             else
-                if ((searchTs <= __Global.GetLogStartForTimestamp(LatestLogStartBoundary, LogStartTime) + 86400) && (__Global.EsTimestampDiff(searchTs, int.MaxValue) >= 86400))
+                if ((searchTs <= __Global.GetLogStartForTimestamp(LatestLogStartBoundary, LogStartTime) + TAuditGlobal.cDate) && (__Global.EsTimestampDiff(searchTs, int.MaxValue) >= TAuditGlobal.cDate))
                 {
                     temp = __Global.GetLogStartForTimestamp(searchTs, LogStartTime);
                     if (temp < searchTs)
-                        temp += 86400;
+                        temp += TAuditGlobal.cDate;
                     Timestamp = temp;
                 }
                 else
@@ -106,7 +106,7 @@ namespace PrireTo.Audit
 
         public override void MoveOnOrBefore(int searchTs)
         {
-            if ((searchTs >= __Global.GetLogStartForTimestamp(EarliestLogStartBoundary, LogStartTime)) && (__Global.EsTimestampDiff(searchTs, int.MinValue) >= 86400))
+            if ((searchTs >= __Global.GetLogStartForTimestamp(EarliestLogStartBoundary, LogStartTime)) && (__Global.EsTimestampDiff(searchTs, int.MinValue) >= TAuditGlobal.cDate))
                 Timestamp = __Global.GetLogStartForTimestamp(searchTs, LogStartTime);
             else
                 Timestamp = int.MinValue;
@@ -115,19 +115,19 @@ namespace PrireTo.Audit
 
         public override void Prior()
         {
-            if (__Global.EsTimestampDiff(FTimestamp, int.MinValue) < 86400)
+            if (__Global.EsTimestampDiff(FTimestamp, int.MinValue) < TAuditGlobal.cDate)
                 Timestamp = int.MinValue;
             else
-                Timestamp = FTimestamp - 86400;
+                Timestamp = FTimestamp - TAuditGlobal.cDate;
         }
 
 
         public override void Next()
         {
-            if (__Global.EsTimestampDiff(FTimestamp, int.MaxValue) <= 86400)
+            if (__Global.EsTimestampDiff(FTimestamp, int.MaxValue) <= TAuditGlobal.cDate)
                 Timestamp = int.MaxValue;
             else
-                Timestamp = FTimestamp + 86400;
+                Timestamp = FTimestamp + TAuditGlobal.cDate;
         }
 
 

@@ -56,7 +56,7 @@ namespace PrireTo.Audit
 			PerDayAccumulatorList = new TTimeAccumulatorList();
 			PerDayAccumulatorList.OwnsObjects = true;
 			OffDutyPerDayTracker = new TOffDutyPerDayTracker(FJurisdiction);
-			if (FJurisdiction.DrivingPerDay != (15*86400)) {
+			if (FJurisdiction.DrivingPerDay != (15*TAuditGlobal.cDate)) {
 				TPerDayDrivingAccumulator perDayDrivingAccumulator;
 				perDayDrivingAccumulator = 
 					new TPerDayDrivingAccumulator(aJurisdiction, TViolationIndicator.DrivingPerDay);
@@ -66,7 +66,7 @@ namespace PrireTo.Audit
 					new TTwoDayDrivingAccumulator(aJurisdiction, TViolationIndicator.DrivingPerDay);
 				PerDayAccumulatorList.Add(twoDayDrivingAccumulator);
 			}
-			if (FJurisdiction.OnDutyPerDay != (15*86400)) {
+			if (FJurisdiction.OnDutyPerDay != (15*TAuditGlobal.cDate)) {
 				TPerDayOnDutyAccumulator perDayOnDutyAccumulator;
 				perDayOnDutyAccumulator = new TPerDayOnDutyAccumulator(aJurisdiction);
 				PerDayAccumulatorList.Add(perDayOnDutyAccumulator);

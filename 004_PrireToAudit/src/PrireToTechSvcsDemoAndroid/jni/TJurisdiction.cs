@@ -105,35 +105,35 @@ namespace PrireTo.Audit
 			FColor = FatigueAnalyzerAndroid.StrToInt(FJurisFields[5]);
 			FRestType = FatigueAnalyzerAndroid.StrToInt(FJurisFields[6]);
 			FSplitableOffDuty = (FJurisFields[7]=="1");
-			FMinFullRestSize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[8]) * 3600);
-			FMinSplitRestSize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[10]) * 3600);
-			FMinPrimarySplitRestSize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[9]) * 3600);
-			FMaxDrivingSize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[11]) * 3600);
-			FMaxOnDutySize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[12]) * 3600);
-			if (FMaxOnDutySize==0) FMaxOnDutySize = (15*86400);
-			FMaxShiftSize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[13]) * 3600);
-			if (FMaxShiftSize == 0) FMaxShiftSize = (15 * 86400);
-			FDrivingPerDay = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[14]) * 3600);
-			if (FDrivingPerDay==0) FDrivingPerDay = (15*86400);
-			FOnDutyPerDay = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[15]) * 3600);
-			if (FOnDutyPerDay==0) FOnDutyPerDay = (15*86400);
-			FOffDutyPerDay = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[16]) * 3600);
-			ShiftExtensionSize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[17]) * 3600);
+			FMinFullRestSize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[8]) * TAuditGlobal.c1hr);
+			FMinSplitRestSize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[10]) * TAuditGlobal.c1hr);
+			FMinPrimarySplitRestSize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[9]) * TAuditGlobal.c1hr);
+			FMaxDrivingSize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[11]) * TAuditGlobal.c1hr);
+			FMaxOnDutySize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[12]) * TAuditGlobal.c1hr);
+			if (FMaxOnDutySize==0) FMaxOnDutySize = (15*TAuditGlobal.cDate);
+			FMaxShiftSize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[13]) * TAuditGlobal.c1hr);
+			if (FMaxShiftSize == 0) FMaxShiftSize = (15 * TAuditGlobal.cDate);
+			FDrivingPerDay = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[14]) * TAuditGlobal.c1hr);
+			if (FDrivingPerDay==0) FDrivingPerDay = (15*TAuditGlobal.cDate);
+			FOnDutyPerDay = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[15]) * TAuditGlobal.c1hr);
+			if (FOnDutyPerDay==0) FOnDutyPerDay = (15*TAuditGlobal.cDate);
+			FOffDutyPerDay = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[16]) * TAuditGlobal.c1hr);
+			ShiftExtensionSize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[17]) * TAuditGlobal.c1hr);
 			ShiftExtDaysPerCycle = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[18]));
 			ShiftExtUsesPerCycle = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[19]));
-			ShiftExtResetSize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[20]) * 3600);
+			ShiftExtResetSize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[20]) * TAuditGlobal.c1hr);
 			ShiftExtDaysRequiredHome = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[21]));
 			ShiftExtCanWorkBeyondExt = (FJurisFields[22]=="1");
-			FMinShortRestSize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[23]) * 3600);
-			FMaxShortRestWorkSize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[24]) * 3600);
+			FMinShortRestSize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[23]) * TAuditGlobal.c1hr);
+			FMaxShortRestWorkSize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[24]) * TAuditGlobal.c1hr);
 			FShortRestLookbackLogCount = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[25]));
 			FMaxShortRestLookbackUses = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[26]));
-			FMaxUnbrokenDrivingSize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[27]) * 3600);
-			if (FMaxUnbrokenDrivingSize==0) FMaxUnbrokenDrivingSize = (15*86400);
-			FMinBreakSize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[28]) * 3600);
+			FMaxUnbrokenDrivingSize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[27]) * TAuditGlobal.c1hr);
+			if (FMaxUnbrokenDrivingSize==0) FMaxUnbrokenDrivingSize = (15*TAuditGlobal.cDate);
+			FMinBreakSize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[28]) * TAuditGlobal.c1hr);
 			FMultidayTierCount = FatigueAnalyzerAndroid.StrToInt(FJurisFields[29]);
 			MultidayTierIndex = 0;
-			FLocalLogMaxShiftHours = (15*86400);
+			FLocalLogMaxShiftHours = (15*TAuditGlobal.cDate);
 		}
 
 		private void SetMultidayTierIndex(int value)
@@ -161,13 +161,13 @@ namespace PrireTo.Audit
 			}
 			else {
 				tierBaseIndex = 30 + (value * 7);
-				FMultidayHours = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[tierBaseIndex + 0]) * 3600);
-				FMultidayDaysSize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[tierBaseIndex + 1]) * 86400);
-				FMultidayResetSize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[tierBaseIndex + 2]) * 3600);
+				FMultidayHours = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[tierBaseIndex + 0]) * TAuditGlobal.c1hr);
+				FMultidayDaysSize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[tierBaseIndex + 1]) * TAuditGlobal.cDate);
+				FMultidayResetSize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[tierBaseIndex + 2]) * TAuditGlobal.c1hr);
 				FMultidayResetIfOver = (FJurisFields[tierBaseIndex + 3]=="1");
-				FMidRestStartHour = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[tierBaseIndex + 4]) * 3600);
-				FMidRestFinishHour = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[tierBaseIndex + 5]) * 3600);
-				FMidRestSize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[tierBaseIndex + 6]) * 3600);
+				FMidRestStartHour = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[tierBaseIndex + 4]) * TAuditGlobal.c1hr);
+				FMidRestFinishHour = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[tierBaseIndex + 5]) * TAuditGlobal.c1hr);
+				FMidRestSize = FatigueAnalyzerAndroid.Round(FatigueAnalyzerAndroid.StrToFloat(FJurisFields[tierBaseIndex + 6]) * TAuditGlobal.c1hr);
 				FResetLimitRequiredWindowStartHour = 0;
 				FResetLimitRequiredWindowEndHour = 0;
 				FResetLimitRequired = false;
@@ -208,13 +208,13 @@ namespace PrireTo.Audit
 			this.EffectiveTimestamp = Int32.MinValue;
 			this.Active = true;
 			this.MinFullRestSize = -1;
-			this.MaxDrivingSize = (15*86400);
-			this.MaxOnDutySize = (15*86400);
-			this.MaxShiftSize = (15*86400);
-			this.DrivingPerDay = (15*86400);
-			this.OnDutyPerDay = (15*86400);
+			this.MaxDrivingSize = (15*TAuditGlobal.cDate);
+			this.MaxOnDutySize = (15*TAuditGlobal.cDate);
+			this.MaxShiftSize = (15*TAuditGlobal.cDate);
+			this.DrivingPerDay = (15*TAuditGlobal.cDate);
+			this.OnDutyPerDay = (15*TAuditGlobal.cDate);
 			this.OffDutyPerDay = 0;
-			this.MaxUnbrokenDrivingSize = (15*86400);
+			this.MaxUnbrokenDrivingSize = (15*TAuditGlobal.cDate);
 			this.MinBreakSize = 0;
 			this.MultidayTierCount = -1;
 			this.MultidayHours = -1;
@@ -226,10 +226,10 @@ namespace PrireTo.Audit
 			this.MandatoryRestSize = 0;
 			this.MandatoryRestLookback = 0;
 			this.MidRestAlternateMultidayHours = 0;
-			this.LocalLogMaxShiftHours = (15*86400);
+			this.LocalLogMaxShiftHours = (15*TAuditGlobal.cDate);
 			this.IsLocalLogJurisdiction = false;
 			this.BreakRequiredOverLocalShiftHours = true;
-			this.ShortUnbrokenDrivingSize = (15*86400);
+			this.ShortUnbrokenDrivingSize = (15*TAuditGlobal.cDate);
 			this.ShortBreakSize = 0;
 			this.AllowOnDutyBreaks = false;
 		}
@@ -237,8 +237,8 @@ namespace PrireTo.Audit
 		public int GetMaxDrivingPerTwoDaysWhenDeferring()
 		{
 			int result;
-			result = 15*86400;
-			if(DrivingPerDay!=(15*86400))
+			result = 15*TAuditGlobal.cDate;
+			if(DrivingPerDay!=(15*TAuditGlobal.cDate))
 				result = 2 * DrivingPerDay;
 			return result;
 		}

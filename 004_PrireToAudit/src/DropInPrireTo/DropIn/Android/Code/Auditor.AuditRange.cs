@@ -17,7 +17,7 @@ namespace PrireTo.Audit
 
 		private void AuditAndResetRange(ref int FRangeFinish, ref int FRangeStart) {
 			if (FRangeFinish > int.MinValue)
-				DoAuditRange(FRangeStart + FLogData.LogStartTime, FRangeFinish + 86400 + FLogData.LogStartTime);
+				DoAuditRange(FRangeStart + FLogData.LogStartTime, FRangeFinish + TAuditGlobal.cDate + FLogData.LogStartTime);
 
 			ResetRange(ref FRangeStart, ref FRangeFinish);
 		}

@@ -328,7 +328,7 @@ namespace PrireTo.Audit
 
 			tempStart = FLogData.Start;
 			FLogSpeedStartTime = __Global.GetLogStartForTimestamp (FLogData.Start, FLogData.LogStartTime);
-			FLogSpeedFinishTime = FLogSpeedStartTime + 86400;
+			FLogSpeedFinishTime = FLogSpeedStartTime + TAuditGlobal.cDate;
 			FLogData.SpeedLimitTimeline.Shared = true;
 			FLogData.JumpTo = FLogSpeedStartTime;
 			FLogSpeedActualDrivingTime = 0;
@@ -336,7 +336,7 @@ namespace PrireTo.Audit
 			while (!(FLogData.Start >= FLogSpeedFinishTime)) {
 				if (FLogData.DutyStatus == (int)TLogDutyStatus.Driving) {
 					FLogSpeedActualDrivingTime += FLogData.Length;
-					FLogSpeedMaxDistance = FLogSpeedMaxDistance + FLogData.SpeedLimit * ((float)(FLogData.Length) / (3600));
+					FLogSpeedMaxDistance = FLogSpeedMaxDistance + FLogData.SpeedLimit * ((float)(FLogData.Length) / (TAuditGlobal.c1hr));
 				}
 				FLogData.Next ();
 			}
@@ -352,12 +352,12 @@ namespace PrireTo.Audit
 				FLogSpeedShortestPossibleDrivingTime = 0;
 			}
 			else {
-				FLogSpeedActualSpeed = FLogSpeedActualDistance / ((float)(FLogSpeedActualDrivingTime) / (3600));
-				FLogSpeedMaxSpeed = FLogSpeedMaxDistance / ((float)(FLogSpeedActualDrivingTime) / (3600));
+				FLogSpeedActualSpeed = FLogSpeedActualDistance / ((float)(FLogSpeedActualDrivingTime) / (TAuditGlobal.c1hr));
+				FLogSpeedMaxSpeed = FLogSpeedMaxDistance / ((float)(FLogSpeedActualDrivingTime) / (TAuditGlobal.c1hr));
 				if (FLogSpeedMaxSpeed <= 0)
 					FLogSpeedShortestPossibleDrivingTime = 0;
 				else
-					FLogSpeedShortestPossibleDrivingTime = __Global.Round (FLogSpeedActualDistance / FLogSpeedMaxSpeed * 3600);
+					FLogSpeedShortestPossibleDrivingTime = __Global.Round (FLogSpeedActualDistance / FLogSpeedMaxSpeed * TAuditGlobal.c1hr);
 			}
 			FLogData.SpeedLimitTimeline.Shared = false;
 			FLogData.JumpTo = tempStart;
@@ -538,7 +538,7 @@ namespace PrireTo.Audit
 					prevLogDate = editedDates [j].EsTimestamp;
 					j++;
 				}
-				else if (editedDates [j].EsTimestamp == prevLogDate + 86400) {
+				else if (editedDates [j].EsTimestamp == prevLogDate + TAuditGlobal.cDate) {
 					IncludeDayInRange (editedDates [j].EsTimestamp, startOfLog, ref rangeStart, ref rangeFinish);
 					prevLogDate = editedDates [j].EsTimestamp;
 					j++;
@@ -550,7 +550,7 @@ namespace PrireTo.Audit
 			}
 			AuditAndResetRange (ref rangeFinish, ref rangeStart);
 			if (firstRecognizedFileDate != startOfLog)
-				DoAuditMultidayRange (firstRecognizedFileDate + FLogData.LogStartTime, lastLog + 86400 + FLogData.LogStartTime);
+				DoAuditMultidayRange (firstRecognizedFileDate + FLogData.LogStartTime, lastLog + TAuditGlobal.cDate + FLogData.LogStartTime);
 
 			if (FOnAuditComplete != null)
 				FOnAuditComplete (editedDates);
@@ -631,7 +631,7 @@ namespace PrireTo.Audit
 			DayCalculators.OwnsObjects = true;
 
 			for (var j = 0; j <= Jurisdictions.Count - 1; j++) {
-				if (!((Jurisdictions [j].DrivingPerDay == 86400 * 15) && (Jurisdictions [j].OnDutyPerDay == 86400 * 15) && (Jurisdictions [j].OffDutyPerDay == 0)))
+				if (!((Jurisdictions [j].DrivingPerDay == TAuditGlobal.cDate * 15) && (Jurisdictions [j].OnDutyPerDay == TAuditGlobal.cDate * 15) && (Jurisdictions [j].OffDutyPerDay == 0)))
 					DayCalculators.Add (new TDayCalculator (Jurisdictions [j]));
 			}
 		}
@@ -841,7 +841,7 @@ namespace PrireTo.Audit
 			int oldestJurisTimestamp;
 			oldestJuris = aJurisdictionTimeline.JurisCode;
 			oldestJurisTimestamp = aJurisdictionTimeline.Timestamp;
-			if (DutyTimeline.EarliestTimestamp - oldestJurisTimestamp > 180 * 86400) {
+			if (DutyTimeline.EarliestTimestamp - oldestJurisTimestamp > 180 * TAuditGlobal.cDate) {
 				aJurisdictionTimeline.AddMoment (DutyTimeline.EarliestTimestamp, oldestJuris);
 				FJurisdictionAddedAtBeginningOfDataTimestamp = oldestJurisTimestamp;
 			}
@@ -853,14 +853,14 @@ namespace PrireTo.Audit
 				affectedFinish = finish;
 			else {
 				FLogData.JumpTo = finish;
-				FLogData.FindNextMinRest (86400);
+				FLogData.FindNextMinRest (TAuditGlobal.cDate);
 				FLogData.MoveToStartOfCurrentRest ();
 				FLogData.LogStartTimeline.MoveOnOrAfter (FLogData.Start);
 				affectedFinish = FLogData.LogStartTimeline.Timestamp;
 			}
 
 			FLogData.JumpTo = start;
-			FLogData.FindPriorMinRest (86400);
+			FLogData.FindPriorMinRest (TAuditGlobal.cDate);
 			FLogData.MoveOffRest (1);
 			FLogData.LogStartTimeline.MoveOnOrBefore (FLogData.Start);
 			affectedStart = FLogData.LogStartTimeline.Timestamp;
@@ -870,7 +870,7 @@ namespace PrireTo.Audit
 				affectedFinish = swap;
 			}
 			FLogData.JumpTo = start;
-			FLogData.FindPriorMinRest (86400);
+			FLogData.FindPriorMinRest (TAuditGlobal.cDate);
 			FLogData.MoveToStartOfCurrentRest ();
 			clearViolStart = FLogData.Start;
 			clearViolFinish = affectedFinish;
@@ -935,7 +935,7 @@ namespace PrireTo.Audit
 		{
 			AuditMode = (int)__Global.TAuditModeRec.Start;
 			FAffectedZoneStart = __Global.GetLogStartForTimestamp (start, FLogData.LogStartTime);
-			FAffectedZoneFinish = __Global.GetLogStartForTimestamp (finish, FLogData.LogStartTime) + 86400;
+			FAffectedZoneFinish = __Global.GetLogStartForTimestamp (finish, FLogData.LogStartTime) + TAuditGlobal.cDate;
 			FViolationGateway.ClearViolationRange (FLogData.DriverCode, (int)TViolationIndicator.AvgSpeed, FAffectedZoneStart, FAffectedZoneFinish, "*");
 			FLogData.LogDistanceTimeline.Shared = true;
 			FLogData.AnchorTimeline.Shared = true;
@@ -975,8 +975,8 @@ namespace PrireTo.Audit
 		{
 			AuditMode = (int)__Global.TAuditModeRec.Start;
 			FAffectedZoneStart = __Global.GetLogStartForTimestamp (start, FLogData.LogStartTime);
-			FAffectedZoneFinish = __Global.GetLogStartForTimestamp (finish + 86400 * 14, FLogData.LogStartTime) + 86400;
-			FLogData.DutyTimeline.MoveOnOrBefore (FAffectedZoneStart - 86400 * 14);
+			FAffectedZoneFinish = __Global.GetLogStartForTimestamp (finish + TAuditGlobal.cDate * 14, FLogData.LogStartTime) + TAuditGlobal.cDate;
+			FLogData.DutyTimeline.MoveOnOrBefore (FAffectedZoneStart - TAuditGlobal.cDate * 14);
 			FLogData.MultidayResetTimeline.ClearBetween (FAffectedZoneStart, FAffectedZoneFinish);
 			FViolationGateway.ClearViolationRange (FLogData.DriverCode, (int)TViolationIndicator.Multiday, FAffectedZoneStart, FAffectedZoneFinish, "*");
 			FMultidayCalculators.ClearAuditedThrough ();
@@ -999,16 +999,16 @@ namespace PrireTo.Audit
 
 				var tempEnd = FLogData.Finish;
 				if (FLogData.Finish == int.MaxValue)
-					tempEnd = FLogData.Finish - 86400;
+					tempEnd = FLogData.Finish - TAuditGlobal.cDate;
 				if (CurMultidayAudit.AuditedThrough < tempEnd) {
 					var tempLogStart = __Global.GetLogStartForTimestamp (tempEnd, FLogData.LogStartTime);
 					if (tempLogStart != tempEnd)
-						tempLogStart = tempLogStart + 86400;
+						tempLogStart = tempLogStart + TAuditGlobal.cDate;
 					CurMultidayAudit.AuditMode = (int)__Global.TAuditModeRec.Start;
 					CurMultidayAudit.OnMultidayDetails = FOnMultidayDetails;
 					CurMultidayAudit.Timestamp = tempLogStart;
 					if (FOnMultidayTotals != null)
-						FOnMultidayTotals (__Global.TimestampEsToSys (tempLogStart), (float)(((float)(CurMultidayAudit.Available) / (3600))), (float)(((float)(CurMultidayAudit.Used) / (3600))), (float)(((float)(CurMultidayAudit.Jurisdiction.MultidayHours) / (3600))), CurMultidayAudit.Jurisdiction.MultidayDaysSize / 86400, __Global.TimestampEsToSys (CurMultidayAudit.LastResetAt));
+						FOnMultidayTotals (__Global.TimestampEsToSys (tempLogStart), (float)(((float)(CurMultidayAudit.Available) / (TAuditGlobal.c1hr))), (float)(((float)(CurMultidayAudit.Used) / (TAuditGlobal.c1hr))), (float)(((float)(CurMultidayAudit.Jurisdiction.MultidayHours) / (TAuditGlobal.c1hr))), CurMultidayAudit.Jurisdiction.MultidayDaysSize / TAuditGlobal.cDate, __Global.TimestampEsToSys (CurMultidayAudit.LastResetAt));
 				}
 				if (FLogData.Start != tempJurData)
 					FLogData.JumpTo = tempJurData;
@@ -1049,10 +1049,10 @@ namespace PrireTo.Audit
 			available = CurMultidayAudit.Available;
 			used = CurMultidayAudit.Used;
 			limit = jurisdiction.MultidayHours;
-			days = jurisdiction.MultidayDaysSize / 86400;
+			days = jurisdiction.MultidayDaysSize / TAuditGlobal.cDate;
 			lastResetAt = CurMultidayAudit.LastResetAt;
 			if (FOnMultidayTotals != null)
-				FOnMultidayTotals (__Global.TimestampEsToSys (aAuditPoint), (float)(((float)(CurMultidayAudit.Available) / (3600))), (float)(((float)(CurMultidayAudit.Used) / (3600))), (float)(((float)(jurisdiction.MultidayHours) / (3600))), jurisdiction.MultidayDaysSize / 86400, __Global.TimestampEsToSys (CurMultidayAudit.LastResetAt));
+				FOnMultidayTotals (__Global.TimestampEsToSys (aAuditPoint), (float)(((float)(CurMultidayAudit.Available) / (TAuditGlobal.c1hr))), (float)(((float)(CurMultidayAudit.Used) / (TAuditGlobal.c1hr))), (float)(((float)(jurisdiction.MultidayHours) / (TAuditGlobal.c1hr))), jurisdiction.MultidayDaysSize / TAuditGlobal.cDate, __Global.TimestampEsToSys (CurMultidayAudit.LastResetAt));
 			FLogData.AnchorTimeline.Shared = true;
 			FLogData.DutyTimeline.Shared = true;
 			FLogData.JurisdictionTimeline.Shared = true;
@@ -1067,8 +1067,8 @@ namespace PrireTo.Audit
 		{
 			AuditMode = (int)__Global.TAuditModeRec.Start;
 			FAffectedZoneStart = __Global.GetLogStartForTimestamp (start, FLogData.LogStartTime);
-			FAffectedZoneFinish = __Global.GetLogStartForTimestamp (finish + 14 * 86400, FLogData.LogStartTime) + 86400;
-			FLogData.DutyTimeline.MoveOnOrBefore (FAffectedZoneStart - 14 * 86400);
+			FAffectedZoneFinish = __Global.GetLogStartForTimestamp (finish + 14 * TAuditGlobal.cDate, FLogData.LogStartTime) + TAuditGlobal.cDate;
+			FLogData.DutyTimeline.MoveOnOrBefore (FAffectedZoneStart - 14 * TAuditGlobal.cDate);
 			FViolationGateway.ClearViolationRange (FLogData.DriverCode, (int)TViolationIndicator.Multiday, FAffectedZoneStart, FAffectedZoneFinish, "*");
 			FViolationGateway.RecapClearRange (FLogData.DriverCode, __Global.TimestampEsToSys (FAffectedZoneStart), __Global.TimestampEsToSys (FAffectedZoneFinish));
 			FLogData.AnchorTimeline.QuickInsert (FAffectedZoneStart);
@@ -1085,7 +1085,7 @@ namespace PrireTo.Audit
 			if (restLength > 0)
 				FLogData.DutyTimeline.AddMoment (auditTimestamp, (int)TLogDutyStatus.Sleeper, false);
 			FLogData.DutyTimeline.AddMoment (auditTimestamp + restLength, (int)TLogDutyStatus.Driving, false);
-			FLogData.DutyTimeline.AddMoment (auditTimestamp + restLength + 86400, (int)TLogDutyStatus.OffDuty, false);
+			FLogData.DutyTimeline.AddMoment (auditTimestamp + restLength + TAuditGlobal.cDate, (int)TLogDutyStatus.OffDuty, false);
 			return auditTimestamp + restLength + 1;
 		}
 
@@ -1205,19 +1205,19 @@ namespace PrireTo.Audit
 
 			}
 
-			if (auditJurisdiction.MaxShiftSize != 86400 * 15) {
+			if (auditJurisdiction.MaxShiftSize != TAuditGlobal.cDate * 15) {
 				aSnap = new TAuditSnapshotItem (TViolationIndicator.Shift, auditTimestamp + auditJurisdiction.MaxShiftSize, auditJurisdiction.Name, "", auditJurisdiction.MaxShiftSize, 0, auditJurisdiction.MaxShiftSize, (int)TLogDutyStatus.OnDuty, indicatesThereIsAnotherResetAvailable, hadContinuousRestTotalingThisMuchTime, hadContinuousRestTotalingThisMuchTimeWhenLastReset, auditTimestamp, auditTimestamp
 				);
 				createSnap.Add (aSnap);
 			}
 
-			if (auditJurisdiction.MaxUnbrokenDrivingSize != 86400 * 15) {
+			if (auditJurisdiction.MaxUnbrokenDrivingSize != TAuditGlobal.cDate * 15) {
 				aSnap = new TAuditSnapshotItem (TViolationIndicator.RestBreak, auditTimestamp + auditJurisdiction.MaxUnbrokenDrivingSize, auditJurisdiction.Name, "", auditJurisdiction.MaxUnbrokenDrivingSize, 0, auditJurisdiction.MaxUnbrokenDrivingSize, (int)TLogDutyStatus.OnDuty, indicatesThereIsAnotherResetAvailable, hadContinuousRestTotalingThisMuchTime, hadContinuousRestTotalingThisMuchTimeWhenLastReset, auditTimestamp, auditTimestamp
 				);
 				createSnap.Add (aSnap);
 			}
 
-			if (auditJurisdiction.MaxOnDutySize != 86400 * 15) {
+			if (auditJurisdiction.MaxOnDutySize != TAuditGlobal.cDate * 15) {
 				aSnap = new TAuditSnapshotItem (TViolationIndicator.OnDuty, auditTimestamp + auditJurisdiction.MaxOnDutySize, auditJurisdiction.Name, "", auditJurisdiction.MaxOnDutySize, 0, auditJurisdiction.MaxOnDutySize, (int)TLogDutyStatus.OnDuty, indicatesThereIsAnotherResetAvailable, hadContinuousRestTotalingThisMuchTime, hadContinuousRestTotalingThisMuchTimeWhenLastReset, auditTimestamp, auditTimestamp
 				);
 				createSnap.Add (aSnap);
@@ -1229,7 +1229,7 @@ namespace PrireTo.Audit
 				createSnap.Add (aSnap);
 			}
 
-			if (auditJurisdiction.LocalLogMaxShiftHours != 86400 * 15) {
+			if (auditJurisdiction.LocalLogMaxShiftHours != TAuditGlobal.cDate * 15) {
 
 				aSnap = new TAuditSnapshotItem (TViolationIndicator.LocalLogShift, auditTimestamp + auditJurisdiction.LocalLogMaxShiftHours, auditJurisdiction.Name, "", auditJurisdiction.LocalLogMaxShiftHours, 0, auditJurisdiction.LocalLogMaxShiftHours, (int)TLogDutyStatus.OnDuty, indicatesThereIsAnotherResetAvailable, hadContinuousRestTotalingThisMuchTime, hadContinuousRestTotalingThisMuchTimeWhenLastReset, auditTimestamp, auditTimestamp
 				);
@@ -1293,7 +1293,7 @@ namespace PrireTo.Audit
 			}
 			var endOfInteresting = auditTimestamp;
 			if (!addDrivingToEnd)
-				endOfInteresting = auditTimestamp + 4 * 86400;
+				endOfInteresting = auditTimestamp + 4 * TAuditGlobal.cDate;
 			DutyTimeline.DeleteRange (endOfInteresting, int.MaxValue);
 			if (DutyTimeline.Count () > 0) {
 				dutyMoment = new TDutyMoment ();
@@ -1307,7 +1307,7 @@ namespace PrireTo.Audit
 				DutyTimeline.Insert (dutyMoment);
 
 				dutyMoment2 = new TDutyMoment ();
-				dutyMoment2.Timestamp = auditTimestamp + 2 * 86400;
+				dutyMoment2.Timestamp = auditTimestamp + 2 * TAuditGlobal.cDate;
 				dutyMoment2.DutyStatus = (int)TLogDutyStatus.OffDuty;
 				DutyTimeline.Insert (dutyMoment2);
 			}
@@ -1324,7 +1324,7 @@ namespace PrireTo.Audit
 				aSnap = new TAuditSnapshotItem (Violations [j].Rule, Violations [j].StartTime, CurSpanningAudit.JurisCode, "", violateBy, avail, violateLimit, lastDutyStatusStarted, indicatesThereIsAnotherResetAvailable, hadContinuousRestTotalingThisMuchTime, hadContinuousRestTotalingThisMuchTimeWhenLastReset, logStart, lastRestStarted);
 				createSnap.AddIfNewest (aSnap);
 			}
-			if (RawMultidayLimit != 86400 * 15) {
+			if (RawMultidayLimit != TAuditGlobal.cDate * 15) {
 				CurMultidayAudit.AuditMode = (int)__Global.TAuditModeRec.Middle;
 				CurMultidayAudit.Timestamp = auditTimestamp;
 				aSnap = new TAuditSnapshotItem (TViolationIndicator.Multiday, auditTimestamp, CurSpanningAudit.JurisCode, "multiday", CurMultidayAudit.Available, CurMultidayAudit.Used, CurMultidayAudit.Limit, lastDutyStatusStarted, indicatesThereIsAnotherResetAvailable, hadContinuousRestTotalingThisMuchTime, hadContinuousRestTotalingThisMuchTimeWhenLastReset, logStart, lastRestStarted);
@@ -1361,7 +1361,7 @@ namespace PrireTo.Audit
 			oneSize = CurSpanningAudit.Jurisdiction.MinSplitRestSize;
 			cycleSize = CurSpanningAudit.Jurisdiction.MultidayResetSize;
 			daySize = CurSpanningAudit.Jurisdiction.MinPrimarySplitRestSize;
-			endOfTheDay = __Global.GetLogStartForTimestamp (auditTimestamp, FLogData.LogStartTime) + 86400;
+			endOfTheDay = __Global.GetLogStartForTimestamp (auditTimestamp, FLogData.LogStartTime) + TAuditGlobal.cDate;
 			FLogData.JumpTo = auditTimestamp;
 			longestSplitableRest = FLogData.FindLengthOfSplittableRest (auditTimestamp, CurSpanningAudit.Jurisdiction.SplitableOffDuty);
 			shortestSplitableRest = FLogData.FindLengthOfRest (auditTimestamp);
