@@ -343,11 +343,11 @@ namespace Eclipse.Logbook.Application.Controller
 
             Model.ButtonStates[buttonNames.OffDutyOil].IsVisible = AllowOffDutyOil;
 
-            Model.ButtonStates[buttonNames.OffDuty].IsSelected = !isPilot && ((dutyStatus == DutyStatus.OffDuty) || (dutyStatus == DutyStatus.Status5));
+            Model.ButtonStates[buttonNames.OffDuty].IsSelected = !isPilot && ((dutyStatus == DutyStatus.OffDuty) || (dutyStatus == DutyStatus.OffDutyDriving));
             Model.ButtonStates[buttonNames.Sleeper].IsSelected = !isPilot && (dutyStatus == DutyStatus.Sleeper);
             Model.ButtonStates[buttonNames.Driving].IsSelected = isPilot;
-            Model.ButtonStates[buttonNames.OnDuty].IsSelected = !isPilot && ((dutyStatus == DutyStatus.OnDuty) || (dutyStatus == DutyStatus.Status3));
-            Model.ButtonStates[buttonNames.OffDutyOil].IsSelected = !isPilot && (dutyStatus == DutyStatus.Status6);
+            Model.ButtonStates[buttonNames.OnDuty].IsSelected = !isPilot && ((dutyStatus == DutyStatus.OnDuty) || (dutyStatus == DutyStatus.Driving));
+            Model.ButtonStates[buttonNames.OffDutyOil].IsSelected = !isPilot && (dutyStatus == DutyStatus.OffDutyOilfield);
             Model.ButtonStates[buttonNames.PersonalUse].IsSelected = PersonalUseIsActive();
 
             Model.ButtonStates[buttonNames.OffDuty].IsDimmed = false;

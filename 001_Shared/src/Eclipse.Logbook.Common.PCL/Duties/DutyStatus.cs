@@ -7,10 +7,10 @@ namespace Eclipse.Logbook.Types
 	{
 		public const int OffDuty = 1;
 		public const int Sleeper = 2;
-		public const int Status3 = 3;
+		public const int Driving = 3;
 		public const int OnDuty = 4;
-		public const int Status5 = 5;
-		public const int Status6 = 6;
+		public const int OffDutyDriving = 5;
+		public const int OffDutyOilfield = 6;
 
 		public int IntCode { get; set; }
 		public string StringCode { get; set; }
