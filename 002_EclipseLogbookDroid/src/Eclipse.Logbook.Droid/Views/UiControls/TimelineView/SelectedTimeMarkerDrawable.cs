@@ -94,20 +94,20 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
 			LocationTextPaint.TextAlign = Android.Graphics.Paint.Align.Center;
 			LocationTextPaint.TextSize = LayoutManager.GetSmallTextSize();
 			Text = Eclipse.Logbook.Types.CurrentTime.UtcToLocal(SelectedTime, Timezone).ToString("h:mm tt");
-			int val = (int)Math.Round(LayoutManager.TimestampToColumn(SelectedTime, LeftEdge));
+			int selectedColumn = (int)Math.Round(LayoutManager.TimestampToColumn(SelectedTime, LeftEdge));
 			radius = layoutManager.GetUnSelectedMomentRadius();
 			TextBounds = new Rect();
 			TextPaint.GetTextBounds(Text, 0, Text.Length, TextBounds);
-			TextBoxBounds = new Rect(val - (TextBounds.Width() + 4) / 2, (int)LayoutManager.GetTopOfTimelineSecondTextLine(), val, (int)LayoutManager.GetTopOfTimelineSecondTextLine() + TextBounds.Height() + LayoutManager.GetMargin() * 2);
+			TextBoxBounds = new Rect(selectedColumn - (TextBounds.Width() + 4) / 2, (int)LayoutManager.GetTopOfTimelineSecondTextLine(), selectedColumn, (int)LayoutManager.GetTopOfTimelineSecondTextLine() + TextBounds.Height() + LayoutManager.GetMargin() * 2);
 			LocationBounds = new Rect();
 			LocationTextPaint.GetTextBounds("Greeley, CO", 0, "Greeley, CO".Length, LocationBounds);
 			if (LayoutManager.IsLocationSectionVisible)
 			{
-				LocationTextBounds = new Rect(val, (int)LayoutManager.GetLocationSectionTop() + LayoutManager.GetMargin(), val, (int)(LayoutManager.GetLocationSectionTop() - LayoutManager.GetLocationSectionHeight() - LayoutManager.GetMargin()));
+				LocationTextBounds = new Rect(selectedColumn, (int)LayoutManager.GetLocationSectionTop() + LayoutManager.GetMargin(), selectedColumn, (int)(LayoutManager.GetLocationSectionTop() - LayoutManager.GetLocationSectionHeight() - LayoutManager.GetMargin()));
 			}
 			else
 			{
-				LocationTextBounds = new Rect(val, LayoutManager.GetMomentBarBottom() - LocationBounds.Height() - LayoutManager.GetMargin() * 2, val, LayoutManager.GetMomentBarBottom() - LayoutManager.GetMargin());
+				LocationTextBounds = new Rect(selectedColumn, LayoutManager.GetMomentBarBottom() - LocationBounds.Height() - LayoutManager.GetMargin() * 2, selectedColumn, LayoutManager.GetMomentBarBottom() - LayoutManager.GetMargin());
 			}
 		}
 
@@ -129,49 +129,49 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
 			DutyRowMarkerPaint.Color = HighlightColor;
 			LocationTextPaint.Color = StandardColor;
 			Visible = visible;
-			int val = (int)Math.Round(LayoutManager.TimestampToColumn(SelectedTime, LeftEdge));
+			int selectedColumn = (int)Math.Round(LayoutManager.TimestampToColumn(SelectedTime, LeftEdge));
 			base.Bounds.Top = LayoutManager.Height - LayoutManager.GetMomentBarHeight();
-			base.Bounds.Left = val - radius / 2;
+			base.Bounds.Left = selectedColumn - radius / 2;
 			base.Bounds.Bottom = base.Bounds.Top + radius;
 			base.Bounds.Right = base.Bounds.Left + radius / 2;
-			TextBoxBounds.Left = val - (TextBounds.Width() + 4) / 2;
-			TextBoxBounds.Right = val + (TextBounds.Width() + 4) / 2;
-			int num = TextBoxBounds.CenterX();
+			TextBoxBounds.Left = selectedColumn - (TextBounds.Width() + 4) / 2;
+			TextBoxBounds.Right = selectedColumn + (TextBounds.Width() + 4) / 2;
+			int textBoxCenterX = TextBoxBounds.CenterX();
 			int timebarSectionHeight = LayoutManager.GetTimebarSectionHeight();
 			int height = LayoutManager.Height;
 			int momentBarHeight = LayoutManager.GetMomentBarHeight();
-			int num2 = height - momentBarHeight;
-			canvas.DrawLine(num, timebarSectionHeight, num, num2, LinePaint);
+			int momentBarTop = height - momentBarHeight;
+			canvas.DrawLine(textBoxCenterX, timebarSectionHeight, textBoxCenterX, momentBarTop, LinePaint);
 			canvas.DrawRoundRect(new RectF(TextBoxBounds), 3.5f, 3.5f, BoxPaint);
 			canvas.DrawText(Text, TextBoxBounds.Left + TextBoxBounds.Width() / 2, TextBoxBounds.Top + TextBoxBounds.Height() / 2 + (TextBounds.Bottom - TextBounds.Top) / 2, TextPaint);
 			float x = (float)LayoutManager.TimestampToColumn(SelectedTime, LeftEdge);
-			float num3 = LayoutManager.Height - LayoutManager.GetMomentBarHeight() / 2;
-			int num4 = LayoutManager.GetMomentBarHeight() / 2 - LayoutManager.GetMargin() * 2;
+			float momentBarCenterY = LayoutManager.Height - LayoutManager.GetMomentBarHeight() / 2;
+			int circleRadius = LayoutManager.GetMomentBarHeight() / 2 - LayoutManager.GetMargin() * 2;
 			if (!string.IsNullOrEmpty(Location))
 			{
 				LocationTextPaint.GetTextBounds(Location, 0, Location.Length, LocationBounds);
-				LocationTextBounds.Left = val + num4 + LayoutManager.GetMargin() * 2;
-				LocationTextBounds.Right = val + num4 + LocationBounds.Width() + LayoutManager.GetMargin() * 2;
+				LocationTextBounds.Left = selectedColumn + circleRadius + LayoutManager.GetMargin() * 2;
+				LocationTextBounds.Right = selectedColumn + circleRadius + LocationBounds.Width() + LayoutManager.GetMargin() * 2;
 				canvas.Save();
 				LocationTextBounds.Top = LayoutManager.GetMomentBarTop() + LayoutManager.GetMargin();
 				canvas.DrawText(Location, LocationTextBounds.Left + LocationTextBounds.Width() / 2, LocationTextBounds.Top + LocationTextBounds.Height() / 2 + (LocationBounds.Bottom - LocationBounds.Top) / 2, LocationTextPaint);
 			}
 			if (DutyRow > 0 && DutyRow <= 4)
 			{
-				int num5 = LayoutManager.GetUnSelectedMomentRadius() / 2;
-				DutyRowMarkerBounds = new RectF(val - num5, LayoutManager.GetRowCenter(DutyRow) - num5, val + num5, LayoutManager.GetRowCenter(DutyRow) + num5);
-				canvas.DrawRoundRect(DutyRowMarkerBounds, val, LayoutManager.GetRowCenter(DutyRow), DutyRowMarkerPaint);
+				int markerRadius = LayoutManager.GetUnSelectedMomentRadius() / 2;
+				DutyRowMarkerBounds = new RectF(selectedColumn - markerRadius, LayoutManager.GetRowCenter(DutyRow) - markerRadius, selectedColumn + markerRadius, LayoutManager.GetRowCenter(DutyRow) + markerRadius);
+				canvas.DrawRoundRect(DutyRowMarkerBounds, selectedColumn, LayoutManager.GetRowCenter(DutyRow), DutyRowMarkerPaint);
 			}
-			float num6 = (float)LayoutManager.TimestampToColumn(SelectedRangeStart, LeftEdge);
-			float num7 = (float)LayoutManager.TimestampToColumn(SelectedRangeEnd, LeftEdge);
-			float num8 = num3 - radius / 2f;
-			float num9 = num3 + radius / 2f;
-			canvas.DrawLine(num6, num8, num7, num8, LinePaint);
-			canvas.DrawLine(num6, num9, num7, num9, LinePaint);
-			canvas.DrawCircle(x, num3, num4, CirclePaint);
-			canvas.DrawCircle(x, num3, num4, LinePaint);
+			float rangeStartX = (float)LayoutManager.TimestampToColumn(SelectedRangeStart, LeftEdge);
+			float rangeEndX = (float)LayoutManager.TimestampToColumn(SelectedRangeEnd, LeftEdge);
+			float rangeTopY = momentBarCenterY - radius / 2f;
+			float rangeBottomY = momentBarCenterY + radius / 2f;
+			canvas.DrawLine(rangeStartX, rangeTopY, rangeEndX, rangeTopY, LinePaint);
+			canvas.DrawLine(rangeStartX, rangeBottomY, rangeEndX, rangeBottomY, LinePaint);
+			canvas.DrawCircle(x, momentBarCenterY, circleRadius, CirclePaint);
+			canvas.DrawCircle(x, momentBarCenterY, circleRadius, LinePaint);
 			TouchArea.Top = LayoutManager.Height - LayoutManager.GetMomentBarHeight() - LayoutManager.GetTouchFlub();
-			TouchArea.Left = (float)LayoutManager.TimestampToColumn(SelectedTime) - num4 - LayoutManager.GetTouchFlub();
+			TouchArea.Left = (float)LayoutManager.TimestampToColumn(SelectedTime) - circleRadius - LayoutManager.GetTouchFlub();
 			TouchArea.Right = (float)LayoutManager.TimestampToColumn(SelectedRangeEnd) + radius + LayoutManager.GetTouchFlub();
 			TouchArea.Bottom = LayoutManager.Height + LayoutManager.GetTouchFlub();
 		}
