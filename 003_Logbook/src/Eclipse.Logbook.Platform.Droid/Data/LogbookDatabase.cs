@@ -414,22 +414,22 @@ namespace Eclipse.Logbook.Data
                 moment.CommittedUtc = PersistedButNotCommited;
                 moment.LastModified = ELogbook.CurrentTime.UtcNow;
 
-                ELogbook.DutyMoment exiting = me.Table<ELogbook.DutyMoment>().Where(x => x.DriverId.Equals(moment.DriverId) &&
+                ELogbook.DutyMoment existing = me.Table<ELogbook.DutyMoment>().Where(x => x.DriverId.Equals(moment.DriverId) &&
                                                                                     x.TimestampUtcInt.Equals(moment.TimestampUtcInt) &&
                                                                                     x.CommittedUtcInt.Equals(moment.CommittedUtcInt)).FirstOrDefault();
 
-                if (exiting == null)
+                if (existing == null)
                 {
-                    string doit = "Insert [" + moment.TimestampUtc + " DS: " + moment.DutyStatus + "]";
-                    AppHelperBase.Logger.Debug("database", doit);
+                    string logMessage = "Insert [" + moment.TimestampUtc + " DS: " + moment.DutyStatus + "]";
+                    AppHelperBase.Logger.Debug("database", logMessage);
                     me.Insert(moment);
                 }
                 else
                 {
-                    moment.Id = exiting.Id;
+                    moment.Id = existing.Id;
                     
-                    string doit = "Update [" + moment.TimestampUtc + " DS: " + moment.DutyStatus + "]";
-                    AppHelperBase.Logger.Debug("database", doit);
+                    string logMessage = "Update [" + moment.TimestampUtc + " DS: " + moment.DutyStatus + "]";
+                    AppHelperBase.Logger.Debug("database", logMessage);
                     me.Update(moment);
                 }
             }

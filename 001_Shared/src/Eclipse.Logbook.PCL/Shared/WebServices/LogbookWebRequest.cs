@@ -47,7 +47,7 @@ namespace Eclipse.Logbook.Shared.WebRequests
                     {
                         request.ContentType = "application/x-www-form-urlencoded";
 
-                        Task asyncWitus = Task.Factory.FromAsync<Stream>(request.BeginGetRequestStream, request.EndGetRequestStream, null)
+                        Task requestStreamTask = Task.Factory.FromAsync<Stream>(request.BeginGetRequestStream, request.EndGetRequestStream, null)
                             .ContinueWith(stream =>
                             {
                                 using (StreamWriter sw = new StreamWriter(stream.Result))
@@ -56,7 +56,7 @@ namespace Eclipse.Logbook.Shared.WebRequests
                                 }
                             });
 
-                        if(!asyncWitus.Wait(settings.Timeout))
+                        if(!requestStreamTask.Wait(settings.Timeout))
                         {
                             request.Abort();
                             throw new Exception("Request timeout exceeded.");

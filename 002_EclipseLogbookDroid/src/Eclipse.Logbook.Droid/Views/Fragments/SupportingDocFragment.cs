@@ -186,14 +186,14 @@ namespace Eclipse.Logbook.Views.Fragments
                 builder.SetTitle("Confirm delete");
                 builder.SetMessage("Are you sure you want to delete this Supporting Document?");
 
-                builder.SetPositiveButton("Deleted", delegate (object senderAlert, DialogClickEventArgs aargs)
+                builder.SetPositiveButton("Deleted", delegate (object senderAlert, DialogClickEventArgs alertArgs)
                 {
                     supportingDocController.DeleteSupportingDocById(Id);
                     HomeActivity.NavigateTo<SupportingDocListFragment>((HomeActivity)Activity, HomeActivity.SupportingDocListTag,
                         new KeyValuePair<string, string>("datepos", DateSpinner.SelectedItemPosition.ToString()));
                 });
 
-                builder.SetNegativeButton("Cancel", delegate (object senderAlert, DialogClickEventArgs aargs)
+                builder.SetNegativeButton("Cancel", delegate (object senderAlert, DialogClickEventArgs alertArgs)
                 {
                     Toast.MakeText(Activity, "Cancelled", ToastLength.Short).Show();
                 });

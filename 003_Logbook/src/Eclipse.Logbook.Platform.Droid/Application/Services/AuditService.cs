@@ -342,7 +342,7 @@ namespace Eclipse.Logbook.Application.Services
 
 				var limitsResult = new List<HosRule> ();
 				var restResult = new List<RestForcast> ();
-				var vealations = new List<HosViolation> ();
+				var violations = new List<HosViolation> ();
 
 				try {
 
@@ -436,7 +436,7 @@ namespace Eclipse.Logbook.Application.Services
 							logger.StartTask ("Audit - GetViolations");
 
 							foreach (var element in this.auditor.GetViolations(options.DefaultJurisdiction, 75.0F, to)) {
-								vealations.Add(new HosViolation(){
+								violations.Add(new HosViolation(){
 									DriverCode = element.DriverCode,
 									Rule = element.Rule,
 									Jurisdiction = element.Jurisdiction,
@@ -458,7 +458,7 @@ namespace Eclipse.Logbook.Application.Services
 						results.HosRules = patchedUpLimits(options.AuditAsOf, limitsResult);
 
 						results.RestForcasts = restResult;
-						results.HosViolations = vealations;
+						results.HosViolations = violations;
 						results.LastAuditTimestamp = CurrentTime.UtcNow;
 					}
 				} catch (Exception ex) {

@@ -327,9 +327,9 @@ namespace Eclipse.Logbook.Data
 
         public void PushFakeServerHistoryInPlace()
         {
-            const string meow = "              | |EOBR  |Eclipse   |MASTER    |        |1\n" +
+            const string fakeServerHistory = "              | |EOBR  |Eclipse   |MASTER    |        |1\n" +
                                 "20130912014541| |MASTER|TRACTOR|65||A|20130902014541|901";
-            LocalFile.Write("65", "History", meow);
+            LocalFile.Write("65", "History", fakeServerHistory);
         }
     }
 }

@@ -835,7 +835,7 @@ namespace Eclipse.Logbook.Views.Fragments
                         BusType = Activate6pinCableRadioButton.Checked ? "7" : "9"
                     });
 
-                    var energonBusType = Activate9pinCableRadioButton.Checked ? "9" : "7";
+                    var busType = Activate9pinCableRadioButton.Checked ? "9" : "7";
                     LogbookDatabase.Set("Current", "SerialNumber", DeviceSerialNumberEditText.Text);
 
                     HomeScreenController.TryHarmonizeWithServer(() => { });
@@ -850,7 +850,7 @@ namespace Eclipse.Logbook.Views.Fragments
                         TruckVinEditText.Text,
                         DeviceSerialNumberEditText.Text,
                         DevicePinEditText.Text,
-                        energonBusType).Execute();
+                        busType).Execute();
 
                     ActivateScoutController.SaveCertifiedCommands(certifiedCommands);
                 })
