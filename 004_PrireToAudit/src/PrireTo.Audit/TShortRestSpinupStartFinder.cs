@@ -15,7 +15,6 @@ namespace PrireTo.Audit
 
         public override void Execute()
         {
-          TShortRestSpinupStartFinder This = this;
           int grabbedShortRestLength;
           int sRestStart;
           int startLog;
@@ -26,7 +25,7 @@ namespace PrireTo.Audit
 
           do
           {
-            if (FLogData.FindShortRestPossibility(This.FullRestSize,This.MinShortRestSize,This.MaxWorkTime, ref sRestStart, ref grabbedShortRestLength))
+            if (FLogData.FindShortRestPossibility(FullRestSize,MinShortRestSize,MaxWorkTime, ref sRestStart, ref grabbedShortRestLength))
               startLog = __Global.GetLogStartForTimestamp(grabbedShortRestLength,FLogStartTime);
           }
           while (!(__Global.EsTimestampDiff(startLog,sRestStart) >= LookBackLogCount*24*60*60));
@@ -35,12 +34,11 @@ namespace PrireTo.Audit
 
         public virtual void Execute(int curFullRestSize, int curMinShortRestSize, int curMaxWorkTime, int curLogStartTime, int curLookBackLogCount)
         {
-          TShortRestSpinupStartFinder This = this;
-          This.FullRestSize = curFullRestSize;
-          This.MinShortRestSize = curMinShortRestSize;
-          This.MaxWorkTime = curMaxWorkTime;
-          This.LogStartTime = curLogStartTime;
-          This.LookBackLogCount = curLookBackLogCount;
+          FullRestSize = curFullRestSize;
+          MinShortRestSize = curMinShortRestSize;
+          MaxWorkTime = curMaxWorkTime;
+          LogStartTime = curLogStartTime;
+          LookBackLogCount = curLookBackLogCount;
           Execute();
         }
 

@@ -73,14 +73,12 @@ namespace PrireTo.Audit
 
 		private void AddShiftSegment(int aStartOfSplit, int finishOfSplit, int RestType)
 		{
-			TRestTimelineBuilder2003 This = this;
-			This.AddSegment(FLogData.ShiftRestTimeline, aStartOfSplit, finishOfSplit, RestType);
+			AddSegment(FLogData.ShiftRestTimeline, aStartOfSplit, finishOfSplit, RestType);
 		}
 
 		private void AddSplitSegment(int aStartOfSplit, int finishOfSplit, int RestType)
 		{
-			TRestTimelineBuilder2003 This = this;
-			This.AddSegment(FLogData.SplitRestTimeline, aStartOfSplit, finishOfSplit, RestType);
+			AddSegment(FLogData.SplitRestTimeline, aStartOfSplit, finishOfSplit, RestType);
 		}
 		
 		private int CalculateEndOfSucceedingFullRest()
@@ -181,8 +179,6 @@ namespace PrireTo.Audit
 
 		protected void PairRestSegments()
 		{
-			TRestTimelineBuilder2003 This = this;
-
 			int pos = FEndOfPrecedingFullRest;
 			FSplitSegmenter.JumpTo = FEndOfPrecedingFullRest;
 			LargestSplit = FInitialSplitSize;
@@ -193,7 +189,7 @@ namespace PrireTo.Audit
 				if ((FSplitSegmenter.Timeline as TRestTimeline).RestType != TRestType.RTNone)
 					if (ValidPairFound(LargestSplit, FSplitSegmenter.Length))
 					{
-						pos = This.ProcessSplitsBetweenBoundaries(pos);
+						pos = ProcessSplitsBetweenBoundaries(pos);
 						LargestSplit = FSplitSegmenter.Length;
 					}
 				else TrackLargestSplit(FSplitSegmenter.Length);
@@ -204,42 +200,36 @@ namespace PrireTo.Audit
 		
 		protected void PickSegmentsToPair(int posOfCurrent, int endOfCurrent, int posOfLargest, int posOfNearest)
 		{
-			TRestTimelineBuilder2003 This = this;
-
 			FSplitSegmenter.JumpTo = posOfLargest;
-			This.AddShiftSegment(FSplitSegmenter.Start, FSplitSegmenter.Finish, TRestType.RTMegasleeper);
+			AddShiftSegment(FSplitSegmenter.Start, FSplitSegmenter.Finish, TRestType.RTMegasleeper);
 
-			if (posOfCurrent < This.EndOfWindow())
+			if (posOfCurrent < EndOfWindow())
 			{
-				This.AddSplitSegment(posOfCurrent, endOfCurrent, TRestType.RTSplitNear2);
+				AddSplitSegment(posOfCurrent, endOfCurrent, TRestType.RTSplitNear2);
 				FSplitSegmenter.JumpTo = posOfNearest;
 				if ((FSplitSegmenter.Timeline as TRestTimeline).RestType == TRestType.RTSplitNear2)
-					This.AddSplitSegment(FSplitSegmenter.Start, FSplitSegmenter.Finish, TRestType.RTSplitNear3);
+					AddSplitSegment(FSplitSegmenter.Start, FSplitSegmenter.Finish, TRestType.RTSplitNear3);
 				else
-					This.AddSplitSegment(FSplitSegmenter.Start, FSplitSegmenter.Finish, TRestType.RTSplitNear);
+					AddSplitSegment(FSplitSegmenter.Start, FSplitSegmenter.Finish, TRestType.RTSplitNear);
 			}
 		}
 		
 		protected void ProcessShiftSegment()
 		{
-			TRestTimelineBuilder2003 This = this;
-
-			if (This.IsSplittableRest(true))
+			if (IsSplittableRest(true))
 			{
 				if (ConsecutiveSplitRest == 0) StartOfSplit = FLogData.Start;
 				if (FLogData.Start < FStartOfSucceedingFullRest) ConsecutiveSplitRest += FLogData.Length;
 			}
 			else
 			{
-				This.NoteQualifiedSplitFromConsecutiveRest();
+				NoteQualifiedSplitFromConsecutiveRest();
 				ConsecutiveSplitRest = 0;
 			}
 		}
 		
 		protected int ProcessSplitsBetweenBoundaries(int earliestBoundary)
 		{
-			TRestTimelineBuilder2003 This = this;
-
 			LargestSplit = 0;
 
 			int minimumRequiredMegasleeper;
@@ -269,14 +259,14 @@ namespace PrireTo.Audit
 						nearestSplitPos = FSplitSegmenter.Start;
 						foundSplitPos = FSplitSegmenter.Finish;
 					}				
-					This.TrackLargestSplit(FSplitSegmenter.Length);
+					TrackLargestSplit(FSplitSegmenter.Length);
 					if (FSplitSegmenter.Length == LargestSplit && FSplitSegmenter.Length >= minimumRequiredMegasleeper)
 						pos = FSplitSegmenter.Start;
 				}
 				if (FSplitSegmenter.Start <= earliestBoundary) finished = true;
 				FSplitSegmenter.Prior();
 			}
-			if (pos > int.MinValue) This.PickSegmentsToPair(currentSplit, finish, pos, nearestSplitPos);
+			if (pos > int.MinValue) PickSegmentsToPair(currentSplit, finish, pos, nearestSplitPos);
 
 			int retVal = foundSplitPos;
 
@@ -382,19 +372,17 @@ namespace PrireTo.Audit
 
 		public void BuildRestTimelines(int endOfAuditRange)
 		{
-			TRestTimelineBuilder2003 This = this;
-
-			This.Clear();
+			Clear();
 
 			DoesValidPairExist = false;
 			FTimestamp = endOfAuditRange;
 			FEndOfPrecedingFullRest = FLogData.Start;		
-			FEndOfSucceedingFullRest = This.CalculateEndOfSucceedingFullRest();
-			FStartOfSucceedingFullRest = This.CalculateStartOfSucceedingFullRest();
+			FEndOfSucceedingFullRest = CalculateEndOfSucceedingFullRest();
+			FStartOfSucceedingFullRest = CalculateStartOfSucceedingFullRest();
 
-			This.InitializeWindow();
+			InitializeWindow();
 
-			FLogData.JumpTo = This.BeginningOfWindow();
+			FLogData.JumpTo = BeginningOfWindow();
 
 			LargestSplit = FInitialSplitSize;
 
@@ -402,16 +390,16 @@ namespace PrireTo.Audit
 			bool done = false;
 			while (!done)
 			{
-				This.ProcessSegment();
-				done = ((FLogData.Finish >= endOfAuditRange) || (FLogData.Finish >= This.EndOfWindow()) || (FLogData.Finish >= int.MaxValue));
+				ProcessSegment();
+				done = ((FLogData.Finish >= endOfAuditRange) || (FLogData.Finish >= EndOfWindow()) || (FLogData.Finish >= int.MaxValue));
 				FLogData.Next();
 			}
 
-			This.NoteQualifiedSplitFromConsecutiveRest();
+			NoteQualifiedSplitFromConsecutiveRest();
 
-			This.FinalizeWindow();
+			FinalizeWindow();
 
-			This.PairRestSegments();
+			PairRestSegments();
 
 			FLogData.JumpTo = FEndOfPrecedingFullRest;
 		}
