@@ -62,15 +62,12 @@ namespace Eclipse.Logbook.Data
 
 		public IQueryable CreateQuery(Expression expression)
 		{
-			IQueryable<object> interfac = new ODataClientContext<object> (this, expression);
-
-			return interfac;
+			return new ODataClientContext<object> (this, expression);
 		}
 
 		public IQueryable<T> CreateQuery<T>(Expression expression)
 		{
-			var queryable = new ODataClientContext<T>(this, expression);
-			return queryable;
+			return new ODataClientContext<T>(this, expression);
 		}
 
 		public T Execute<T>(Expression expression)
@@ -94,8 +91,7 @@ namespace Eclipse.Logbook.Data
 		{
 			var visitor = new ODataExpressionVisitor();
 			visitor.Visit(expression);
-			var result = this.Client.Get(BaseUrl + visitor.GetQueryString());
-			return result;
+			return this.Client.Get(BaseUrl + visitor.GetQueryString());
 		}
 	}
 }

@@ -19,8 +19,7 @@ namespace Eclipse.Logbook.Data.Converters
             {
                 var typeName = ((object)jObject[typeof(TimelineValueBase).GetProperty("SettingType").Name]).ToString();
             }
-            var instance = serializer.Deserialize(jObject.CreateReader());
-            return instance;
+            return serializer.Deserialize(jObject.CreateReader());
         }
         public override bool CanConvert(Type objectType)
         {
