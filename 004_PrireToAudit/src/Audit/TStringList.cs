@@ -51,7 +51,7 @@ namespace PrireTo.Audit
 
 		protected void SetItem(int index, string value)
 		{
-			FList[index] = (object) value;
+			FList[index] = value;
 		}
 
 		public string GetCommaText()
@@ -114,7 +114,7 @@ namespace PrireTo.Audit
 
 		public virtual int Add(string value)
 		{
-			return FList.Add((object) value);
+			return FList.Add(value);
 		}
 
 		public virtual void AddStrings(TStringList sl)
@@ -138,7 +138,7 @@ namespace PrireTo.Audit
 
 		public virtual void Insert(int index, string value)
 		{
-			FList.Insert(index, (object) value);
+			FList.Insert(index, value);
 		}
 
 		public int Count

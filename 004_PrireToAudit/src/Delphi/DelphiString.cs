@@ -77,12 +77,12 @@ namespace PrireTo.Audit
 
         public static DelphiString operator +(DelphiString Left, char aRight)
         {
-            return (string)Left + (string)aRight.ToString();
+            return (string)Left + aRight.ToString();
         }
 
         public static DelphiString operator +(char Left, DelphiString aRight)
         {
-            return (string)Left.ToString() + (string)aRight;
+            return Left.ToString() + (string)aRight;
         }
 
         public static bool operator ==(DelphiString Left, DelphiString Right)
@@ -158,9 +158,9 @@ namespace PrireTo.Audit
                     return true; //LHS ran out before RHS, so is a prefix
                 if (i >= aData2.Length)
                     return false; //RHS ran out before LHS, so LHS is not smaller
-                if ((uint)aData1[i] < (uint)aData2[i])
+                if (aData1[i] < aData2[i])
                     return true;
-                if ((uint)aData1[i] > (uint)aData2[i])
+                if (aData1[i] > aData2[i])
                     return false;
             }
             return false;
@@ -215,9 +215,9 @@ namespace PrireTo.Audit
                     return false; //LHS is shorter, so RHS is >
                 if (i >= aData2.Length)
                     return true; //RHS is shorter, so LHS is >
-                if ((uint)aData1[i] < (uint)aData2[i])
+                if (aData1[i] < aData2[i])
                     return false;
-                if ((uint)aData1[i] > (uint)aData2[i])
+                if (aData1[i] > aData2[i])
                     return true;
             }
             return false;
@@ -383,7 +383,7 @@ namespace PrireTo.Audit
 
         protected IEnumerator GetEnumerator()
         {
-            return ((DelphiString)this).SequenceImplementation.GetEnumerator();
+            return SequenceImplementation.GetEnumerator();
         }
 
         private char[] SequenceImplementation

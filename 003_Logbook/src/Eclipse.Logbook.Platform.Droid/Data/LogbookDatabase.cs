@@ -310,7 +310,7 @@ namespace Eclipse.Logbook.Data
             {                
                 foreach (var result in me.Table<LogbookCredential>().OrderBy(x => x.CredentialExpires))
                 {
-                    LogbookCredential credential = result as LogbookCredential;
+                    LogbookCredential credential = result;
                     retVal.Add(credential);
                 }
 

@@ -82,14 +82,14 @@ namespace Eclipse.Logbook.Shared.WebRequests
                                         }
                                         else if (typeof(R) == typeof(string) || status != HttpStatusCode.OK)
                                         {
-                                            return new LogbookWebResponse<R>((object)result)
+                                            return new LogbookWebResponse<R>(result)
                                             {
                                                 StatusCode = status
                                             };
                                         }
                                         else
                                         {
-                                            LogbookWebResponse<R> blob = new LogbookWebResponse<R>((object)JsonConvert.DeserializeObject<R>(result, new JsonSerializerSettings() { ReferenceLoopHandling = ReferenceLoopHandling.Ignore }));
+                                            LogbookWebResponse<R> blob = new LogbookWebResponse<R>(JsonConvert.DeserializeObject<R>(result, new JsonSerializerSettings() { ReferenceLoopHandling = ReferenceLoopHandling.Ignore }));
                                             blob.StatusCode = status;
                                             return blob;
                                         }
@@ -105,7 +105,7 @@ namespace Eclipse.Logbook.Shared.WebRequests
 
                     if (!task.Wait(settings.Timeout))
                     {
-                        ((HttpWebRequest)request).Abort();
+                        request.Abort();
                         throw new Exception("Request timeout exceeded.");
                     }
 

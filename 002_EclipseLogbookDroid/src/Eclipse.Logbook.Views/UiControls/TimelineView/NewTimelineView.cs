@@ -737,7 +737,7 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
                       (int)velocityY,
                       (int)-LayoutManager.CalculateFullTimebarWidth(),
                       0,
-                      (int)-LayoutManager.Height, 0 );
+                      -LayoutManager.Height, 0 );
       Invalidate();
       return true;
     }
@@ -1702,8 +1702,8 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
                 LayoutManager.GetSmallTextSize(),
                 (int)xpos,
                 0,
-                (int)date1Bounds.Width(),
-                (int)date1Bounds.Height(),
+                date1Bounds.Width(),
+                date1Bounds.Height(),
                 LayoutManager.GetMargin() * 2,
                 false,
                 new Color( Style.GetColor( "Bright" ) ),

@@ -44,7 +44,7 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
             BoxBounds = new Rect();
             BoxBounds.Left = location.X;
             BoxBounds.Bottom = location.Y;
-            BoxBounds.Right = BoxBounds.Left + (int)TextBounds.Width();
+            BoxBounds.Right = BoxBounds.Left + TextBounds.Width();
             BoxBounds.Top = BoxBounds.Bottom - TextBounds.Height();
         }
 

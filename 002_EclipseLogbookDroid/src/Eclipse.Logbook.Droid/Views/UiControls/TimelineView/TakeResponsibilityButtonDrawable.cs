@@ -89,7 +89,7 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
 			Rect rect = new Rect();
 			LinePaint.GetTextBounds(Text, 0, Text.Length, rect);
 			float num = (float)LayoutManager.TimestampToColumn(StartTime, LeftEdge);
-			Bounds = new RectF(num, (float)(LayoutManager.GetMomentBarTop() - rect.Height() - LayoutManager.GetMargin() * 16), (float)num + rect.Width() + LayoutManager.GetMargin() * 12, (float)rect.Height() + (float)(LayoutManager.GetMargin() * 4));
+			Bounds = new RectF(num, LayoutManager.GetMomentBarTop() - rect.Height() - LayoutManager.GetMargin() * 16, (float)num + rect.Width() + LayoutManager.GetMargin() * 12, (float)rect.Height() + LayoutManager.GetMargin() * 4);
 			Bounds.Bottom = Bounds.Top + rect.Height() + LayoutManager.GetMargin() * 4;
 			canvas.DrawRoundRect(Bounds, 3.5f, 3.5f, BackPaint);
 			canvas.DrawRoundRect(Bounds, 3.5f, 3.5f, LinePaint);

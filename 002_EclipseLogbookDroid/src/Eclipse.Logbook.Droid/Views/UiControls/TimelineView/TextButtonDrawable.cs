@@ -83,7 +83,7 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
 			paint.TextSize = num;
 			Rect rect = new Rect();
 			paint.GetTextBounds(text, 0, text.Length, rect);
-			float num2 = num * desiredWidth / (float)rect.Width();
+			float num2 = num * desiredWidth / rect.Width();
 			paint.TextSize = num2;
 		}
 

@@ -333,7 +333,7 @@ namespace Eclipse.Logbook.Views.Fragments
 
         HomeScreenModel HomeScreenModel
         {
-            get { return (HomeScreenModel)HomeScreenController.Model; }
+            get { return HomeScreenController.Model; }
         }
 
         #endregion

@@ -17,7 +17,7 @@ namespace Eclipse.Logbook.Data.Converters
 
             if (typeof(TimelineValueBase).IsAssignableFrom(objectType))
             {
-                var typeName = ((object)jObject[typeof(TimelineValueBase).GetProperty("SettingType").Name]).ToString();
+                var typeName = jObject[typeof(TimelineValueBase).GetProperty("SettingType").Name].ToString();
             }
             return serializer.Deserialize(jObject.CreateReader());
         }
