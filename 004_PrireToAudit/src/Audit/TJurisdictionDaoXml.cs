@@ -53,25 +53,25 @@ namespace PrireTo.Audit
                     XmlNode child = children[j];
 
                     if (child.Name == "multiday_hours") {
-                        newTier.MultidayHours = __Global.StrToInt(child.InnerText)*3600;
+                        newTier.MultidayHours = __Global.StrToInt(child.InnerText)*TAuditGlobal.c1hr;
                     }
                     else if (child.Name == "multiday_days") {
-                        newTier.MultidayDays = __Global.StrToInt(child.InnerText)*86400;
+                        newTier.MultidayDays = __Global.StrToInt(child.InnerText)*TAuditGlobal.cDate;
                     }
                     else if (child.Name == "multiday_reset_hours") {
-                        newTier.MultidayResetHours = __Global.StrToInt(child.InnerText)*3600;
+                        newTier.MultidayResetHours = __Global.StrToInt(child.InnerText)*TAuditGlobal.c1hr;
                     }
                     else if (child.Name == "multiday_shorter_reset_hours") {
-                        newTier.MultidayShorterResetHours = __Global.StrToInt(child.InnerText)*3600;
+                        newTier.MultidayShorterResetHours = __Global.StrToInt(child.InnerText)*TAuditGlobal.c1hr;
                     }
                     else if (child.Name == "mid_rest_start_hour") {
-                        newTier.MiddleRestStartHour = __Global.StrToInt(child.InnerText)*3600;
+                        newTier.MiddleRestStartHour = __Global.StrToInt(child.InnerText)*TAuditGlobal.c1hr;
                     }
                     else if (child.Name == "mid_rest_finish_hour") {
-                        newTier.MiddleRestFinishHour = __Global.StrToInt(child.InnerText)*3600;
+                        newTier.MiddleRestFinishHour = __Global.StrToInt(child.InnerText)*TAuditGlobal.c1hr;
                     }
                     else if (child.Name == "mid_rest_hours") {
-                        newTier.MiddleRestHours = __Global.StrToInt(child.InnerText)*3600;
+                        newTier.MiddleRestHours = __Global.StrToInt(child.InnerText)*TAuditGlobal.c1hr;
                     }
                     else if (child.Name == "multiday_reset_if_over") {
                         newTier.IsMultidayResetIfOverHours = __Global.StrToBool(child.InnerText);
@@ -80,7 +80,7 @@ namespace PrireTo.Audit
                         newTier.ResetLimitMaxCount = __Global.StrToInt(child.InnerText);
                     }
                     else if (child.Name == "multiday_reset_limit_min_days") {
-                        newTier.ResetLimitMinDaysSize = __Global.StrToInt(child.InnerText)*86400;
+                        newTier.ResetLimitMinDaysSize = __Global.StrToInt(child.InnerText)*TAuditGlobal.cDate;
                     }
                     else if (child.Name == "multiday_reset_required_window_start_hour") {
                         newTier.ResetLimitRequiredWindowStartHour = __Global.StrToInt(child.InnerText);
@@ -89,10 +89,10 @@ namespace PrireTo.Audit
                         newTier.ResetLimitRequiredWindowEndHour = __Global.StrToInt(child.InnerText);
                     }
                     else if (child.Name == "mid_rest_max_work_hours") {
-                        newTier.MidRestMaxWorkHours = __Global.StrToInt(child.InnerText)*3600;
+                        newTier.MidRestMaxWorkHours = __Global.StrToInt(child.InnerText)*TAuditGlobal.c1hr;
                     }
                     else if (child.Name == "mid_rest_alternate_multiday_hours") {
-                        newTier.MidRestAlternateMultidayHours = __Global.StrToInt(child.InnerText)*3600;
+                        newTier.MidRestAlternateMultidayHours = __Global.StrToInt(child.InnerText)*TAuditGlobal.c1hr;
                     }
                     else {
                         throw new Exception("unrecognized element in jurisdiction multiday tier element=" + child.Name + "]");
@@ -163,77 +163,77 @@ namespace PrireTo.Audit
 						else if (a.Name == "rest_type")
 							j.SetRestTypeFromString(a.InnerText.ToLower());
 						else if (a.Name == "full_rest_hours")
-							j.MinFullRestSize = __Global.StrToInt(a.InnerText) * 3600;
+							j.MinFullRestSize = __Global.StrToInt(a.InnerText) * TAuditGlobal.c1hr;
 						else if (a.Name == "primary_split_rest_hours")
-							j.MinPrimarySplitRestSize = __Global.StrToInt(a.InnerText) * 3600;
+							j.MinPrimarySplitRestSize = __Global.StrToInt(a.InnerText) * TAuditGlobal.c1hr;
 						else if (a.Name == "split_rest_hours")
-							j.MinSplitRestSize = __Global.StrToInt(a.InnerText) * 3600;
+							j.MinSplitRestSize = __Global.StrToInt(a.InnerText) * TAuditGlobal.c1hr;
 						else if (a.Name == "splitable_offduty")
 							j.SplitableOffDuty = ((__Global.UpperCase(a.InnerText) == "TRUE"));
 						else if (a.Name == "max_driving_hours")
-							j.MaxDrivingSize = __Global.StrToInt(a.InnerText) * 3600;
+							j.MaxDrivingSize = __Global.StrToInt(a.InnerText) * TAuditGlobal.c1hr;
 						else if (a.Name == "max_shift_hours")
-							j.MaxShiftSize = __Global.StrToInt(a.InnerText) * 3600;
+							j.MaxShiftSize = __Global.StrToInt(a.InnerText) * TAuditGlobal.c1hr;
 						else if (a.Name == "max_on_duty_hours")
-							j.MaxOnDutySize = __Global.StrToInt(a.InnerText) * 3600;
+							j.MaxOnDutySize = __Global.StrToInt(a.InnerText) * TAuditGlobal.c1hr;
 						else if (a.Name == "min_short_rest_hours")
-							j.MinShortRestSize = __Global.StrToInt(a.InnerText) * 3600;
+							j.MinShortRestSize = __Global.StrToInt(a.InnerText) * TAuditGlobal.c1hr;
 						else if (a.Name == "max_short_rest_work_hours")
-							j.MaxShortRestWorkSize = __Global.StrToInt(a.InnerText) * 3600;
+							j.MaxShortRestWorkSize = __Global.StrToInt(a.InnerText) * TAuditGlobal.c1hr;
 						else if (a.Name == "short_rest_lookback_log_count")
 							j.ShortRestLookbackLogCount = __Global.StrToInt(a.InnerText);
 						else if (a.Name == "max_short_rest_lookback_uses")
 							j.MaxShortRestLookbackUses = __Global.StrToInt(a.InnerText);
 						else if (a.Name == "driving_per_day_hours")
-							j.DrivingPerDay = __Global.StrToInt(a.InnerText) * 3600;
+							j.DrivingPerDay = __Global.StrToInt(a.InnerText) * TAuditGlobal.c1hr;
 						else if (a.Name == "on_duty_per_day_hours")
-							j.OnDutyPerDay = __Global.StrToInt(a.InnerText) * 3600;
+							j.OnDutyPerDay = __Global.StrToInt(a.InnerText) * TAuditGlobal.c1hr;
 						else if (a.Name == "off_duty_per_day_hours")
-							j.OffDutyPerDay = __Global.StrToInt(a.InnerText) * 3600;
+							j.OffDutyPerDay = __Global.StrToInt(a.InnerText) * TAuditGlobal.c1hr;
 						else if (a.Name == "off_duty_per_day_secondary_rest_size")
-							j.OffDutyPerDaySecondaryRestSize = __Global.StrToInt(a.InnerText) * 3600;
+							j.OffDutyPerDaySecondaryRestSize = __Global.StrToInt(a.InnerText) * TAuditGlobal.c1hr;
 						else if (a.Name == "off_duty_per_day_primary_rest_size")
-							j.OffDutyPerDayPrimaryRestSize = __Global.StrToInt(a.InnerText) * 3600;
+							j.OffDutyPerDayPrimaryRestSize = __Global.StrToInt(a.InnerText) * TAuditGlobal.c1hr;
 						else if (a.Name == "off_duty_per_day_min_secondary_rest_size")
 							j.OffDutyPerDayMinSecondaryRestSize = __Global.StrToInt(a.InnerText) * 60;
 						else if (a.Name == "off_duty_per_day_max_deferral_rest_size")
-							j.OffDutyPerDayMaxDeferalRestSize = __Global.StrToInt(a.InnerText) * 3600;
+							j.OffDutyPerDayMaxDeferalRestSize = __Global.StrToInt(a.InnerText) * TAuditGlobal.c1hr;
 						else if (a.Name == "off_duty_per_day_min_two_day_rest_size")
-							j.OffDutyPerDayMinTwoDayRest = __Global.StrToInt(a.InnerText) * 3600;
+							j.OffDutyPerDayMinTwoDayRest = __Global.StrToInt(a.InnerText) * TAuditGlobal.c1hr;
 						else if (a.Name == "shift_extension_max_hours")
-							j.ShiftExtensionSize = __Global.StrToInt(a.InnerText) * 3600;
+							j.ShiftExtensionSize = __Global.StrToInt(a.InnerText) * TAuditGlobal.c1hr;
 						else if (a.Name == "shift_extension_days_per_cycle")
 							j.ShiftExtDaysPerCycle = __Global.StrToInt(a.InnerText);
 						else if (a.Name == "shift_extension_uses_per_cycle")
 							j.ShiftExtUsesPerCycle = __Global.StrToInt(a.InnerText);
 						else if (a.Name == "shift_extension_reset_size")
-							j.ShiftExtResetSize = __Global.StrToInt(a.InnerText) * 3600;
+							j.ShiftExtResetSize = __Global.StrToInt(a.InnerText) * TAuditGlobal.c1hr;
 						else if (a.Name == "shift_extension_days_required_home")
 							j.ShiftExtDaysRequiredHome = __Global.StrToInt(a.InnerText);
 						else if (a.Name == "shift_extension_can_work_beyond")
 							j.ShiftExtCanWorkBeyondExt = ((__Global.UpperCase(a.InnerText) == "TRUE"));
 						else if (a.Name == "unbroken_driving_max_hours")
-							j.MaxUnbrokenDrivingSize = __Global.StrToInt(a.InnerText) * 3600;
+							j.MaxUnbrokenDrivingSize = __Global.StrToInt(a.InnerText) * TAuditGlobal.c1hr;
 						else if (a.Name == "unbroken_driving_min_break_minutes")
 							j.MinBreakSize = __Global.StrToInt(a.InnerText) * 60;
 						else if (a.Name == "local_log_max_shift_hours")
-							j.LocalLogMaxShiftHours = __Global.StrToInt(a.InnerText) * 3600;
+							j.LocalLogMaxShiftHours = __Global.StrToInt(a.InnerText) * TAuditGlobal.c1hr;
 						else if (a.Name == "is_local_log_jurisdiction")
 							j.IsLocalLogJurisdiction = ((__Global.UpperCase(a.InnerText) == "TRUE"));
 						else if (a.Name == "break_required_over_local_shift_hours")
 							j.BreakRequiredOverLocalShiftHours = ((__Global.UpperCase(a.InnerText) == "TRUE"));
 						else if (a.Name == "unbroken_driving_short_hours")
-							j.ShortUnbrokenDrivingSize = __Global.StrToInt(a.InnerText) * 3600;
+							j.ShortUnbrokenDrivingSize = __Global.StrToInt(a.InnerText) * TAuditGlobal.c1hr;
 						else if (a.Name == "unbroken_driving_short_break_minutes")
 							j.ShortBreakSize = __Global.StrToInt(a.InnerText) * 60;
 						else if (a.Name == "unbroken_driving_allow_onduty_break")
 							j.AllowOnDutyBreaks = ((__Global.UpperCase(a.InnerText) == "TRUE")) || ((__Global.UpperCase(a.InnerText) == "1"));
 						else if (a.Name == "min_paired_sleeper_size")
-							j.MinPairedSleeperSize = __Global.StrToInt(a.InnerText)*3600;
+							j.MinPairedSleeperSize = __Global.StrToInt(a.InnerText)*TAuditGlobal.c1hr;
 						else if (a.Name == "multiday_mandatory_rest_size_in_hours")
-							j.MandatoryRestSize = __Global.StrToInt(a.InnerText)*3600;
+							j.MandatoryRestSize = __Global.StrToInt(a.InnerText)*TAuditGlobal.c1hr;
 						else if (a.Name == "multiday_mandatory_rest_lookback_days")
-							j.MandatoryRestLookback = __Global.StrToInt(a.InnerText)*86400;
+							j.MandatoryRestLookback = __Global.StrToInt(a.InnerText)*TAuditGlobal.cDate;
 						else if (a.Name == "number_of_multiday_mandatory_rest_periods")
 							j.NumberOfMandatoryRestPeriods = __Global.StrToInt(a.InnerText);
 						else if (a.Name == "tiers")

@@ -249,7 +249,7 @@ namespace PrireTo.Audit
 						calculator.Latest = __Global.GetLogStartForTimestamp(startCompare, logData.LogStartTime);
 						// Now ensure we capture the rest of the last day.
 						if (calculator.Latest != startCompare)
-							calculator.Latest = calculator.Latest + 86400;
+							calculator.Latest = calculator.Latest + TAuditGlobal.cDate;
 
 						result.Add(calculator);
 					}
@@ -259,7 +259,7 @@ namespace PrireTo.Audit
 						result[index].Latest = __Global.GetLogStartForTimestamp(startCompare, logData.LogStartTime);
 						// Now ensure we capture the rest of the last day.
 						if (result[index].Latest != startCompare)
-							result[index].Latest = result[index].Latest + 86400;
+							result[index].Latest = result[index].Latest + TAuditGlobal.cDate;
 					}
 					finishCompare = startCompare;
 				}
