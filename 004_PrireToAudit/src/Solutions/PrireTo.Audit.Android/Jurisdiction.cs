@@ -189,7 +189,7 @@ namespace PrireTo.Audit
 		{
 			TPerDayDrivingAccumulator i = this;
 			object d;
-			if ((int)FDeferralResult == 0)
+			if (FDeferralResult == TDeferralResult.NoDeferral)
 			{
 				if (YesterdaysViolation != null)
 				{
@@ -200,7 +200,7 @@ namespace PrireTo.Audit
 				Zero();
 				return;
 			}
-			if ((int)FDeferralResult == 1)
+			if (FDeferralResult == TDeferralResult.DeferralShort)
 			{
 				if (YesterdaysViolation != null)
 				{
