@@ -15,18 +15,18 @@ namespace PrireTo.Audit
 
         public override void Execute()
         {
-          int grabbedShortRestLength;
+          int noShortRestZoneFinish;
           int sRestStart;
           int startLog;
 
-          grabbedShortRestLength = 0;
+          noShortRestZoneFinish = 0;
           sRestStart = 0;
           startLog = __Global.GetLogStartForTimestamp(FLogData.Start,FLogStartTime);
 
           do
           {
-            if (FLogData.FindShortRestPossibility(FullRestSize,MinShortRestSize,MaxWorkTime, ref sRestStart, ref grabbedShortRestLength))
-              startLog = __Global.GetLogStartForTimestamp(grabbedShortRestLength,FLogStartTime);
+            if (FLogData.FindShortRestPossibility(FullRestSize,MinShortRestSize,MaxWorkTime, ref sRestStart, ref noShortRestZoneFinish))
+              startLog = __Global.GetLogStartForTimestamp(noShortRestZoneFinish,FLogStartTime);
           }
           while (!(__Global.EsTimestampDiff(startLog,sRestStart) >= LookBackLogCount*24*60*60));
           FLogData.MoveOffRest(1);/*Hack to get through the bug that comes after insert (it thinks it's rest) if it's right at the end of rest*/
