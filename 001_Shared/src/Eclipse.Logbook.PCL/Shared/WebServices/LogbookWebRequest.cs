@@ -47,7 +47,7 @@ namespace Eclipse.Logbook.Shared.WebRequests
                     {
                         request.ContentType = "application/x-www-form-urlencoded";
 
-                        Task asyncWitus = Task.Factory.FromAsync<Stream>(request.BeginGetRequestStream, request.EndGetRequestStream, null)
+                        Task requestStreamTask = Task.Factory.FromAsync<Stream>(request.BeginGetRequestStream, request.EndGetRequestStream, null)
                             .ContinueWith(stream =>
                             {
                                 using (StreamWriter sw = new StreamWriter(stream.Result))
@@ -56,7 +56,7 @@ namespace Eclipse.Logbook.Shared.WebRequests
                                 }
                             });
 
-                        if(!asyncWitus.Wait(settings.Timeout))
+                        if(!requestStreamTask.Wait(settings.Timeout))
                         {
                             request.Abort();
                             throw new Exception("Request timeout exceeded.");
@@ -82,14 +82,14 @@ namespace Eclipse.Logbook.Shared.WebRequests
                                         }
                                         else if (typeof(R) == typeof(string) || status != HttpStatusCode.OK)
                                         {
-                                            return new LogbookWebResponse<R>((object)result)
+                                            return new LogbookWebResponse<R>(result)
                                             {
                                                 StatusCode = status
                                             };
                                         }
                                         else
                                         {
-                                            LogbookWebResponse<R> blob = new LogbookWebResponse<R>((object)JsonConvert.DeserializeObject<R>(result, new JsonSerializerSettings() { ReferenceLoopHandling = ReferenceLoopHandling.Ignore }));
+                                            LogbookWebResponse<R> blob = new LogbookWebResponse<R>(JsonConvert.DeserializeObject<R>(result, new JsonSerializerSettings() { ReferenceLoopHandling = ReferenceLoopHandling.Ignore }));
                                             blob.StatusCode = status;
                                             return blob;
                                         }
@@ -105,7 +105,7 @@ namespace Eclipse.Logbook.Shared.WebRequests
 
                     if (!task.Wait(settings.Timeout))
                     {
-                        ((HttpWebRequest)request).Abort();
+                        request.Abort();
                         throw new Exception("Request timeout exceeded.");
                     }
 

@@ -17,10 +17,9 @@ namespace Eclipse.Logbook.Data.Converters
 
             if (typeof(TimelineValueBase).IsAssignableFrom(objectType))
             {
-                var typeName = ((object)jObject[typeof(TimelineValueBase).GetProperty("SettingType").Name]).ToString();
+                var typeName = jObject[typeof(TimelineValueBase).GetProperty("SettingType").Name].ToString();
             }
-            var instance = serializer.Deserialize(jObject.CreateReader());
-            return instance;
+            return serializer.Deserialize(jObject.CreateReader());
         }
         public override bool CanConvert(Type objectType)
         {
