@@ -66,15 +66,17 @@ namespace Eclipse.Plugin.Logging
 
 		public void EndTask (string taskName)
 		{
-			if (!this.taskStartLookup.ContainsKey (taskName)) {
-				return;
+			lock (this.taskStartLookup) {
+				if (!this.taskStartLookup.ContainsKey (taskName)) {
+					return;
+				}
+			
+				var timeSpan = DateTime.Now - taskStartLookup [taskName];
+
+				this.Debug ("timers", taskName + " took: " + timeSpan.ToString ());
+
+				this.taskStartLookup.Remove (taskName);
 			}
-		
-			var timeSpan = DateTime.Now - taskStartLookup [taskName];
-
-			this.Debug ("timers", taskName + " took: " + timeSpan.ToString ());
-
-			this.taskStartLookup.Remove (taskName);
 		}
 
 		public void AddDebugCategory(string category)
