@@ -32,7 +32,7 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
         private int _mediumButtonCircleRadius = -1;
         private int _editButtonCircleRadius = -1;
         private int _heightOfTimebarIcon = -1;
-        private int density;
+        private float density;
 
         public DateTime Start
         {
@@ -812,7 +812,7 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
         #endregion
 
         #region - Android Utility -
-        internal int Density
+        internal float Density
         {
             get
             {
@@ -820,7 +820,7 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
                 {
                     DisplayMetrics metrics = Android.Content.Res.Resources.System.DisplayMetrics;
 
-                    density = (int)metrics.Density;
+                    density = metrics.Density;
                 }
                 return density;
             }
@@ -828,7 +828,7 @@ namespace Eclipse.Logbook.Views.UiControls.TimelineView
 
         internal int ScaleToDpi(int x)
         {
-            return (int)(x * Android.Content.Res.Resources.System.DisplayMetrics.Density + 0.5f);
+            return (int)(x * Density + 0.5f);
         }
         #endregion
     }
