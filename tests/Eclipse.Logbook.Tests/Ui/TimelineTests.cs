@@ -14,6 +14,13 @@ namespace Eclipse.Logbook.Tests.Ui
 	{
 		static readonly string[] OpenTimeline = { "navigate DayReviewFragment Certify", "tap timelineText", "tap howToCloseBtn" };
 
+		/// <summary>Driver 1001's records, posted to the server as truck T12's ELD submits them.</summary>
+		static void PostToServer(LogbookServerProcess server, string records)
+		{
+			LogbookWebSession.BaseUrl = server.BaseUrl;
+			LogbookWebSession.ParseFlux("| |EOBR|ECLIPSE|654321|00:11:22:33:44:55|ELD T12 - US DOT #123456|3|\r\n" + records).Execute();
+		}
+
 		[Fact]
 		public void ALongPressAddsAnEntryThatStaysAfterARestartAndADragMovesIt()
 		{
@@ -40,8 +47,7 @@ namespace Eclipse.Logbook.Tests.Ui
 			{
 				// On duty 5 minutes ago at Minot: the first selection of that dot, after none, shows its marker and location
 				var at = DateTime.UtcNow.AddMinutes(-5).ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture);
-				LogbookWebSession.BaseUrl = server.BaseUrl;
-				LogbookWebSession.ParseFlux("| |EOBR|ECLIPSE|654321|00:11:22:33:44:55|ELD T12 - US DOT #123456|3|\r\n" + at + "| |UI_EW|DUTYCH|1||A|" + at + "|ONDUTY|\r\n" + at + "| |UI_EW|LOCATION|1||A|" + at + "|Minot, ND|\r\n").Execute();
+				PostToServer(server, at + "| |UI_EW|DUTYCH|1||A|" + at + "|ONDUTY|\r\n" + at + "| |UI_EW|LOCATION|1||A|" + at + "|Minot, ND|\r\n");
 
 				var screens = new HostProcess(server.BaseUrl).Run(HostProcess.SignIn.Concat(OpenTimeline).Concat(new[] { "press layout 540 1880" }).ToArray());
 
@@ -56,8 +62,7 @@ namespace Eclipse.Logbook.Tests.Ui
 			{
 				// 11 h 5 min of driving on the server: the 11 h driving limit passed 5 minutes ago, within the timeline's view of now
 				var started = DateTime.UtcNow.AddMinutes(-665).ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture);
-				LogbookWebSession.BaseUrl = server.BaseUrl;
-				LogbookWebSession.ParseFlux("| |EOBR|ECLIPSE|654321|00:11:22:33:44:55|ELD T12 - US DOT #123456|3|\r\n" + started + "| |UI_EW|DUTYCH|1||A|" + started + "|DRIVING|\r\n").Execute();
+				PostToServer(server, started + "| |UI_EW|DUTYCH|1||A|" + started + "|DRIVING|\r\n");
 
 				var screens = new HostProcess(server.BaseUrl) { TimeZone = "America/Chicago" }.Run(HostProcess.SignIn.Concat(new[] { "navigate TimelineFragment Timeline", "tap howToCloseBtn" }).ToArray());
 
