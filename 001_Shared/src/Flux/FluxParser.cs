@@ -173,7 +173,7 @@ namespace Eclipse.Logbook.Shared.Flux
         /// the results of the import with the official version. An inconsistency
         /// in the logging device could lead to years lost on a project doing that.
         /// Thus, this function only accepts empty files and files whose signature
-        /// line was added manually.
+        /// line holds the SHA-256 (hex) of the lines before it and the secret key.
         /// </summary>
         /// <param name="rawFlux"></param>
         /// <param name="secretKey"></param>
@@ -189,8 +189,8 @@ namespace Eclipse.Logbook.Shared.Flux
 
             if (fullFluxPayload.SignatureLine != null && fullFluxPayload.SignatureLine.Contains("| |EOBR  |SIG  |"))
             {
-                // In this case user adds signature manually.
-                return true;
+                var hash = System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(fullFluxPayload.Data + secretKey));
+                return string.Equals(fullFluxPayload.Sha256Signature, Convert.ToHexString(hash), StringComparison.OrdinalIgnoreCase);
             }
 
             return false;

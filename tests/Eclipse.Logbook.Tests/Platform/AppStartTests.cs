@@ -9,6 +9,7 @@ using Eclipse.Logbook.Application.Controller;
 using Eclipse.Logbook.Application.Services;
 using Eclipse.Logbook.Application.Services.Domain;
 using Eclipse.Logbook.Application.View.DutyGridView;
+using Eclipse.Logbook.Configuration;
 using Eclipse.Logbook.Core.FmcsaTranslator.Output;
 using Eclipse.Logbook.Data;
 using Eclipse.Logbook.Mvc.Model;
@@ -16,6 +17,7 @@ using Eclipse.Logbook.Platform.Application.Controller;
 using Eclipse.Logbook.Platform.Mvc.Model;
 using Eclipse.Logbook.Shared.Domain;
 using Eclipse.Logbook.Tests.Fmcsa;
+using Eclipse.Logbook.Tests.Shared;
 using Eclipse.Logbook.Types;
 using Eclipse.Mvc;
 using Eclipse.Plugin.Crypto;
@@ -125,7 +127,7 @@ namespace Eclipse.Logbook.Tests.Platform
 			SignInDriver("Eastern");
 			LogbookDatabase.SaveVehicle(new Vehicle { TractorNumber = "T12", Vin = "1FUJGHDV0CLBP8834" });
 			fluxRepository.SaveDriverHistory(1001, yesterday(FmcsaTranslatorTests.DriverHistory));
-			fluxRepository.SaveNewTractorSession("T12", yesterday(FmcsaTranslatorTests.TruckSession) + "| |EOBR  |SIG  |abcdef|");
+			fluxRepository.SaveNewTractorSession("T12", FluxTests.Signed(yesterday(FmcsaTranslatorTests.TruckSession).Replace("\n", "\r\n"), LogbookSettings.UiPrivateKey));
 			LoadHome();
 
 			var range = (DateRange)RootWorkItem.Items["CurrentLogRange"];

@@ -25,6 +25,12 @@ namespace Eclipse.Logbook.Tests.Shared
             "20240301083000| |EOBR|REBOOT|1|T1|50|\r\n" +
             "20240301090000|>|MASTER|SUBMIT|A|20240301085900|20240315085900|4321|SIGNATURE|\r\n";
 
+        /// <summary>The flux with the SIG line that closes an ELD's file: the SHA-256 (hex) of the lines before it and the key.</summary>
+        internal static string Signed(string flux, string key)
+        {
+            return flux + "| |EOBR  |SIG  |" + Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(flux + key))) + "|";
+        }
+
         [Fact]
         public void FluxFileParsedAndConvertedReadsBack()
         {
@@ -71,7 +77,9 @@ namespace Eclipse.Logbook.Tests.Shared
             var parser = new FluxParser();
             Assert.True(parser.IsValidFluxFile("", "key"));
             Assert.False(parser.IsValidFluxFile("20240301080100| |UI_EW|DUTYCH|1001|", "key"));
-            Assert.True(parser.IsValidFluxFile(Flux + "| |EOBR  |SIG  |abcdef|", "key"));
+            Assert.True(parser.IsValidFluxFile(Signed(Flux, "key"), "key"));
+            Assert.False(parser.IsValidFluxFile(Signed(Flux, "key").Replace("|ONDUTY|", "|OFFDUTY|"), "key"));
+            Assert.False(parser.IsValidFluxFile(Signed(Flux, "another key"), "key"));
 
             var document = parser.Read("20240301080100| |UI_EW|DUTYCH|1001|\r\nnot a flux line\r\n");
             Assert.Equal(2, document.RecordsWithErrors.Count);
