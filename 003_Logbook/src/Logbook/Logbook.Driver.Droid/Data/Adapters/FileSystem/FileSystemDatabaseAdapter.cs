@@ -14,7 +14,6 @@ namespace Eclipse.Logbook.Data.Adapters.FileSystem
 		#region Lifecycle
 		public FileSystemDatabaseAdapter()
 		{
-			Stores = new Dictionary<Type, Store>();
 		}
 		#endregion
 		#region IDatabaseAdapter Implementation
@@ -69,10 +68,10 @@ namespace Eclipse.Logbook.Data.Adapters.FileSystem
 		}
 		#endregion
 		#region Operations
-		List<T> GetCollection<T>()
+		List<T> GetCollection<T>(Type type)
 			where T : class
 		{
-			return GetStore<T>().Changeset.Cast<T>().ToList();
+			return GetStore(type).Changeset.Cast<T>().ToList();
 		}
         static Store GetStore<T>()
 			where T : class
@@ -107,13 +106,16 @@ namespace Eclipse.Logbook.Data.Adapters.FileSystem
         public Int32 Delete<T>(T entity)
             where T : class, new()
         {
-            GetStore<T>().Remove(entity);
+            GetStore(entity.GetType()).Remove(entity);
             return 1;
         }
         public Int32 DeleteAll<T>()
             where T : class, new()
         {
-            GetStore<T>().Clear();
+            foreach (var subclass in typeof(T).Assembly.GetTypes().Where(type => typeof(T).IsAssignableFrom(type)))
+            {
+                GetStore(subclass).Clear();
+            }
             Commit();
             return 1;
         }
@@ -132,7 +134,7 @@ namespace Eclipse.Logbook.Data.Adapters.FileSystem
         Int32 Update<T>(T entity, EntityState state)
             where T : class
         {
-            var existing = Find<T>(state.PrimaryKeyValue, state.PrimaryKeyProperty);
+            var existing = Find<T>(entity.GetType(), state.PrimaryKeyValue, state.PrimaryKeyProperty);
             if (existing != null)
             {
                 foreach (var prop in typeof(T).GetProperties())
@@ -145,11 +147,11 @@ namespace Eclipse.Logbook.Data.Adapters.FileSystem
             }
             else
             { // it does not exist, save it
-                GetStore<T>().Add(entity);
+                GetStore(entity.GetType()).Add(entity);
             }
             return 1;
         }
-        T Find<T>(String primaryKey, PropertyInfo primaryKeyProperty)
+        T Find<T>(Type type, String primaryKey, PropertyInfo primaryKeyProperty)
             where T : class
         {
             if (String.IsNullOrEmpty(primaryKey))
@@ -158,7 +160,7 @@ namespace Eclipse.Logbook.Data.Adapters.FileSystem
             }
             if(primaryKeyProperty != null)
             {
-                var match = GetCollection<T>().Cast<T>().Select(entry => new { entry = entry, primaryKeyValue = primaryKeyProperty.GetValue(entry, null).ToString() }).Where(e => e.primaryKeyValue == primaryKey);
+                var match = GetCollection<T>(type).Cast<T>().Select(entry => new { entry = entry, primaryKeyValue = primaryKeyProperty.GetValue(entry, null).ToString() }).Where(e => e.primaryKeyValue == primaryKey);
                 return match.Select(e=>e.entry).FirstOrDefault();
             }
             return null;
@@ -177,10 +179,10 @@ namespace Eclipse.Logbook.Data.Adapters.FileSystem
                 entityState.IsNew = value == null;
                 entityState.PrimaryKeyProperty = property;
                 entityState.HasPrimaryKey = true;
+                entityState.PrimaryKeyValue = value == null ? null : value.ToString();
                 if (value != null && property.PropertyType.IsValueType)
                 {
                     var defaultValue = Activator.CreateInstance(property.PropertyType);
-                    entityState.PrimaryKeyValue = value.ToString();
                     entityState.IsNew = value.Equals(defaultValue);
                     return entityState;
                 }
@@ -201,7 +203,7 @@ namespace Eclipse.Logbook.Data.Adapters.FileSystem
 		public static event Action<Exception> Error;
 		#endregion
 		#region Properties
-		static Dictionary<Type, Store> Stores {get;set;}
+		static Dictionary<Type, Store> Stores {get;set;} = new Dictionary<Type, Store>();
 		public static StorageConfiguration Configuration = new StorageConfiguration();
 		#endregion
 	}
