@@ -45,7 +45,7 @@ namespace Eclipse.Logbook.Application.Models.Conversations
         {
             var personId = LogbookSession.Current.IsAuthenticated ? LogbookSession.Current.PersonId : 0;
 
-            var query = DataStore.Get<Entities.Comment>().Where(comment => comment.Conversation.RequesterPersonId == personId || comment.Conversation.ResponderLoginId == personId);
+            var query = DataStore.Get<Entities.Comment>().Where(comment => personId != 0 && (comment.Conversation.RequesterPersonId == personId || comment.Conversation.ResponderLoginId == personId));
 
             return query.Select(comment => new CommentModel()
             {

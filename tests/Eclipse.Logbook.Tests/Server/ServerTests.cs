@@ -3,10 +3,13 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
+using Eclipse.Logbook.Application.Models.Companies;
+using Eclipse.Logbook.Application.Models.Conversations;
 using Eclipse.Logbook.Application.Models.DutyChanges;
 using Eclipse.Logbook.Application.Models.Devices;
 using Eclipse.Logbook.Application.Models.Employments;
 using Eclipse.Logbook.Application.Models.Login;
+using Eclipse.Logbook.Application.Models.Recaps;
 using Eclipse.Logbook.Application.Models.Vehicles;
 using Eclipse.Logbook.Configuration;
 using Eclipse.Logbook.Data;
@@ -17,6 +20,7 @@ using Eclipse.Logbook.Shared.Flux;
 using Eclipse.Logbook.Tests.Shared;
 using Eclipse.Logbook.Web;
 using LogbookServer;
+using Newtonsoft.Json;
 using Xunit;
 
 namespace Eclipse.Logbook.Tests.Server
@@ -82,6 +86,51 @@ namespace Eclipse.Logbook.Tests.Server
             DataStore.Add(new VehiclePerson { PersonId = 1001, Vehicle = vehicle, StartUtc = start.AddDays(3) });
 
             Assert.Equal(joined + "| |MASTER|TRACTOR|1001||A|" + joined + "|T1", Person.GetHistory(1001));
+        }
+
+        [Fact]
+        public void ACompanySettingChangeIsSavedToTheCompany()
+        {
+            var company = DataStore.Add(new Company { Name = "Acme" });
+            LogbookSession.Current = new LogbookSession { LoginId = 1, PersonId = 1001, CompanyId = company.CompanyId, Role = RoleTypes.User };
+
+            new CompanySettingModel { CompanyId = company.CompanyId, DisableAddOffices = true }.ApplyChanges();
+
+            Assert.True(DataStore.Get<Company>().Single().DisableAddOffices);
+        }
+
+        [Fact]
+        public void AVisitorWhoIsNotSignedInSeesNoOtherVisitorsComments()
+        {
+            LogbookSession.Current = new LogbookSession();
+            var conversation = DataStore.Add(new Conversation { RequesterPersonId = 0, Alias = "Visitor" });
+            new CommentModel { ConversationId = conversation.ConversationId, Text = "My log is gone." }.Save();
+
+            Assert.Empty(CommentModel.Get());
+        }
+
+        [Fact]
+        public void ARecapShowsTheHoursUsedEachDayApartFromTheHoursAvailable()
+        {
+            var day = new DateTime(2024, 3, 4);
+            var report = new RecapReportModel();
+            foreach (var used in new[] { 8.0, 9.5 })
+            {
+                report.Days.Add(new RecapReportDay(new Recap { Date = day, UsedOnDay = TimeSpan.FromHours(used), MultidayCount = 1, MultidayHoursLimit = TimeSpan.FromHours(70), EndOfLastReset = day.AddDays(9) }));
+                day = day.AddDays(1);
+            }
+
+            Assert.Equal(new[] { "8:00", "9:30" }, report.HoursUsed.Select(each => each.Hours));
+            Assert.Equal(new[] { "70:00" }, report.HoursAvailable.Select(each => each.Hours));
+        }
+
+        [Fact]
+        public void APersonWithNoEmploymentProjectsWithNoCompany()
+        {
+            var person = new Person { FirstName = "Jim", LastName = "Driver" };
+
+            Assert.Contains("\"LastNameCommaFirstName\":\"Driver, Jim\"", JsonConvert.SerializeObject(person.ToAnonymous(true, true)));
+            Assert.Contains("\"CompanyName\":null", JsonConvert.SerializeObject(person.ToAnonymous()));
         }
 
         [Fact]

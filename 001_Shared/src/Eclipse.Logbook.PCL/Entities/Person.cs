@@ -279,7 +279,7 @@ namespace Eclipse.Logbook.Entities
         public object ToAnonymous(bool includeContact = false, bool includeViolations = false)
         {
             var company = GetPrimaryCompany();
-            var office = company.GetPrimaryOffice();
+            var office = company?.GetPrimaryOffice();
             var employment = GetPrimaryEmployment();
 
             if (includeContact)
@@ -292,28 +292,28 @@ namespace Eclipse.Logbook.Entities
                     HomeAddress = (Address != null ? Address.AddressLine1 : ""),
                     HomePhone = (GetHomePhone() != null ? GetHomePhone().Number : ""),
                     CellPhone = (GetCellPhone() != null ? GetCellPhone().Number : ""),
-                    CompanyName = company.Name,
-                    OfficeCode = employment.Office.CompanysOfficeCode,
-                    RegionName = office.Region.Name,
-                    FleetName = employment.Fleet,
-                    EmploymentGroup = employment.Group,
+                    CompanyName = company?.Name,
+                    OfficeCode = employment?.Office.CompanysOfficeCode,
+                    RegionName = office?.Region.Name,
+                    FleetName = employment?.Fleet,
+                    EmploymentGroup = employment?.Group,
                     HomeFullAddress = (Address != null ? Address.GetFullAddress() : ""),
-                    ViolationCount = (includeViolations ? employment.Violations.Count() : 0),
-                    Manager = (employment.Manager != null ? employment.Manager.Employee.LastName + ", " + employment.Manager.Employee.FirstName : "")
+                    ViolationCount = (includeViolations && employment != null ? employment.Violations.Count() : 0),
+                    Manager = (employment?.Manager != null ? employment.Manager.Employee.LastName + ", " + employment.Manager.Employee.FirstName : "")
                 };
             }
             else
             {
                 return new
                 {
-                    CompanyName = company.Name,
-                    OfficeCode = employment.Office.CompanysOfficeCode,
-                    RegionName = office.Region.Name,
-                    FleetName = employment.Fleet,
-                    EmploymentGroup = employment.Group,
+                    CompanyName = company?.Name,
+                    OfficeCode = employment?.Office.CompanysOfficeCode,
+                    RegionName = office?.Region.Name,
+                    FleetName = employment?.Fleet,
+                    EmploymentGroup = employment?.Group,
                     HomeFullAddress = (Address != null ? Address.GetFullAddress() : ""),
-                    ViolationCount = (includeViolations ? employment.Violations.Count() : 0),
-                    Manager = (employment.Manager != null ? employment.Manager.Employee.LastName + ", " + employment.Manager.Employee.FirstName : "")
+                    ViolationCount = (includeViolations && employment != null ? employment.Violations.Count() : 0),
+                    Manager = (employment?.Manager != null ? employment.Manager.Employee.LastName + ", " + employment.Manager.Employee.FirstName : "")
                 };
             }
         }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -15,8 +16,7 @@ namespace Eclipse.Logbook.Application.Models.Recaps
         {
             get
             {
-                var most = Days.OrderByDescending(each => each.Date).FirstOrDefault();
-                return most == null ? new List<RecapDayHistoryModel>() : most.History;
+                return Days.OrderBy(each => each.Date).Select(each => new RecapDayHistoryModel { Date = each.Date, Hours = string.Format("{0}:{1:00}", Math.Truncate(each.UsedToday.TotalHours), each.UsedToday.Minutes) }).ToList();
             }
         }
 

@@ -1,4 +1,5 @@
 using System.Linq;
+using Eclipse.Logbook.Data;
 using Eclipse.Logbook.Entities;
 using Eclipse.Logbook.Extensions;
 using Eclipse.Logbook.Security;
@@ -13,10 +14,11 @@ namespace Eclipse.Logbook.Application.Models.Companies
 
         public void ApplyChanges()
         {
-            CompanySettingModel settings = Company.Get(CompanyId).WithSecurity(AccessTypes.Read).ToCompanySettings().FirstOrDefault();
-            if (settings != null)
+            Company company = Company.Get(CompanyId).WithSecurity(AccessTypes.Write).FirstOrDefault();
+            if (company != null)
             {
-                settings.DisableAddOffices = DisableAddOffices;
+                company.DisableAddOffices = DisableAddOffices;
+                DataStore.Save();
             }
         }
     }
