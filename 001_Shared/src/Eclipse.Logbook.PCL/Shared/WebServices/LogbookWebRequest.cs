@@ -18,7 +18,7 @@ namespace Eclipse.Logbook.Shared.WebRequests
 
         public LogbookWebRequest(string route, bool postRequest)
         {
-            Url = "http://hos-service.example/service/" + route;
+            Url = "https://hos-service.example/service/" + route;
             Method = (postRequest ? "POST" : "GET");
         }
 

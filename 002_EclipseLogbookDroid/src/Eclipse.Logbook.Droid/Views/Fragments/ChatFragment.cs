@@ -58,7 +58,7 @@ namespace Eclipse.Logbook.Views.Fragments
                 DefaultBrowser = WebBrowser
             });
 
-            Application.API.LogbookWebSession.Login(new Eclipse.Logbook.Application.Models.Session.SessionModel("driver@mail.example", "PASSWORD_PLACEHOLDER"));
+            Application.API.LogbookWebSession.Login(Eclipse.Logbook.Data.LogbookDatabase.GetActiveDriver());
 
             WebBrowser.RegisterController<ConversationController>().Show(WebBrowser);
 
