@@ -95,6 +95,9 @@ namespace Android.Content
 		}
 	}
 
+	[Flags]
+	public enum ActivityFlags { GrantReadUriPermission = 0x1 }
+
 	public class Intent : Java.Lang.Object
 	{
 		public const string ActionSend = "android.intent.action.SEND";
@@ -126,6 +129,15 @@ namespace Android.Content
 
 		/// <summary>The app's class this intent starts (null for an action).</summary>
 		public Type ComponentType { get; private set; }
+
+		/// <summary>What the started app may do with the intent's content URIs.</summary>
+		public ActivityFlags Flags { get; private set; }
+
+		public Intent AddFlags(ActivityFlags flags)
+		{
+			Flags |= flags;
+			return this;
+		}
 
 		public Intent SetType(string type)
 		{

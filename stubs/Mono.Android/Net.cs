@@ -14,14 +14,22 @@ namespace Android.Net
 	{
 		public string Path { get; private set; }
 
+		/// <summary>The content:// form a FileProvider hands out for the file at Path (null for a file:// URI).</summary>
+		internal string Content { get; set; }
+
 		public static Uri FromFile(Java.IO.File file)
 		{
 			return new Uri { Path = file.AbsolutePath };
 		}
 
+		internal static Uri FromContent(string authority, Java.IO.File file)
+		{
+			return new Uri { Path = file.AbsolutePath, Content = "content://" + authority + "/files/" + System.IO.Path.GetFileName(file.AbsolutePath) };
+		}
+
 		public override string ToString()
 		{
-			return "file://" + Path;
+			return Content ?? "file://" + Path;
 		}
 	}
 

@@ -1,5 +1,6 @@
 // Stand-in for the Android support libraries (Xamarin.Android.Support.v4): Android.Support.V4.App (fragments, their
-// manager and transactions, dialog fragments, the drawer toggle), Android.Support.V4.Widget and Android.Support.V4.View.
+// manager and transactions, dialog fragments, the drawer toggle), Android.Support.V4.Widget, Android.Support.V4.View and
+// Android.Support.V4.Content (FileProvider: a file of the app's files folder as a content:// URI under the provider's authority).
 // Transactions, Show and Dismiss take effect when the UI thread next runs; fragments follow Android's lifecycle order.
 using System.Collections.Generic;
 using System.Linq;
@@ -479,5 +480,17 @@ namespace Android.Support.V4.View
 	public static class WindowCompat
 	{
 		public const int FeatureActionBar = 8;
+	}
+}
+
+namespace Android.Support.V4.Content
+{
+	public class FileProvider : Java.Lang.Object
+	{
+		/// <summary>The file, which the manifest's provider shares from the app's files folder, as a content:// URI under the authority.</summary>
+		public static Android.Net.Uri GetUriForFile(Context context, string authority, Java.IO.File file)
+		{
+			return Android.Net.Uri.FromContent(authority, file);
+		}
 	}
 }

@@ -81,14 +81,14 @@ namespace Eclipse.Logbook
 		}
 
 		/// <summary>
-		/// Zips the database and the flux files into PrireToELD.zip on external storage, for support.
+		/// Zips the database and the flux files into PrireToELD.zip in the app's own folder, for support (shared through its FileProvider).
 		/// </summary>
 		public static void BuildZipFile()
 		{
 			var root = LocalFile.RootDirectory;
 			var files = new List<string> { Path.Combine(root, "PrireToELD.db3"), Path.Combine(root, "DriverHistory") };
 			files.AddRange(Directory.GetDirectories(root, "TractorHistory-*"));
-			var zipPath = Path.Combine(Android.OS.Environment.ExternalStorageDirectory.AbsolutePath, "PrireToELD.zip");
+			var zipPath = Path.Combine(root, "PrireToELD.zip");
 			ServiceLocator.Get<IZipper>().Zip(zipPath, "", root + "/", files);
 		}
 

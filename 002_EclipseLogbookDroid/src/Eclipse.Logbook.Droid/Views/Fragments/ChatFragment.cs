@@ -8,6 +8,7 @@ using Android.Views;
 using Android.Widget;
 using Eclipse.Logbook.Application.Controller;
 using Android.Support.V4.App;
+using Android.Support.V4.Content;
 using Android.Webkit;
 using Eclipse.Logbook.Controllers;
 using Eclipse.Logbook.Mvc.Model;
@@ -81,18 +82,10 @@ namespace Eclipse.Logbook.Views.Fragments
                 var zipper = ServiceLocator.Get<IZipper>();
                 zipper.Zip(rootDataPath + "PrireToELD.zip", "", rootDataPath, fileList);
 
-                var zipPath = Path.Combine(externalStoragePath, "PrireToELD.zip");
-                if (System.IO.File.Exists(zipPath))
-                {
-                    System.IO.File.Delete(zipPath);
-                }
-                System.IO.File.Copy(rootDataPath + "PrireToELD.zip", zipPath);
-
-
                 var email = new Intent(Intent.ActionSend);
-                var file = new File(zipPath);
-                var uri = Uri.FromFile(file);
-                file.SetReadable(true, false);
+                var file = new File(rootDataPath + "PrireToELD.zip");
+                var uri = FileProvider.GetUriForFile(Activity, "com.prireto.eld.fileprovider", file);
+                email.AddFlags(ActivityFlags.GrantReadUriPermission);
                 email.PutExtra(Intent.ExtraEmail, new[] { "support@company.example" });
                 email.PutExtra(Intent.ExtraSubject, "Android Files...");
                 email.PutExtra(Intent.ExtraStream, uri);

@@ -59,13 +59,13 @@ namespace Eclipse.Logbook.Views.Fragments
             SendDataToSupportButton = rootView.FindViewById<Button>(Resource.Id.sendDataToSupportBtn);
             SendDataToSupportButton.Click+= (sender, args) =>
             {
-                string PATH =  Android.OS.Environment.ExternalStorageDirectory.AbsolutePath;
+                string PATH =  Android.OS.Environment.DataDirectory.AbsolutePath + "/data/com.prireto.eld/files/";
                 App.BuildZipFile();
 
                 Intent emailIntent = new Intent(Intent.ActionSend);
                 Java.IO.File file = new Java.IO.File(System.IO.Path.Combine(PATH, "PrireToELD.zip"));
-                Android.Net.Uri uri = Android.Net.Uri.FromFile(file);
-				file.SetReadable(true, false);
+                Android.Net.Uri uri = Android.Support.V4.Content.FileProvider.GetUriForFile(Activity, "com.prireto.eld.fileprovider", file);
+                emailIntent.AddFlags(ActivityFlags.GrantReadUriPermission);
                 emailIntent.PutExtra(Intent.ExtraEmail, new string[] { "support@logbook-help.example" });
                 emailIntent.PutExtra(Intent.ExtraSubject, "Android Files...");
                 emailIntent.PutExtra(Intent.ExtraStream, uri);
