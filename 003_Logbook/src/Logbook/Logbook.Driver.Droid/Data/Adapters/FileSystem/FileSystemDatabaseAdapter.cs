@@ -42,7 +42,7 @@ namespace Eclipse.Logbook.Data.Adapters.FileSystem
 		public IEnumerable<T> Get<T>()
 			where T : class, new()
 		{
-            var subclasses = typeof(T).Assembly.GetTypes().Where(type => typeof(T).IsAssignableFrom(type)).ToList();
+            var subclasses = Subclasses<T>().ToList();
             var items = new List<T>();
             try
             {
@@ -73,6 +73,11 @@ namespace Eclipse.Logbook.Data.Adapters.FileSystem
 		{
 			return GetStore(type).Changeset.Cast<T>().ToList();
 		}
+        /// <summary>T and the types of its assembly that derive from it: the stores that hold a T.</summary>
+        static IEnumerable<Type> Subclasses<T>()
+        {
+            return typeof(T).Assembly.GetTypes().Where(type => typeof(T).IsAssignableFrom(type));
+        }
         static Store GetStore<T>()
 			where T : class
 		{
@@ -112,7 +117,7 @@ namespace Eclipse.Logbook.Data.Adapters.FileSystem
         public Int32 DeleteAll<T>()
             where T : class, new()
         {
-            foreach (var subclass in typeof(T).Assembly.GetTypes().Where(type => typeof(T).IsAssignableFrom(type)))
+            foreach (var subclass in Subclasses<T>())
             {
                 GetStore(subclass).Clear();
             }
