@@ -59,7 +59,7 @@ namespace Eclipse.Logbook.Views.Fragments
             SendDataToSupportButton = rootView.FindViewById<Button>(Resource.Id.sendDataToSupportBtn);
             SendDataToSupportButton.Click+= (sender, args) =>
             {
-                string PATH =  Android.OS.Environment.DataDirectory.AbsolutePath + "/data/com.prireto.eld/files/";
+                string PATH =  Eclipse.Plugin.FileSystem.LocalFile.RootDirectory;
                 App.BuildZipFile();
 
                 Intent emailIntent = new Intent(Intent.ActionSend);
